@@ -1,0 +1,30 @@
+using Infragistics.Win.UltraWinEditors;
+using Infragistics.Win;
+
+namespace DorsaTro.PELRETOInfragisticsControls
+{
+    public partial class PELRETOUltraComboEditor : UltraComboEditor, IUIElementDrawFilter
+    {
+        public PELRETOUltraComboEditor()
+            : base()
+        {
+            DrawFilter = this;
+        }
+
+        #region IUIElementDrawFilter Members
+
+        public DrawPhase GetPhasesToFilter(ref UIElementDrawParams drawParams)
+        {
+            DrawPhase drawPhase = DrawPhase.None;
+            // Only plain text elements are filtered; other parts of the combo are drawn normally.
+            if (drawParams.Element is TextUIElement)
+            {
+                drawPhase = DrawPhase.AfterDrawElement;
+            }
+            return drawPhase;
+        }
+
+        #endregion        
+    }
+
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace DorsaTro.Comms
+{
+    /// <summary>
+    /// Percentage of the current step that is done.
+    /// </summary>
+    public class StepProgressArgs : EventArgs
+    {
+        public StepProgressArgs(double percentage)
+        {
+            Percentage = percentage;
+        }
+        public double Percentage { get; private set; }
+    }
+}

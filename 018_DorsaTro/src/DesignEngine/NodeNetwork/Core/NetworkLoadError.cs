@@ -1,0 +1,9 @@
+namespace DorsaTro.DesignEngine.NodeNetwork.Core
+{
+    /// <summary>
+    /// Holds no data.
+    /// </summary>
+    public class NetworkLoadError
+    {
+    }
+}

@@ -1,0 +1,71 @@
+namespace DorsaTro.ModuleSpecific {
+    using DorsaTro.Internationalization.Resources;
+    using System;
+
+    /// <summary>
+    /// An item that stores a RAP LED configuration dictionary item.
+    /// </summary>
+
+    public class RAPModuleLEDItem : IComparable<RAPModuleLEDItem> {
+        private int canonicalValue;
+        private int index;
+        private string description;
+        private string descriptionKey = string.Empty;
+        
+        //**********************
+        // Properties
+        //**********************
+
+        public Int32 CanonicalValue {
+            // Stores the canonical value read from the module definition.
+            get { return canonicalValue; }
+            set { canonicalValue = value; }
+        }
+
+        public Int32 Index {
+            get { return index; }
+            set { index = value; }
+        }
+
+        public string Description {
+            get { return description; }
+            private set { description = value; }
+        }
+
+        /// <summary>
+        /// Setting the key also looks up the translated Description, so Description is only set
+        /// through this setter.
+        /// </summary>
+        public string DescriptionKey {
+            get { return descriptionKey; }
+            set {
+                descriptionKey = value;
+
+                // The lookup result is stored as it is, so a key with no translation can leave
+                // Description null.
+                Description = DSEResources.ModuleSpecificResources.GetString(descriptionKey);
+            }
+        }
+
+        //**********************
+        // Public Methods
+        //**********************
+
+        public int CompareTo(RAPModuleLEDItem other) {
+            // This is only an equality test: any difference returns -1, never 1, so it gives no
+            // usable sort order.
+            int result = -1;
+
+            // other is dereferenced without a check, so passing null throws.
+            if(this.Description == other.Description && this.CanonicalValue == other.CanonicalValue && this.Index == other.Index) {
+                result = 0;
+            }
+
+            return result;
+        }
+
+        public override string ToString() {
+            return string.Format("{0}\t{1}\t{2}", Description, CanonicalValue, Index);
+        }
+    }
+}
