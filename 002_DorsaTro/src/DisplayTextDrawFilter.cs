@@ -23,4 +23,12 @@ internal partial class DisplayTextDrawFilter : IUIElementDrawFilter
         }
         return drawPhase;
     }
+
+    public bool DrawElement(DrawPhase drawPhase, ref UIElementDrawParams drawParams)
+    {
+        string text = ((TextUIElementBase)drawParams.Element).Text;
+        if (!DorsaTro.PELRETOInfragisticsControls.Utilities.ContainsRLE(text)) return false;
+        DorsaTro.PELRETOInfragisticsControls.Utilities.DrawText(drawParams, text, mRightToLeft);
+        return true;
+    }
 }

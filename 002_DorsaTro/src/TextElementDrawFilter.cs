@@ -28,4 +28,12 @@ internal partial class TextElementDrawFilter : IUIElementDrawFilter
         }
         return drawPhase;
     }
+
+    public bool DrawElement(DrawPhase drawPhase, ref UIElementDrawParams drawParams)
+    {
+        string text = ((TextUIElementBase)drawParams.Element).Text;
+        if (!DorsaTro.PELRETOInfragisticsControls.Utilities.ContainsRLE(text)) return false;
+        DorsaTro.PELRETOInfragisticsControls.Utilities.DrawText(drawParams, text, mRightToLeft);
+        return true;
+    }
 }

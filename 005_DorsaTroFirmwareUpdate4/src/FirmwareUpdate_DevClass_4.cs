@@ -138,6 +138,36 @@ namespace DorsaTro.FirmwareUpdate_4
         }
 
         /// <summary>
+        /// Gets whether the link to the module is up
+        /// </summary>
+        public override bool Connected
+        {
+            get {
+                return _connected;
+            }
+        }
+
+        /// <summary>
+        /// Closes the port and releases the timer and the binder thread
+        /// </summary>
+        public override void Dispose()
+        {
+            ForceClose();
+
+            _checkTimer.Dispose();
+
+            _threadBinder.Dispose();
+        }
+
+        /// <summary>
+        /// Disposes at once, since closing the port is part of disposing
+        /// </summary>
+        public override void DisposeWhenClosed()
+        {
+            Dispose();
+        }
+
+        /// <summary>
         /// Invokes a blocking open operation
         /// </summary>
         /// <returns>Open token for this device</returns>
@@ -249,7 +279,7 @@ namespace DorsaTro.FirmwareUpdate_4
                     var type = step.FileType;
 
                     switch (type) {
-                        case FirmwareFileType.BinaryFile:
+                        case FirmwareFileType.Application:
 
                             var flashStart = step.IntStartAddress;
                             var sections = step.Binary;
@@ -623,6 +653,18 @@ namespace DorsaTro.FirmwareUpdate_4
             }
 
             return failureMessage;
+        }
+
+        /// <summary>
+        /// Checks the module against the file, handing back the descriptor that was checked
+        /// </summary>
+        /// <param name="fetchedHardwareInfo">Descriptor of the module, or null if none</param>
+        /// <returns>"" if module is OK, error message if not</returns>
+        public override string ValidateModule(out ModuleDescriptor fetchedHardwareInfo)
+        {
+            fetchedHardwareInfo = _descriptor;
+
+            return ValidateModule(fetchedHardwareInfo);
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace DorsaTro.FirmwareUpdate_4
 
             // The CRC is computed over the unstuffed payload and is then stuffed itself, so a CRC
             // byte that equals a marker cannot end the frame early.
-            ushort crc = CRCMaker.CalcCRC(bytes);
+            ushort crc = CRCMaker.CalcCRC(new ByteArray(new List<byte>(bytes).ToArray()));
             EncodeByte(encoded, crc);
             // The end marker is added raw and always last, after the CRC.
             encoded.Add((byte)EndMarker);
@@ -354,11 +354,11 @@ namespace DorsaTro.FirmwareUpdate_4
                         ((ulong)payload[19] << 24) + ((ulong)payload[20] << 32) + ((ulong)payload[21] << 40) +
                         ((ulong)payload[22] << 48) + ((ulong)payload[23] << 56);
 
-                    // Every descriptor built here reports OperatingMode.Program.
+                    // Every descriptor built here reports OperatingMode.FirmwareUpdate.
                     descriptor = new ModuleDescriptor(
                         modelCode, ioCounts, abilityBits,
                         hardwareMajor, hardwareMinor, clientFlags,
-                        OperatingMode.Program, assetsVersion);
+                        OperatingMode.FirmwareUpdate, assetsVersion);
                 }
 
                 return descriptor;
@@ -454,7 +454,7 @@ namespace DorsaTro.FirmwareUpdate_4
 
                 // The frame is accepted only if it holds more than 3 bytes (the two CRC bytes plus
                 // payload) and the CRC taken over payload and trailing CRC together comes to zero.
-                if (decoded != null && decoded.Count > 3 && CRCMaker.CalcCRC(decoded) == 0) {
+                if (decoded != null && decoded.Count > 3 && CRCMaker.CalcCRC(new ByteArray(decoded.ToArray())) == 0) {
                     // Chomp CRC
                     decoded.RemoveAt(decoded.Count - 1);
                     // After both removals the list holds only the payload, and this is what

@@ -75,7 +75,7 @@ namespace DorsaTro.FirmwareUpdate_5
         /// </summary>
         private void InitializeComponent()
         {
-            PELRETOResources pelreToResources = PELRETOResources.Resources(typeof(EFTPowerUpForm), "EFTPowerUpForm");
+            PELRETOResource pelreToResources = PELRETOResources.Resources(typeof(EFTPowerUpForm), "EFTPowerUpForm");
             Infragistics.Win.Appearance ultraLabelAppearance = new Infragistics.Win.Appearance();
             this.button1 = new Button();
             this.ultraLabel2 = new Infragistics.Win.Misc.UltraLabel();

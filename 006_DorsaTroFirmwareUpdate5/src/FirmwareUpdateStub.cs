@@ -1,5 +1,6 @@
 namespace DorsaTro.FirmwareUpdate_5 {
     using System;
+    using DorsaTro.Extensions;
     using System.Collections.Generic;
 
     using DorsaTro.Comms;

@@ -119,7 +119,7 @@ namespace DorsaTro.FirmwareUpdate_5
         /// 
         /// </param>
         /// 
-        /// <exception cref="DorsaTro.Exceptions.PELRETOException">
+        /// <exception cref="DorsaTro.Exceptions.DSEException">
         /// 
         /// This is raised if the token provided does not grant permission to close
         /// the interface.
@@ -138,7 +138,7 @@ namespace DorsaTro.FirmwareUpdate_5
             {
                 // We cannot close, because the given opener does not have the
                 // token to do so!
-                throw new PELRETOException("The token provided does not grant permission to close the interface!");
+                throw new DSEException("The token provided does not grant permission to close the interface!");
             }
 
             // The physical link is shared by every token holder, so it is released only when the
@@ -160,6 +160,25 @@ namespace DorsaTro.FirmwareUpdate_5
             // still holds its default value.
             MxxxBootloaderWrapper.DeInit(_deviceDataLink);
             _openTokens.Clear();
+        }
+
+        public override bool Connected
+        {
+            get { return _linkIsUp; }
+        }
+
+        /// <summary>
+        /// Closes the link by force and stops the binder thread.
+        /// </summary>
+        public override void Dispose()
+        {
+            ForceClose();
+            _threadBinder.Dispose();
+        }
+
+        public override void DisposeWhenClosed()
+        {
+            Dispose();
         }
 
         public void Abort()
@@ -250,17 +269,17 @@ namespace DorsaTro.FirmwareUpdate_5
                 // Initialize and find the device:
                 error = MxxxBootloaderWrapper.InitCAN(out _deviceDataLink,
                                                            RalviMex.MxxxBootloaderWrapper.DeviceType.PELRETO8610,
-                                                           RalviMex.MxxxBootloaderWrapper.CANHardware.CanInterfaceAdapter);
+                                                           RalviMex.MxxxBootloaderWrapper.CANHardware.CANHW_PCAN_USB0);
 
                 // WARNING_ALREADY_INIT is treated as success, so a link left initialised by an
                 // earlier session can be reused.
-                if ((error == MxxxBootloaderWrapper.MXXX_Error.SUCCESS) ||
+                if ((error == MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK) ||
                     (error == MxxxBootloaderWrapper.MXXX_Error.WARNING_ALREADY_INIT))
                 {
                     error = MxxxBootloaderWrapper.FindDevice(_deviceDataLink, out _deviceHandle);
                 }
 
-                if (error == MxxxBootloaderWrapper.MXXX_Error.SUCCESS)
+                if (error == MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK)
                 {
                     // The result is ignored, so a token is issued even if the descriptor read
                     // fails. In that case the cached descriptor and addresses stay at their
@@ -304,8 +323,8 @@ namespace DorsaTro.FirmwareUpdate_5
 
             // Descriptor blocks 0xfe and 0xff are read as 19 and 14 bytes. Byte 0 of each is
             // skipped. Both reads must succeed or nothing cached is changed.
-            if ((MxxxBootloaderWrapper.Read(_deviceDataLink, 0xfe, inBuffer, 19) == MxxxBootloaderWrapper.MXXX_Error.SUCCESS) &&
-                (MxxxBootloaderWrapper.Read(_deviceDataLink, 0xff, newBuffer, 14) == MxxxBootloaderWrapper.MXXX_Error.SUCCESS))
+            if ((MxxxBootloaderWrapper.Read(_deviceDataLink, 0xfe, inBuffer, 19) == MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK) &&
+                (MxxxBootloaderWrapper.Read(_deviceDataLink, 0xff, newBuffer, 14) == MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK))
             {
                 // Multi-byte fields are big-endian. For example, bytes 0x12, 0x34 give a model
                 // code of 0x1234.
@@ -344,7 +363,7 @@ namespace DorsaTro.FirmwareUpdate_5
 
                 mModuleDescriptor = new ModuleDescriptor(modelCode, appVersionMajor, 0,
                                                          appVersionMinor, appVersionRevision, flags,
-                                                         OperatingMode.Standalone, serialNumber);
+                                                         OperatingMode.FirmwareUpdate, serialNumber);
                 _appBaseAddress = appBaseAddress;
 
                 _configBaseAddress = configBaseAddress;
@@ -480,7 +499,7 @@ namespace DorsaTro.FirmwareUpdate_5
             if (acceptChangeOfData)
                 stream.Close();
 
-            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS)
+            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK)
             {
                 OnStepCompleted();
             }
@@ -500,7 +519,7 @@ namespace DorsaTro.FirmwareUpdate_5
             // The stream is always closed, so it cannot be reused after a verify.
             stream.Close();
 
-            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS)
+            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK)
             {
                 OnStepCompleted();
             }
@@ -520,7 +539,7 @@ namespace DorsaTro.FirmwareUpdate_5
             RalviMex.MxxxBootloaderWrapper.MXXX_Error error =
                 RalviMex.MxxxBootloaderWrapper.Read(_deviceDataLink, address, lenBlock, 4);
 
-            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS)
+            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK)
             {
                 // The block starts with a little-endian length. Erased flash reads back as FF FF
                 // FF FF, which gives -1 and is reported as no data. Other negative values are not
@@ -531,7 +550,7 @@ namespace DorsaTro.FirmwareUpdate_5
                     byte[] blkBytes = new byte[length];
 
                     error = RalviMex.MxxxBootloaderWrapper.Read(_deviceDataLink, address + 4, blkBytes, (uint)length);
-                    if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS)
+                    if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK)
                     {
                         stream.Write(blkBytes, 0, length);
                     }
@@ -542,7 +561,7 @@ namespace DorsaTro.FirmwareUpdate_5
                 }
             }
 
-            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS)
+            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK)
             {
                 OnStepCompleted();
             }
@@ -560,7 +579,7 @@ namespace DorsaTro.FirmwareUpdate_5
             RalviMex.MxxxBootloaderWrapper.MXXX_Error error =
                 RalviMex.MxxxBootloaderWrapper.EraseMemory(_deviceDataLink, address, sizeInBytes);
 
-            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS)
+            if (error == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK)
             {
                 OnStepCompleted();
             }
@@ -787,6 +806,13 @@ namespace DorsaTro.FirmwareUpdate_5
                 message = ModuleValidator.ValidateModule(mModuleDescriptor, mUpdateAttribute, 0);
 
             return message;
+        }
+
+        public override string ValidateModule(out ModuleDescriptor descriptor)
+        {
+            // Hands back the cached descriptor, which is the one validated.
+            descriptor = mModuleDescriptor;
+            return ValidateModule(descriptor);
         }
 
         public override string ValidateVersion()

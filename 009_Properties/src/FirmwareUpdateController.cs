@@ -8,10 +8,11 @@ using DorsaTro.FileHeaders;
 using DorsaTro.Comms;
 using DorsaTro.DesignEngine.ScadaComms;
 using DorsaTro.DesignEngine.ScadaComms.FileTransfer;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using DorsaTro.Common.Utils;
 using DorsaTro.FileTransfer;
 using DorsaTro.Fixups;
+using DorsaTro.CommonGui;
 
 
 /// <summary>
@@ -369,12 +370,12 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         bool canReset = false;
         transferInProgress = true;
         mainView.UpdateButtons();
-        // The reset write is only attempted when ProductID4 bit 0x8000 is clear and ProductID2 bit
+        // The reset write is only attempted when controlFunctionFlags4 bit 0x8000 is clear and controlFunctionFlags2 bit
         // 0x200 is set. Otherwise the module must already be in bootloader mode, which is passed
         // on to the updater as !canReset.
-        if (moduleContext.ModuleVersionInfo.IsValid && (moduleContext.ModuleVersionInfo.Version(VersionType.ProductID4) & 0x8000) == 0)
+        if (moduleContext.ModuleVersionInfo.IsValid && (moduleContext.ModuleVersionInfo.Version(VersionType.controlFunctionFlags4) & 0x8000) == 0)
         {
-            canReset = (moduleContext.ModuleVersionInfo.Version(VersionType.ProductID2) & 0x200) != 0;
+            canReset = (moduleContext.ModuleVersionInfo.Version(VersionType.controlFunctionFlags2) & 0x200) != 0;
         }
 
         if (canReset)
@@ -590,10 +591,10 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
 
     void passwordChecker_PasswordRequired(object sender, PasswordCheckerEventArgs e)
     {
-        PinEntryDialog pin = new PinEntryDialog();
-        if (pin.ShowDialog() == DialogResult.OK)
+        PinForm pin = PinForm.Instance;
+        if (pin.PromptForPin() == DialogResult.OK)
         {
-            passwordChecker.SendPassword(pin.EnteredPin);
+            passwordChecker.SendPassword(pin.Pin);
         }
         else
         {
@@ -766,15 +767,15 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
             {
                 ok = false;
             }
-            else if (versionInfo.Version(VersionType.SchemaAndID) != header.ModuleClass)
+            else if (versionInfo.Version(VersionType.requiredLanguageModuleClass) != header.ModuleClass)
             {
                 ok = false;
             }
-            else if (versionInfo.Version(VersionType.LanguageID) != header.FileTypeCode)
+            else if (versionInfo.Version(VersionType.requiredLanguageFileType) != header.FileTypeCode)
             {
                 ok = false;
             }
-            else if ((versionInfo[VersionType.MajorAndMinor] & 0xFF00) >> 8 != header.MajorVersion)
+            else if ((versionInfo[VersionType.requiredLanguage] & 0xFF00) >> 8 != header.MajorVersion)
             {
                 ok = false;
             }
@@ -793,7 +794,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
     /// <returns></returns>
     private bool CheckMainModulesHeader(Stream stream)
     {
-        bool ok = CheckGenericVersionsCompatibility(VersionType.MainModulesVersion, stream);
+        bool ok = CheckGenericVersionsCompatibility(VersionType.currentConfiguration, stream);
         ok = ConfirmWrite(ok, "Modular file");
         return ok;
     }
@@ -805,7 +806,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
     /// <returns></returns>
     private bool CheckDiscreteModulesHeader(Stream stream)
     {
-        bool ok = CheckGenericVersionsCompatibility(VersionType.DiscreteModulesVersion, stream);
+        bool ok = CheckGenericVersionsCompatibility(VersionType.currentExpansionConfiguration, stream);
         ok = ConfirmWrite(ok, "Discrete modules file");
         return ok;
     }
@@ -829,24 +830,24 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
                 // variant. A variant of ushort.MaxValue is not compared. Example: major 3, minor 2
                 // gives 0x0302.
                 ok = false;
-                ushort engMaj = versionInfo[VersionType.Engine];
+                ushort engMaj = versionInfo[VersionType.currentEngineModule];
                 ushort fMaj = (ushort)((header.EngineMajorVersion << 8) + header.EngineMinorVersion);
                 if (engMaj != fMaj)
                 {
                     ok = true;
                 }
                 // 7 << 8 is 0x0700, so this compares major 7 and above in the high byte.
-                if (!ok && versionInfo[VersionType.EngineModelMajor] >= 7 << 8 && versionInfo[VersionType.EngineBuild] != header.EngineBuildVersion)
+                if (!ok && versionInfo[VersionType.currentEngineInterface] >= 7 << 8 && versionInfo[VersionType.currentEngineModuleBuild] != header.EngineBuildVersion)
                 {
                     ok = true;
                 }
                 if (!ok)
                 {
-                    if (versionInfo[VersionType.EngineType] != header.EngineTypeCode)
+                    if (versionInfo[VersionType.currentEngineType] != header.EngineTypeCode)
                     {
                         ok = true;
                     }
-                    ushort fileEngType = versionInfo[VersionType.EngineVariant];
+                    ushort fileEngType = versionInfo[VersionType.currentEngineTypeFlags];
                     if (fileEngType != ushort.MaxValue && fileEngType != header.EngineTypeFlags)
                     {
                         ok = true;
@@ -925,7 +926,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         // The writer is cleared before the next part starts, so ConfirmClose only aborts a live
         // writer.
         fileWriter = null;
-        if (e.Status == Status.Complete)
+        if (e.Status == Status.Completed)
         {
             SendNextFile();
         }

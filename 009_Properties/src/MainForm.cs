@@ -49,7 +49,7 @@ public class MainForm : Form, IMainView
     {
         // The handler is wrapped by EventSurrogate, and every UI update it reaches marshals
         // through Invoke, so list changes may be raised off the UI thread.
-        DorsaTro.Comms.CommsManager.Instance.DeviceListChange += DorsaTro.DSEThreading.EventSurrogate<EventArgs>.For(CommsManager_DeviceListChange);
+        DorsaTro.Comms.CommsManager.Instance.DeviceListChange += DorsaTro.PELRETOThreading.EventSurrogate<EventArgs>.For(CommsManager_DeviceListChange);
         // Called once directly so the hardware IDs, device list, status text and buttons are in a
         // valid state before the first list-change event arrives.
         CommsManager_DeviceListChange(this, new System.EventArgs());
@@ -151,11 +151,11 @@ public class MainForm : Form, IMainView
 
         foreach (DorsaTro.Comms.IGencomDevice device in DorsaTro.Comms.CommsManager.Instance.GencomDevices)
         {
-            // Only devices whose channel is a serial channel of the DSESerial comms type are
+            // Only devices whose channel is a serial channel of the Standard comms type are
             // offered as external devices. A device that is not an IDSEDevice would throw a
             // NullReferenceException here.
             if (((device as DorsaTro.Comms.IDSEDevice).Channel is DorsaTro.Comms.Serial.ISerialChannel)
-                && (device as DorsaTro.Comms.IDSEDevice).Channel.CommsType == DorsaTro.Comms.CommsSettings.CommsType.DSESerial)
+                && (device as DorsaTro.Comms.IDSEDevice).Channel.CommsType == DorsaTro.Comms.CommsSettings.CommsType.Standard)
             {
                 commsDeviceSelectUltraComboEditor.Items.Add(device, device.FriendlyName);
             }
@@ -195,7 +195,7 @@ public class MainForm : Form, IMainView
     {
         if (statusBar.InvokeRequired)
         {
-            Invoke(new DorsaTro.DSEThreading.ThreadBinderBase.OneParamDel<bool>(SetProgressVisible), new object[] { state });
+            Invoke(new DorsaTro.PELRETOThreading.ThreadBinderBase.OneParamDel<bool>(SetProgressVisible), new object[] { state });
         }
         else
         {
@@ -207,7 +207,7 @@ public class MainForm : Form, IMainView
     {
         if (statusBar.InvokeRequired)
         {
-            Invoke(new DorsaTro.DSEThreading.ThreadBinderBase.OneParamDel<string>(SetStatusText), new object[] { msg });
+            Invoke(new DorsaTro.PELRETOThreading.ThreadBinderBase.OneParamDel<string>(SetStatusText), new object[] { msg });
         }
         else
         {
@@ -258,7 +258,7 @@ public class MainForm : Form, IMainView
     {
         if (statusBar.InvokeRequired)
         {
-            Invoke(new DorsaTro.DSEThreading.ThreadBinderBase.OneParamDel<int>(SetProgressValue), value);
+            Invoke(new DorsaTro.PELRETOThreading.ThreadBinderBase.OneParamDel<int>(SetProgressValue), value);
         }
         else
         {
@@ -270,7 +270,7 @@ public class MainForm : Form, IMainView
     {
         if (this.InvokeRequired)
         {
-            Invoke(new DorsaTro.DSEThreading.ThreadBinderBase.FourParamDel<string, string, MessageBoxButtons, MessageBoxIcon>(ShowMessage), new object[] { text, caption, buttons, icon });
+            Invoke(new DorsaTro.PELRETOThreading.ThreadBinderBase.FourParamDel<string, string, MessageBoxButtons, MessageBoxIcon>(ShowMessage), new object[] { text, caption, buttons, icon });
         }
         else
         {

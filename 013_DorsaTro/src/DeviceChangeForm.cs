@@ -1,4 +1,5 @@
 using System;
+using DorsaTro.Extensions;
 using System.Windows.Forms;
 using DorsaTro.Common.Utils;
 using DorsaTro.PELRETOThreading;

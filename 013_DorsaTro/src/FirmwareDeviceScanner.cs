@@ -167,9 +167,9 @@ internal class FirmwareDeviceScanner : DeviceManagerBase, IDisposable
 
             // USBCAN_BOOTLOADER counts as present but not ready. An existing device is kept, but a
             // new one is created only on SUCCESS.
-            bool devicePresent = returnCode == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS ||
+            bool devicePresent = returnCode == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK ||
                 returnCode == RalviMex.MxxxBootloaderWrapper.MXXX_Error.USBCAN_BOOTLOADER;
-            bool deviceReady = returnCode == RalviMex.MxxxBootloaderWrapper.MXXX_Error.SUCCESS;
+            bool deviceReady = returnCode == RalviMex.MxxxBootloaderWrapper.MXXX_Error.MXXX_ERR_OK;
 
             if (devicePresent)
             {
@@ -204,7 +204,7 @@ internal class FirmwareDeviceScanner : DeviceManagerBase, IDisposable
         WorkerThread thread = new WorkerThread("CommsManager_CreateUSBCANBootloader", true);
         // The device is built on its own worker thread over a new CommsCAN channel, with 5 passed
         // as srcAddr. It is returned unopened.
-        IFirmwareUpdateDevice bootloader = thread.Return<IFirmwareUpdateDevice, ICommsChannel, byte>(this.CreateUSBCANBootloader, new CommsCAN(), 5);
+        IFirmwareUpdateDevice bootloader = thread.Return<IFirmwareUpdateDevice, ICommsChannel, byte>(this.CreateUSBCANBootloader, new CommsECOMCAN(), 5);
 
         // The worker thread is quit only when the device is disposed.
         bootloader.Disposed += delegate { thread.Quit(); };

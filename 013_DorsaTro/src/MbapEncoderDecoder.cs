@@ -49,16 +49,16 @@ internal class MbapEncoderDecoder : IEncoderDecoder {
     /// Decodes an MBAP frame and raises PDURxd for the contained PDU.
     /// </summary>
     public void Decode(ByteArray data) {
-        ushort usProtocolId=data.GetWord(2,Endianness.BigEndian);
+        ushort usProtocolId=data.GetWord(2,Endianness.LittleEndian);
 
         // only continue if the transaction id matches, the protocol id is zero and the unit id matches...
-        if(data.GetWord(0,Endianness.BigEndian)==mbap.TransactionId
+        if(data.GetWord(0,Endianness.LittleEndian)==mbap.TransactionId
             &&
                 usProtocolId==0x0000
             &&
                 data[6]==mbap.UnitId) {
             // Get pdu...
-            ByteArray mesg=new ByteArray(data,8,data.GetWord(4,Endianness.BigEndian)-0x02);
+            ByteArray mesg=new ByteArray(data,8,data.GetWord(4,Endianness.LittleEndian)-0x02);
 
             // Raise event...
             EventSource.TriggerSync(PDURxd,this,new PDUEventArgs(new ProtocolDataUnit(data[7],mesg)));

@@ -1,4 +1,3 @@
-using DorsaTro.Dialogs;
 using DorsaTro.PELRETOThreading;
 using DorsaTro.Comms;
 using DorsaTro.Comms.Modem;

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Jungo.pelreto_usb_lib;
+using Jungo.wdapi_dotnet;
 using Nefarius.Drivers.WinUSB;
 using System.Runtime.InteropServices;
 
@@ -33,6 +36,21 @@ public class PELRETO_USB_Device : IDisposable
         m_Device?.Dispose();
     }
     #endregion
+
+    /// <summary>
+    /// The pipes the device has, as the Jungo pipe objects USBPortal assigns: bulk in, bulk out and
+    /// the control pipe.
+    /// </summary>
+    public List<PELRETO_USB_Pipe> GetpPipesList()
+    {
+        List<PELRETO_USB_Pipe> pipes = new List<PELRETO_USB_Pipe>();
+        if (inPipe != null)
+            pipes.Add(new PELRETO_USB_Pipe(this, WDU_DIR.WDU_DIR_IN, USB_PIPE_TYPE.PIPE_TYPE_BULK));
+        if (outPipe != null)
+            pipes.Add(new PELRETO_USB_Pipe(this, WDU_DIR.WDU_DIR_OUT, USB_PIPE_TYPE.PIPE_TYPE_BULK));
+        pipes.Add(new PELRETO_USB_Pipe(this, WDU_DIR.WDU_DIR_IN_OUT, USB_PIPE_TYPE.PIPE_TYPE_CONTROL));
+        return pipes;
+    }
 
     /// <summary>
     /// Return a string identifying a description of this device. DorsaTro model name, Windows serial number, ect...

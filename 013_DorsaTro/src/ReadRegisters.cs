@@ -14,7 +14,7 @@ using DorsaTro.Exceptions;
       //=============================
       #region Private
 
-      private ReadRequestBinding request;
+      private ReadRequestWithFeedback request;
 
       #endregion
 
@@ -24,19 +24,19 @@ using DorsaTro.Exceptions;
       public ReadRegisters(GenCommModule module, GenCommReadRequest request, IGenCommReadFeedback callback)
         : base(module)
       {
-        this.request = new ReadRequestBinding(request, callback);
+        this.request = new ReadRequestWithFeedback(request, callback);
 
         // A single operation cannot read more than 125 registers.
         if (request.RegisterCount > 125)
         {
-          throw new PELRETOException(
+          throw new DSEException(
             "Tried to add a read request for more than 125 registers to an operation.");
         }
 
         // The block must end within the readable address range.
         if (request.EndAddress > request.MaxReadableEndAddress)
         {
-          throw new PELRETOException(
+          throw new DSEException(
             "Tried to add a read request for registers that are not addressable.");
         }
       }

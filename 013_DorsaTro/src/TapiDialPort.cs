@@ -1,7 +1,8 @@
 using DorsaTro.Comms;
 using DorsaTro.Comms.Modem;
 using DorsaTro.Common.Utils;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
+using DorsaTro.Extensions;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 using System;
+using DorsaTro.Extensions;
 using System.Net;
 using DorsaTro.Common.Utils;
 using DorsaTro.PELRETOThreading;
@@ -91,6 +92,9 @@ internal class TcpIpClientChannel : ChannelBase, ITcpIpChannel
                     id  |= (ulong)b << shift;
                     shift   -= 8;
                 }
+            }
+            catch
+            {
             }
             finally
             {

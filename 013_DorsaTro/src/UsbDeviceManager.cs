@@ -140,7 +140,7 @@ internal class UsbDeviceManager : DeviceManagerBase, System.IDisposable
         try
         {
             device =
-                CommsFactory.FirmwareUpdateDeviceFactory.Instance.CreateDevice(
+                DorsaTro.Comms.CommsFactory.FirmwareUpdateDeviceFactory.Instance.CreateDevice(
                     usbportal.GetBootLoaderDescriptor, channel,
                     m_readWriteTimeout);
 

@@ -29,7 +29,7 @@ class DialogTask : IConfigurableTask
    /// </summary>
    public bool Run()
    {
-        ConfirmDialogue.Show(mMessageCaption, mMessageText, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        ConfirmDialogue.Show(mMessageText, mMessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         return mOkToContinue;
    }
 }

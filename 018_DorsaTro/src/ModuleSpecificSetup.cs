@@ -132,7 +132,7 @@ static class ModuleSpecificSetup
         if (!preExisting.IsCompatibleWith(enumValues, binSize, immutable))
         {
             // if it is incompatible, that is a big problem that needs investigating, better to kill the network than to draw it wrong.
-            throw new PELRETOException("Two different ModuleSpecific enums with the name {0} and different definitions.", name);
+            throw new DSEException("Two different ModuleSpecific enums with the name {0} and different definitions.", name);
         }
     }
 }

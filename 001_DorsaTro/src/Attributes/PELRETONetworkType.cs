@@ -37,5 +37,9 @@ namespace DorsaTro.Attributes
         /// A sub-network that has been compiled.
         /// </summary>
         CompiledSubnetwork,
+        /// <summary>
+        /// A firmware network.
+        /// </summary>
+        Firmware,
 	}
 }

@@ -49,35 +49,35 @@ namespace DorsaTro.Exceptions
 			}
 		}
 		/// <summary>
-		/// Create a PELRETOException with the specified message text.
+		/// Create a DSEException with the specified message text.
 		/// </summary>
 		/// <param name="message">Message text for exception.</param>
 		/// <returns>The new exception.</returns>
-		public static PELRETOException CreateException(string message)
+		public static DSEException CreateException(string message)
 		{
-			return new PELRETOException(message);
+			return new DSEException(message);
 		}
 		/// <summary>
-		/// Create a PELRETOException.  The substitute values are processed using localized
+		/// Create a DSEException.  The substitute values are processed using localized
 		/// ToString methods or the InvariantCulture property value.
 		/// </summary>
 		/// <param name="message">The message text file resource identifier. For example,
 		/// "M146001" for local, or "E146001" for English text.</param>
 		/// <param name="substitutes">Substitute values for the format variables.</param>
 		/// <returns>The resulting exception.</returns>
-		public static PELRETOException CreateException(string message, params object[] substitutes)
+		public static DSEException CreateException(string message, params object[] substitutes)
 		{
-			return new PELRETOException(message, substitutes);
+			return new DSEException(message, substitutes);
 		}
 		/// <summary>
-		/// Create a PELRETOException with the specified message text and an exception.
+		/// Create a DSEException with the specified message text and an exception.
 		/// </summary>
 		/// <param name="message">The message text file resource identifier. For example,
 		/// "M146001" for local, or "E146001" for English text.</param>
 		/// <param name="lang">Selection between Local or English messages.</param>
 		/// <param name="innerException">The exception to link to the new exception.</param>
 		/// <returns>The new exception.</returns>
-		public static PELRETOException CreateException(string message, Language lang, Exception innerException)
+		public static DSEException CreateException(string message, Language lang, Exception innerException)
 		{
 			// The thread's UI culture is switched only while the exception is constructed, so its
 			// message is resolved in the exception culture.
@@ -85,7 +85,7 @@ namespace DorsaTro.Exceptions
 			{
 				SetExceptionCulture();
 			}
-			PELRETOException ex = new PELRETOException(message, innerException);
+			DSEException ex = new DSEException(message, innerException);
 			// Restore runs only on the English path; if the constructor throws, the switched
 			// culture stays on the thread.
 			if (lang == Language.English)

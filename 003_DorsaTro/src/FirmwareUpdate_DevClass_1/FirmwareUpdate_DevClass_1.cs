@@ -8,7 +8,7 @@ using System.Xml.Linq;
 using DorsaTro.Common.FileHandling;
 using DorsaTro.Common.Utils;
 using DorsaTro.Comms.USB;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.FirmwareUpdate_DevClass_1
 {
@@ -57,6 +57,11 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         /// IsAcknowleged's ACK group.
         /// </summary>
         private const byte ACK = 6;
+
+        /// <summary>
+        /// The ASCII NAK control code, with which the bootloader refuses a request.
+        /// </summary>
+        private const byte NAK = 0x15;
         
         private bool linkUp;
         private bool sentOutLinkUp;
@@ -76,7 +81,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         /// </summary>
         private int responsePending;
         private bool ERIN;
-        private DSEFirmwareUpdateInformationAttribute bootinfo;
+        private PELRETOFirmwareUpdateInformationAttribute bootinfo;
         private Queue<FirmwareUpdateStep> UpdateSteps;
         private bool requiresVerify;
         
@@ -350,6 +355,36 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         #endregion Start Functions
 
         #region Responces
+
+        /// <summary>
+        /// Handles the reply to the request in flight. Any reply shows the link is up and ends the
+        /// wait that ERIN holds. An answer is dealt with by the request's code; a 'P##' progress
+        /// reply to a status poll is shown and the poll is re-armed; a NAK fails the request. Only
+        /// handled replies end the request, anything else is left to the response timer.
+        /// </summary>
+        protected override bool channel_DataRxd(ProtocolDataUnit pduTx, ProtocolDataUnit pduRx)
+        {
+            threadChecker.Check();
+            linkUp = true;
+            ERIN = false;
+
+            bool handled = IsAcknowleged(pduRx, pduTx);
+            if (handled)
+            {
+                commonResponseHandling(pduTx.FunctionCode);
+            }
+            else if ((byte)'P' == pduRx.FunctionCode)
+            {
+                OutputProgress(pduRx.RawData());
+                handled = true;
+                WBFTimer.Enabled = repeatingPoll;
+            }
+            else if (NAK == pduRx.FunctionCode)
+            {
+                handled = commonNegativeHandling(pduTx.FunctionCode);
+            }
+            return handled;
+        }
 
         /// <summary>
         /// code is a request code, because the cases match request codes, not reply codes. Transfer
@@ -1052,7 +1087,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             UpdateSteps = new Queue<FirmwareUpdateStep>();
 
             var resources = new List<FirmwareFileInfo>();
-            bootinfo = new DSEFirmwareUpdateInformationAttribute();
+            bootinfo = new PELRETOFirmwareUpdateInformationAttribute();
 
             var wab = new WrapAssemblyBuilder();
             try
@@ -1062,7 +1097,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                 // VerifyExistingFirmware files are picked out first, so their verify step runs
                 // before any unlock or write. With two or more, the file is reported invalid and
                 // no verify step is added.
-                var verifyFiles = resources.Where(s => s.FileType == FirmwareFileType.VerifyExistingFirmware).ToList();
+                var verifyFiles = resources.Where(s => s.FileType == FirmwareFileType.Verify).ToList();
                 
                 // Verify existing flash contents will be performed with the first file marked as VerifyExistingFirmware
                 // More than one file marked VerifyExistingFirmware is invalid
@@ -1088,8 +1123,8 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                 {
                     switch (firmwareFile.FileType)
                     {
-                        case FirmwareFileType.CPU:
-                        case FirmwareFileType.SPI:
+                        case FirmwareFileType.Application:
+                        case FirmwareFileType.BootLoader:
                             // CPU and SPI images get these steps in order: unlock, download,
                             // optional verify, optional buffered write with status poll, then
                             // lock. Lock and unlock cover the same start address and image length.
@@ -1128,7 +1163,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                                 () => LockFlash(firmwareFile.IntStartAddress, (uint)firmwareFile.Binary.Length)));
                             break;
 
-                        case FirmwareFileType.CoPro:
+                        case FirmwareFileType.CoProcessor:
                             // The coprocessor is bracketed by begin and end transfer instead of
                             // unlock and lock. Its fragments use IntCoprocessorPacketSize rather
                             // than 1024.
@@ -1166,7 +1201,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                                 () => EndCoprocessorTransfer()));
                             break;
 
-						case FirmwareFileType.Data:
+						case FirmwareFileType.SPIFlash:
 							// Data images go to SPI flash with no unlock or lock step around them.
 							UpdateSteps.Enqueue(new FirmwareUpdateStep(
 								FirmwareUpdateDevClass_1.FirmwareUpdate_Class1_Resources.TransferringFirmware,
@@ -1193,7 +1228,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
 										() => RepeatingPollWriteBufferedFile()));
 							}
 							break;
-                        case FirmwareFileType.ControlProcessorApp:
+                        case FirmwareFileType.ControlProcessor:
                         // The application image goes through Download Control Processor Binary.
                         // The bootloader below goes through the control processor SPI flash
                         // commands instead. Both are bracketed by begin and end control-processor
@@ -1228,7 +1263,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                                 FirmwareUpdateDevClass_1.FirmwareUpdate_Class1_Resources.FinalisingControlProcessor,
                                 () => EndControlProcessorTransfer()));
                             break;
-                        case FirmwareFileType.ControlProcessorBootloader:
+                        case FirmwareFileType.ControlProcessorSPI:
                         UpdateSteps.Enqueue(new FirmwareUpdateStep(
                             FirmwareUpdateDevClass_1.FirmwareUpdate_Class1_Resources.ActivatingControlProcessor,
                             () => BeginControlProcessorTransfer()));

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DorsaTro.Comms;
 using DorsaTro.Common.FileHandling;
+using DorsaTro.CommonGui.Dialogs;
 
 namespace DorsaTro.FirmwareUpdate_DevClass_1
 {
@@ -27,7 +28,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         {
             // These strings are set before InitializeComponent so they exist before any
             // designer-wired handler can run.
-            progressDialog = new ModalStatus();
+            progressDialog = new StatusDialogue();
             eraseFlashStart = "Erasing Flash memory...\nPlease wait for the font LCD to return to the main application page, this may take several seconds.";
             softwareDownloading = "Downloading software...\nPlease wait for the front LCD to return to the main application page, this may take several seconds.";
             statusResetString = "Package";
@@ -88,12 +89,12 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                 if (selectProcessorCombo.SelectedIndex == 0)
                 {
                     uint mainApplicationAddress = addressStringToUInt32(MainApplicationAddressTB.Text);
-                    SoftwareDownload(Processor.MainProcessor, mainApplicationAddress, stream);
+                    SoftwareDownload(Processor.Main, mainApplicationAddress, stream);
                 }
                 else
                 {
                     uint cpAppAdd = addressStringToUInt32(ControlProcessorApplicationAddressTB.Text);
-                    SoftwareDownload(Processor.ControlProcessor, cpAppAdd, stream);
+                    SoftwareDownload(Processor.CoProcessor, cpAppAdd, stream);
                 }
             }
         }
@@ -107,12 +108,12 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                 if (selectProcessorCombo.SelectedIndex == 0)
                 {
                     uint mainApplicationAddress = addressStringToUInt32(MainApplicationAddressTB.Text);
-                    VerifyFlash(Processor.MainProcessor, mainApplicationAddress, stream);
+                    VerifyFlash(Processor.Main, mainApplicationAddress, stream);
                 }
                 else
                 {
                     uint cpAppAdd = addressStringToUInt32(ControlProcessorApplicationAddressTB.Text);
-                    VerifyFlash(Processor.ControlProcessor, cpAppAdd, stream);
+                    VerifyFlash(Processor.CoProcessor, cpAppAdd, stream);
                 }
             }
         }
@@ -178,7 +179,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
 
                 uint address = addressStringToUInt32(SPIAddressTB.Text);
                 // Any index other than 0 selects the control processor.
-                Processor target = (processorInSPITarget.SelectedIndex == 0) ? Processor.MainProcessor : Processor.ControlProcessor;
+                Processor target = (processorInSPITarget.SelectedIndex == 0) ? Processor.Main : Processor.CoProcessor;
                 WriteSPIFlash(target, address, stream);
             }
         }
@@ -190,7 +191,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
                 System.IO.FileStream stream = new FileStream(openFileDialog.FileName, FileMode.Open, FileAccess.Read);
 
                 uint address = addressStringToUInt32(SPIAddressTB.Text);
-                Processor target = (processorInSPITarget.SelectedIndex == 0) ? Processor.MainProcessor : Processor.ControlProcessor;
+                Processor target = (processorInSPITarget.SelectedIndex == 0) ? Processor.Main : Processor.CoProcessor;
                 VerifySPIFlash(target, address, stream);
             }
         }
@@ -211,12 +212,12 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             if (selectProcessorCombo.SelectedIndex == 0)
             {
                 uint mainApplicationAddress = addressStringToUInt32(MainApplicationAddressTB.Text);
-                SoftwareDownload(Processor.MainProcessor, mainApplicationAddress, stream);
+                SoftwareDownload(Processor.Main, mainApplicationAddress, stream);
             }
             else
             {
                 uint cpAppAdd = addressStringToUInt32(ControlProcessorApplicationAddressTB.Text);
-                SoftwareDownload(Processor.ControlProcessor, cpAppAdd, stream);
+                SoftwareDownload(Processor.CoProcessor, cpAppAdd, stream);
             }
         }
 
@@ -446,7 +447,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         public void AddSPIFile(string FileName, uint Location, FirmwareFileType Type)
         {
             // Any file type other than spi goes to the control processor list.
-            ComboBox SPITarget = (Type == FirmwareFileType.spi) ? SPITargetMainCombo : SPITargetCPCombo;
+            ComboBox SPITarget = (Type == FirmwareFileType.SPIFlash) ? SPITargetMainCombo : SPITargetCPCombo;
 
             int added = SPITarget.Items.Add(new ComboItem(FileName, Location));
 
@@ -485,8 +486,8 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             switch (target)
             {
                 // Processor values other than the two cases are ignored without error.
-                case Processor.MainProcessor: device.SoftwareDownload(address, stream); break;
-                case Processor.ControlProcessor: device.DownloadControlProcessorBinaryImage(address, stream); break;
+                case Processor.Main: device.SoftwareDownload(address, stream); break;
+                case Processor.CoProcessor: device.DownloadControlProcessorBinaryImage(address, stream); break;
             }
         }
 
@@ -494,8 +495,8 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         {
             switch (target)
             {
-                case Processor.MainProcessor: device.VerifyFlash(address, stream); break;
-                case Processor.ControlProcessor: device.VerifyControlProcessorBinaryImage(address, stream); break;
+                case Processor.Main: device.VerifyFlash(address, stream); break;
+                case Processor.CoProcessor: device.VerifyControlProcessorBinaryImage(address, stream); break;
             }
         }
 
@@ -513,8 +514,8 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         {
             switch (target)
             {
-                case Processor.MainProcessor: device.WriteSPIFlash(address, stream); break;
-                case Processor.ControlProcessor: device.WriteControlProcessorSPIFlash(address, stream); break;
+                case Processor.Main: device.WriteSPIFlash(address, stream); break;
+                case Processor.CoProcessor: device.WriteControlProcessorSPIFlash(address, stream); break;
             }
         }
 
@@ -522,14 +523,14 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         {
             switch (target)
             {
-                case Processor.MainProcessor: device.VerifySPIFlash(address, stream); break;
-                case Processor.ControlProcessor: device.VerifyControlProcessorSPIFlash(address, stream); break;
+                case Processor.Main: device.VerifySPIFlash(address, stream); break;
+                case Processor.CoProcessor: device.VerifyControlProcessorSPIFlash(address, stream); break;
             }
         }
 
         public virtual void BeginCoprocessorTransfer()
         {
-            device.BeginCoprocessorTransfer(CoProcessorType.None);
+            device.BeginCoprocessorTransfer(CoProcessorType.Unknown);
         }
 
         public void DownloadCoprocessorBinaryImage(uint address, System.IO.Stream stream, uint length)
@@ -634,7 +635,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             }
         }
 
-        ModalStatus progressDialog;
+        StatusDialogue progressDialog;
         string eraseFlashStart;
         string softwareDownloading;
         int progressCounter;
@@ -644,7 +645,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
 
         private void progressUpdate(string status)
         {
-            progressDialog.StatusText = status;
+            progressDialog.SetText(status);
             // The dialog is shown modally only once; later calls update the text of the open
             // dialog.
             if (!progressDialog.Visible)
@@ -656,6 +657,63 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         private void closeDialog()
         {
             progressDialog.Close();
+        }
+
+        /// <summary>
+        /// The command the progress dialog waits on: 1 erase flash and 3 write buffered file while
+        /// the device takes them, 2 and 4 while the timer polls their status, 0 for none.
+        /// </summary>
+        int command;
+
+        public void StepCompleted()
+        {
+            // An accepted erase or write goes on to have its status polled; anything else, the
+            // status poll included, ends the wait.
+            switch (command)
+            {
+                case 1:
+                case 3:
+                    command++;
+                    progressUpdate((command == 2) ? eraseFlashStart : softwareDownloading);
+                    timer.Enabled = true;
+                    break;
+                default:
+                    command = 0;
+                    timer.Enabled = false;
+                    closeDialog();
+                    break;
+            }
+        }
+
+        public void StepFailed()
+        {
+            command = 0;
+            timer.Enabled = false;
+            closeDialog();
+        }
+
+        public void StepProgress(StepProgressArgs e)
+        {
+            progressDialog.SetText(string.Format("{0} {1} / {2}", statusResetString, e.Current, e.Max));
+            // A progress reply answers one status poll, so the next is timed from here.
+            if (command == 2 || command == 4)
+            {
+                timer.Enabled = true;
+            }
+        }
+
+        private void timer_Tick(object sender, EventArgs e)
+        {
+            // One poll per tick; the reply re-arms the timer or ends the wait.
+            timer.Enabled = false;
+            if (command == 2)
+            {
+                device.PollEraseFlash();
+            }
+            else if (command == 4)
+            {
+                device.PollWriteBufferedFile();
+            }
         }
 
         private void writeBufferData(object sender, EventArgs e)

@@ -43,7 +43,7 @@ namespace DorsaTro.FileHeaders
         /// <remarks>
         /// On completion, the stream position is restored to the entry value.
         /// </remarks>
-        /// <exception cref="PELRETOException">Thrown if there are 
+        /// <exception cref="DSEException">Thrown if there are 
         /// not enough bytes left in the file to read the engine file header information</exception>
         public EngineFileHeader(BinaryReader reader)
             : base(reader)
@@ -86,8 +86,8 @@ namespace DorsaTro.FileHeaders
                     }
                 }
                 else
-                    throw new PELRETOException(
-                           global::d.a("ᒬᓊᓗᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᒉᓎᓗᓐᓒᓗᓎᒉᓏᓒᓕᓎᒉᓑᓎᓊᓍᓎᓛᒕᒉᓗᓘᓝᒉᓎᓗᓘᓞᓐᓑᒉᓋᓢᓝᓎᓜ"));
+                    throw new DSEException(
+                           global::StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᒉᓎᓗᓐᓒᓗᓎᒉᓏᓒᓕᓎᒉᓑᓎᓊᓍᓎᓛᒕᒉᓗᓘᓝᒉᓎᓗᓘᓞᓐᓑᒉᓋᓢᓝᓎᓜ"));
             }
             finally
             {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using DorsaTro.Exceptions;
-using DorsaTro.Utils;
 
 namespace DorsaTro.FileHeaders
 {
@@ -46,11 +45,11 @@ namespace DorsaTro.FileHeaders
                     minorVersion = rdr.ReadByte();
 
                     if (this.magicNumber != expectedMagicNumber)
-                        throw new PELRETOException("File header cannot be read. Invalid format.");
+                        throw new DSEException("File header cannot be read. Invalid format.");
                 }
                 else
                 {
-                    throw new PELRETOException("File header cannot be read. Not enough data in file and invalid format.");
+                    throw new DSEException("File header cannot be read. Not enough data in file and invalid format.");
                 }
             }
             finally
@@ -65,7 +64,7 @@ namespace DorsaTro.FileHeaders
         public GenericFileHeader(BinaryReader rdr, UInt16 SpecifiedFileTypeCode) : this(rdr)
         {
             if (FileTypeCode != SpecifiedFileTypeCode)
-                throw new PELRETOException("File header cannot be read. Not of expected type.");
+                throw new DSEException("File header cannot be read. Not of expected type.");
         }
         /// <summary>
         /// Builds a header for writing; the magic number is always set to the expected value.
@@ -84,7 +83,7 @@ namespace DorsaTro.FileHeaders
             // The array must hold exactly HEADER_LENGTH bytes; a longer array is rejected, not
             // truncated.
             if (data.Length != HEADER_LENGTH)
-                throw new PELRETOException(string.Format("File header cannot be read. Header must be {0} bytes", HEADER_LENGTH));
+                throw new DSEException(string.Format("File header cannot be read. Header must be {0} bytes", HEADER_LENGTH));
             byte[] rawBytes = new byte[expectedMagicNumber.Length];
             System.Buffer.BlockCopy(data, 0, rawBytes, 0, expectedMagicNumber.Length);
             this.magicNumber = System.Text.Encoding.Default.GetString(rawBytes);

@@ -74,6 +74,22 @@ namespace DorsaTro.FileHeaders
         {
         }
 
+        /// <summary>
+        /// Reads a header from a language file: the generic header, then the module class, a flags
+        /// byte (bit 0 right-to-left, bit 1 oversize strings), the string count and a description
+        /// of descriptionLength ASCII bytes padded with zeros.
+        /// </summary>
+        public LanguageFileHeader(BinaryReader rdr)
+            : base(rdr)
+        {
+            this.moduleClass = rdr.ReadUInt16();
+            byte flags = rdr.ReadByte();
+            this.isRTL = (flags & 0x01) != 0;
+            this.containsOversizeStrings = (flags & 0x02) != 0;
+            this.stringCount = rdr.ReadUInt32();
+            this.description = System.Text.Encoding.ASCII.GetString(rdr.ReadBytes(descriptionLength)).TrimEnd('\0');
+        }
+
         #endregion
 
         #region Properties
@@ -249,7 +265,7 @@ namespace DorsaTro.FileHeaders
         private string description;
 
         /// <summary>
-        /// Set only through the property; nothing here reads it from a stream.
+        /// Read from a file's header, or set through the property.
         /// </summary>
         private ushort moduleClass;
         private bool isRTL;

@@ -163,15 +163,15 @@ namespace DorsaTro.FileHeaders
                     languageTwoInfo = SubLanguageInfo.Parse(reader, headerStart + languageTwoOffset);
                 }
                 else
-                    throw new PELRETOException(
-                           global::d.a("ᒬᓊᓗᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᒉᓕᓊᓗᓐᓞᓊᓐᓎᒉᓏᓒᓕᓎᒉᓑᓎᓊᓍᓎᓛ"));
+                    throw new DSEException(
+                           global::StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᒉᓕᓊᓗᓐᓞᓊᓐᓎᒉᓏᓒᓕᓎᒉᓑᓎᓊᓍᓎᓛ"));
 
                 // Both sub-language blocks must parse; either one missing rejects the file.
                 if (englishInfo == null 
                     || languageTwoInfo == null)
                 {
-                    throw new PELRETOException(
-                           global::d.a("ᒬᓊᓗᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᒉᓕᓊᓗᓐᓞᓊᓐᓎᒉᓏᓒᓕᓎᒉᓑᓎᓊᓍᓎᓛ"));
+                    throw new DSEException(
+                           global::StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᒉᓕᓊᓗᓐᓞᓊᓐᓎᒉᓏᓒᓕᓎᒉᓑᓎᓊᓍᓎᓛ"));
                 }
             }
             finally

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
 using System.ComponentModel;
-using DorsaTro.Common.Plugins;
 using DorsaTro.Common.Utils;
 
 namespace DorsaTro.PELRETOThreading

@@ -33,6 +33,9 @@ namespace RalviMex
 			MXXX_ERR_INVALID_IMAGE				= 65548,
 			MXXX_ERR_INVALID_DEVICE_PACKAGE		= 65549,
 			MXXX_ERR_ABORTED					= 65550,
+			WARNING_ALREADY_INIT				= 65551,
+			ERROR_NO_DATA						= 65552,
+			USBCAN_BOOTLOADER					= 65553,
 
 		};
 
@@ -40,6 +43,7 @@ namespace RalviMex
 		public enum CANHardware : int
 		{
 			CANHW_PCAN_USB0					= 0,
+			KVaser							= 1,
 		};
 
 
@@ -47,6 +51,7 @@ namespace RalviMex
     	{
 		    M240				     			= 0,
 		    E050						        = 1,
+		    PELRETO8610					        = 2,
 	    };
 
 		public enum ProgressType : int

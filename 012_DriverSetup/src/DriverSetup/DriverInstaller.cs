@@ -1,6 +1,6 @@
 using Nefarius.Utilities.DeviceManagement.Drivers;
 using Nefarius.Utilities.DeviceManagement.PnP;
-using Resources;
+using DriverSetup.Resources;
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace Resources
+namespace DriverSetup.Resources
 {
     /// <summary>
     /// Holds the tool's console text and names in one byte array. Each GetTextN returns entry N,

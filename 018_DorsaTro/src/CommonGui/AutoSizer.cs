@@ -26,7 +26,7 @@ namespace DorsaTro.CommonGui
             // A trimmed layout would measure the clipped text rather than its full width.
             if (editor.Appearance.TextTrimming != TextTrimming.None)
             {
-                throw new Exceptions.PELRETOException("The text trimming of the editor must be None to calculate the required width");
+                throw new Exceptions.DSEException("The text trimming of the editor must be None to calculate the required width");
             }
             
             // Get the text width for the width of the control

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using DorsaTro.Exceptions;
-using DorsaTro.DSEInfragisticsControls;
+using DorsaTro.PELRETOInfragisticsControls;
 
 namespace DorsaTro.CommonGui {
   /// <summary>
@@ -11,7 +11,7 @@ namespace DorsaTro.CommonGui {
   /// EnumType must be an enum; the constructor enforces this at run time because the generic
   /// parameter has no enum constraint.
   /// </summary>
-  public sealed class EnumAttribute<EnumType> : AttributeBase<DSEUltraComboEditor> {
+  public sealed class EnumAttribute<EnumType> : AttributeBase<PELRETOUltraComboEditor> {
     static Type EnumTypeType = typeof(EnumType);
     EnumType selected;
 
@@ -41,8 +41,8 @@ namespace DorsaTro.CommonGui {
       }
     }
 
-    protected override DSEUltraComboEditor ConstructControl() {
-      DSEUltraComboEditor combo = new DSEUltraComboEditor();
+    protected override PELRETOUltraComboEditor ConstructControl() {
+      PELRETOUltraComboEditor combo = new PELRETOUltraComboEditor();
       combo.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
       combo.SortStyle = Infragistics.Win.ValueListSortStyle.Ascending;
       combo.LimitToList = true;
@@ -56,7 +56,7 @@ namespace DorsaTro.CommonGui {
       return combo;
     }
 
-    private void ConstructControl(DSEUltraComboEditor combo, EnumType selected) {
+    private void ConstructControl(PELRETOUltraComboEditor combo, EnumType selected) {
       // A value that is not a named member, such as a combination of flags, cannot be shown by
       // name, so the first item is selected instead.
       if(Enum.IsDefined(EnumTypeType, selected))

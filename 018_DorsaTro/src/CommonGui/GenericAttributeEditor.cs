@@ -7,7 +7,7 @@ using System.Linq;
 
 using DorsaTro.Common.Utils;
 
-using DorsaTro.DSEInfragisticsControls;
+using DorsaTro.PELRETOInfragisticsControls;
 using DorsaTro.ModuleSpecific;
 
 namespace DorsaTro.CommonGui {
@@ -68,12 +68,12 @@ namespace DorsaTro.CommonGui {
           // In selection mode the caption becomes a check box that writes IsSelected back to the
           // attribute as it is toggled.
           if(this.lockControl) {
-            DSEUltraCheckEditor check = new DSEUltraCheckEditor();
+            PELRETOUltraCheckEditor check = new PELRETOUltraCheckEditor();
             check.Checked = att.IsSelected;
             check.CheckedChanged += (sender, e) => { att.IsSelected = check.Checked; };
             descControl = check;
           } else
-            descControl = new DSEUltraLabel();
+            descControl = new PELRETOUltraLabel();
 
           descControl.Parent = panelMain;
           descControl.Text = att.Caption;

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Diagnostics.CodeAnalysis;
 
 using DorsaTro.Exceptions;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using DorsaTro.Common.Utils;
 
 namespace DorsaTro.CommonGui {

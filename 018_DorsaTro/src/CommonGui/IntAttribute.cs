@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
 
 using DorsaTro.Common.Utils;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;

@@ -1,13 +1,13 @@
 using System;
 
-using DorsaTro.DSEInfragisticsControls;
+using DorsaTro.PELRETOInfragisticsControls;
 
 namespace DorsaTro.CommonGui {
   /// <summary>
   /// Free-text editor. Subscribers to EditedTextValidate may set Error to reject the text when OK
   /// is pressed.
   /// </summary>
-  public sealed class StringAttribute : AttributeBase<DSEUltraTextEditor> {
+  public sealed class StringAttribute : AttributeBase<PELRETOUltraTextEditor> {
     public class StringEventArgs : EventArgs {
       public readonly string EditedText;
       public string Error;
@@ -68,8 +68,8 @@ namespace DorsaTro.CommonGui {
       }
     }
 
-    protected override DSEUltraTextEditor ConstructControl() {
-      DSEUltraTextEditor ret = new DSEUltraTextEditor();
+    protected override PELRETOUltraTextEditor ConstructControl() {
+      PELRETOUltraTextEditor ret = new PELRETOUltraTextEditor();
       ret.Width = 250;
       ret.Text = str;
       return ret;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Globalization;
 using System.Diagnostics.CodeAnalysis;
 
-using DorsaTro.DSEInfragisticsControls;
+using DorsaTro.PELRETOInfragisticsControls;
 
 using Infragistics.Win.UltraWinEditors;
 
@@ -13,7 +13,7 @@ namespace DorsaTro.CommonGui {
 /// Combo box over a list of items. The otherSelected mode, set only by the index constructor,
 /// reports the chosen item's integer DataValue instead of its text.
 /// </summary>
-public class StringComboAttribute : AttributeBase<DSEUltraComboEditor> {
+public class StringComboAttribute : AttributeBase<PELRETOUltraComboEditor> {
     List<Infragistics.Win.ValueListItem> selectableStrings;
     string selected;
 
@@ -74,8 +74,8 @@ public class StringComboAttribute : AttributeBase<DSEUltraComboEditor> {
       }
     }
 
-    protected override DSEUltraComboEditor ConstructControl() {
-      DSEUltraComboEditor ret = new DSEUltraComboEditor();
+    protected override PELRETOUltraComboEditor ConstructControl() {
+      PELRETOUltraComboEditor ret = new PELRETOUltraComboEditor();
       ret.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
       ret.SortStyle = Infragistics.Win.ValueListSortStyle.Ascending;
       ret.LimitToList = true;
@@ -167,7 +167,7 @@ public class StringComboAttribute : AttributeBase<DSEUltraComboEditor> {
         ConstructStringList(Control);
     }
 
-    private void ConstructStringList(DSEUltraComboEditor combo) {
+    private void ConstructStringList(PELRETOUltraComboEditor combo) {
       combo.Items.Clear();
       if(selectableStrings != null) {
         foreach(Infragistics.Win.ValueListItem selectable in this.selectableStrings)

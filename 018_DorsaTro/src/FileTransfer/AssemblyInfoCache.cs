@@ -102,7 +102,7 @@ namespace DorsaTro.FileTransfer
         public static NetworkInfoAssembly ConfigAssemblyFromModule(ModuleVersionInfo configModule)
         {
             // Only the configuration version of the module is used, together with its module code.
-            return GetAssemblyFile(new ModuleVersion(configModule[VersionType.ModuleCode], configModule[VersionType.Configuration]),
+            return GetAssemblyFile(new ModuleVersion(configModule[VersionType.modelNumber], configModule[VersionType.requiredConfiguration]),
                 PELRETONetworkType.Configuration);
         }
 

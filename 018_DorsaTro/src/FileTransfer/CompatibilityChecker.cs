@@ -25,7 +25,7 @@ namespace DorsaTro.FileTransfer
         {
             // Compares the module's configuration version against the attribute, and only for
             // configuration networks.
-            return IsCompatible(PELRETONetworkType.Configuration, VersionType.Configuration, networkInfo, module);
+            return IsCompatible(PELRETONetworkType.Configuration, VersionType.requiredConfiguration, networkInfo, module);
         }
 
 
@@ -92,7 +92,7 @@ namespace DorsaTro.FileTransfer
             {
                 // The major and minor parts are taken from the requested version type of the
                 // module.
-                ModuleVersion targetVersion = new ModuleVersion(module[VersionType.ModuleCode], module[versionType]);
+                ModuleVersion targetVersion = new ModuleVersion(module[VersionType.modelNumber], module[versionType]);
                 retval = IsCompatible(networkType, networkInfo, targetVersion);
             }
             return retval;
@@ -109,7 +109,7 @@ namespace DorsaTro.FileTransfer
         {
             // Same check as for configuration, but with the SCADA version and the SCADA network
             // type.
-            return IsCompatible(PELRETONetworkType.Scada, VersionType.Scada, networkInfo, module);
+            return IsCompatible(PELRETONetworkType.Scada, VersionType.requiredScada, networkInfo, module);
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using DorsaTro.Exceptions;
 
 namespace DorsaTro.GuiComponents

@@ -14,7 +14,7 @@ using DorsaTro.Common.Utils;
 using DorsaTro.Exceptions;
 using DorsaTro.Exceptions.ExceptionUtils;
 using DorsaTro.Exceptions.ExceptionUtils.ExceptionCheckers;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.GuiComponents
 {

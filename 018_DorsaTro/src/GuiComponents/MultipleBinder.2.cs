@@ -12,7 +12,7 @@ namespace DorsaTro.GuiComponents
   using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes;
   using DorsaTro.DesignEngine.NodeNetwork.Utils;
   using DorsaTro.Exceptions;
-  using DorsaTro.DSEThreading;
+  using DorsaTro.PELRETOThreading;
   using System;
   using System.Collections.Generic;
 

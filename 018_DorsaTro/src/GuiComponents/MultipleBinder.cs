@@ -9,7 +9,7 @@ namespace DorsaTro.GuiComponents
   using DorsaTro.DesignEngine.NodeNetwork.IIntermediateNode;
   using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes;
   using DorsaTro.Exceptions;
-  using DorsaTro.DSEThreading;
+  using DorsaTro.PELRETOThreading;
   using System;
   using System.Collections.Generic;
 

@@ -121,7 +121,7 @@ namespace DorsaTro.GuiComponents
 
 		private static void Throw( string msg )
 		{
-			throw new DorsaTro.Exceptions.PELRETOException( msg );
+			throw new DorsaTro.Exceptions.DSEException( msg );
 		}
 
 		/// <summary>

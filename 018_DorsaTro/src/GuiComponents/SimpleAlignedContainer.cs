@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DorsaTro.Common.Persistence;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.GuiComponents
 {

@@ -150,7 +150,7 @@ namespace DorsaTro.GuiComponents
             if (!string.IsNullOrEmpty(stem))
             {
                 if (!name.StartsWith(stem))
-                    throw new PELRETOException(@"The node '{0}' is not connected to the node '{1}'");
+                    throw new DSEException(@"The node '{0}' is not connected to the node '{1}'");
 
                 name = name.Remove(0, stem.Length);
                 name = name.TrimStart('.');

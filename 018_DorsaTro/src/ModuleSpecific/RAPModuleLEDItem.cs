@@ -43,7 +43,7 @@ namespace DorsaTro.ModuleSpecific {
 
                 // The lookup result is stored as it is, so a key with no translation can leave
                 // Description null.
-                Description = DSEResources.ModuleSpecificResources.GetString(descriptionKey);
+                Description = PELRETOResources.ModuleSpecificResources.GetString(descriptionKey);
             }
         }
 

@@ -7,7 +7,7 @@ namespace DorsaTro.NetworkUtils
 {
     public static class FirmwareUpdateChecker
     {
-        public static bool UpdateAllowed(DorsaTro.Comms.ModuleDescriptor moduleDescriptor, DSEFirmwareUpdateInformationAttribute fwInformation)
+        public static bool UpdateAllowed(DorsaTro.Comms.ModuleDescriptor moduleDescriptor, PELRETOFirmwareUpdateInformationAttribute fwInformation)
         {
             var result = false;
 

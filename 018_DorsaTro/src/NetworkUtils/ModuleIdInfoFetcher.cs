@@ -2,7 +2,7 @@ using System.Text;
 using DorsaTro.Common.Utils;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.ScadaComms;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using System;
 
 namespace DorsaTro.NetworkUtils

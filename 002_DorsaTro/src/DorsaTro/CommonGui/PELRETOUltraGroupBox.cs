@@ -50,6 +50,17 @@ namespace DorsaTro.CommonGui
             return drawPhase;
         }
 
+        public bool DrawElement(DrawPhase drawPhase, ref UIElementDrawParams drawParams)
+        {
+            TextUIElementBase textElement = drawParams.Element as TextUIElementBase;
+            if (textElement == null || !DorsaTro.PELRETOInfragisticsControls.Utilities.ContainsRLE(textElement.Text)) return false;
+            // The caption is cleared with the captured content colour before the corrected text goes over it.
+            using (Brush brush = new SolidBrush(mBackColor))
+                drawParams.Graphics.FillRectangle(brush, textElement.RectInsideBorders);
+            DorsaTro.PELRETOInfragisticsControls.Utilities.DrawText(drawParams, textElement.Text, RightToLeft);
+            return true;
+        }
+
         #endregion
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Infragistics.Win.Misc;
 using System.Windows.Forms;
-using Infragistics.Shared;
 using Infragistics.Win;
 
 namespace DorsaTro.PELRETOInfragisticsControls

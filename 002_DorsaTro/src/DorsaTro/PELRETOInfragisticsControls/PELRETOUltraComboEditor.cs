@@ -24,6 +24,14 @@ namespace DorsaTro.PELRETOInfragisticsControls
             return drawPhase;
         }
 
+        public bool DrawElement(DrawPhase drawPhase, ref UIElementDrawParams drawParams)
+        {
+            string text = ((TextUIElement)drawParams.Element).Text;
+            if (!Utilities.ContainsRLE(text)) return false;
+            Utilities.DrawText(drawParams, text, RightToLeft);
+            return true;
+        }
+
         #endregion        
     }
 

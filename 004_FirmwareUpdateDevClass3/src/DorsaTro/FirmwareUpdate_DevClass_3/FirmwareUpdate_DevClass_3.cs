@@ -27,7 +27,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_3
         {
             if (coprocType == (FileHandling.CoProcessorType)(-1))
             {
-                coprocType = FileHandling.CoProcessorType.AnalogueCoProcessor;
+                coprocType = FileHandling.CoProcessorType.Analogue;
             }
             // Stored before the base call, since the base may build transfer PDUs that read this
             // field.

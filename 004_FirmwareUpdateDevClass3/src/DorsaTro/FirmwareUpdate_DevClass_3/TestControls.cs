@@ -53,11 +53,11 @@ namespace DorsaTro.FirmwareUpdate_DevClass_3
         {
             this.mComboBoxCoProcSelect.Items.Add(new CoProcessorItem { 
                 Name = StringDecoder.Decode("ᒪᓗᓊᓕᓘᓐᓞᓎᒉᒹᓛᓘᓌᓎᓜᓜᓘᓛ"),
-                Value = FileHandling.CoProcessorType.AnalogueCoProcessor
+                Value = FileHandling.CoProcessorType.Analogue
             });
             this.mComboBoxCoProcSelect.Items.Add(new CoProcessorItem { 
                 Name = StringDecoder.Decode("ᒪᓞᓡᓒᓕᓒᓊᓛᓢᒉᒹᓛᓘᓌᓎᓜᓜᓘᓛ"),
-                Value = FileHandling.CoProcessorType.AuxiliaryCoProcessor
+                Value = FileHandling.CoProcessorType.Auxiliary
             });
             // Selecting before the handler is attached means this initial choice does not call
             // setCoProcAddress.
@@ -88,11 +88,11 @@ namespace DorsaTro.FirmwareUpdate_DevClass_3
             // unchanged.
             if (selectedItem != null)
             {
-                if (selectedItem.Value == FileHandling.CoProcessorType.AnalogueCoProcessor)
+                if (selectedItem.Value == FileHandling.CoProcessorType.Analogue)
                 {
                     base.setCoProcAddress(coprocessorAnalogueAddress);
                 }
-                else if (selectedItem.Value == FileHandling.CoProcessorType.AuxiliaryCoProcessor)
+                else if (selectedItem.Value == FileHandling.CoProcessorType.Auxiliary)
                 {
                     base.setCoProcAddress(coprocessorAuxiliaryAddress);
                 }

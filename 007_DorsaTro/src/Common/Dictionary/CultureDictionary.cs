@@ -25,7 +25,7 @@ namespace DorsaTro.Common.Dictionary
             get { return _attributes; }
         }
 
-        public Dictionary<string, PELRETODictionaryEntry> Dict
+        public Dictionary<string, DSEDictionaryEntry> Dict
         {
             get { return _dict; }
         }
@@ -35,7 +35,7 @@ namespace DorsaTro.Common.Dictionary
             // The "invariant" culture is ordered by resource set then name; any other culture is
             // ordered by Key. The ordered result is copied back into a dictionary so the loop
             // writes entries in that order.
-            Dictionary<string, PELRETODictionaryEntry> xx = cultureName == "invariant" ?
+            Dictionary<string, DSEDictionaryEntry> xx = cultureName == "invariant" ?
                 Dict.OrderBy(fs => fs.Value.ResourceSetName).ThenBy(fs => fs.Value.Name).
                  ToDictionary(fs => fs.Key, fs => fs.Value) :
                 Dict.OrderBy(f => f.Value.Key).ToDictionary(f => f.Key, f => f.Value);
@@ -44,7 +44,7 @@ namespace DorsaTro.Common.Dictionary
             XDocument doc = new XDocument(new XDeclaration("1.0", "uft-8", "yes"),
                 new XElement("cultureDictionary"));
 
-            foreach (KeyValuePair<string, PELRETODictionaryEntry> dictionaryEntry in xx)
+            foreach (KeyValuePair<string, DSEDictionaryEntry> dictionaryEntry in xx)
             {
                 // Image entries are never written, so a saved file holds only text entries.
                 if (!dictionaryEntry.Value.IsImage)
@@ -61,7 +61,7 @@ namespace DorsaTro.Common.Dictionary
         #region Fields (2)
 
         private DictionaryAttributes _attributes = new DictionaryAttributes();
-        private Dictionary<string, PELRETODictionaryEntry> _dict = new Dictionary<string, PELRETODictionaryEntry>();
+        private Dictionary<string, DSEDictionaryEntry> _dict = new Dictionary<string, DSEDictionaryEntry>();
 
         #endregion Fields
     }

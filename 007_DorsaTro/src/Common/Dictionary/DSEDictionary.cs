@@ -312,7 +312,7 @@ namespace DorsaTro.Common.Dictionary {
 				}
 
 				// Right to left cultures get their values wrapped in directional marks
-				if(DorsaTro.DSEInfragisticsControls.Utilities.IsRightToLeft(cultureName)) {
+				if(DorsaTro.PELRETOInfragisticsControls.Utilities.IsRightToLeft(cultureName)) {
 					foreach(KeyValuePair<string, DSEDictionaryEntry> de in dict.Dict) {
 						de.Value.Value = AddRightToLeftMarks(de.Value.Value);
 					}
@@ -716,7 +716,7 @@ namespace DorsaTro.Common.Dictionary {
 					} else {
 						// Outside the designer the search starts at the folder of the running
 						// executable.
-						string masterDictionaryFile = Lib.FindFileContaining(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), DictionaryStringFilePrefix, new string[] { DictionaryStringFilePrefix + "." + PseudoCultureName });
+						string masterDictionaryFile = Lib.FindFileContaining(AppDomain.CurrentDomain.BaseDirectory, DictionaryStringFilePrefix, new string[] { DictionaryStringFilePrefix + "." + PseudoCultureName });
 						if(string.IsNullOrEmpty(masterDictionaryFile)) {
 							throw new Exception("The master dictionary could not be found.");
 						}

@@ -212,7 +212,7 @@ namespace DorsaTro.Internationalization.Resources
 
                     try
                     {
-                        PELRETODictionary.RemoveComponent(_resourceSetName, componentName);
+                        DSEDictionary.RemoveComponent(_resourceSetName, componentName);
                     }
                     catch(Exception x)
                     {
@@ -247,7 +247,7 @@ namespace DorsaTro.Internationalization.Resources
 
                     try
                     {
-                        PELRETODictionary.RenameComponent(_resourceSetName, e.OldName, e.NewName);
+                        DSEDictionary.RenameComponent(_resourceSetName, e.OldName, e.NewName);
                     }
                     catch (Exception x)
                     {
@@ -292,11 +292,11 @@ namespace DorsaTro.Internationalization.Resources
                         {
                             // Adds the entry when the key is new and otherwise updates it, so a
                             // key is never added twice.
-                            if (PELRETODictionary.Find("", ResourceSetName, controlId) == null)
+                            if (DSEDictionary.Find("", ResourceSetName, controlId) == null)
                             { 
                                 try
                                 {
-                                    PELRETODictionary.AddComponent(ResourceSetName, controlId, newVal);
+                                    DSEDictionary.AddComponent(ResourceSetName, controlId, newVal);
                                 }
                                 catch (Exception x)
                                 {
@@ -307,7 +307,7 @@ namespace DorsaTro.Internationalization.Resources
                             {
                                 try
                                 {
-                                    PELRETODictionary.ChangePropertyValue(ResourceSetName, controlId, newVal);
+                                    DSEDictionary.ChangePropertyValue(ResourceSetName, controlId, newVal);
 
                                 }
                                 catch (Exception x)
@@ -320,7 +320,7 @@ namespace DorsaTro.Internationalization.Resources
                         {
                             try
                             {
-                                PELRETODictionary.RemoveProperty(ResourceSetName, controlId);
+                                DSEDictionary.RemoveProperty(ResourceSetName, controlId);
                             }
                             catch (Exception x)
                             {
@@ -341,7 +341,7 @@ namespace DorsaTro.Internationalization.Resources
             // told; callers then skip their write.
             bool rValue = false;
 
-            if (!PELRETODictionary.DictionaryIsWriteable(""))
+            if (!DSEDictionary.DictionaryIsWriteable(""))
             {
                 MessageBox.Show(StringDecoder.Decode("ᒽᓑᓎᒉᒭᒼᒮᒉᒭᓒᓌᓝᓒᓘᓗᓊᓛᓢᒉᓒᓜᒉᓛᓎᓊᓍᒉᓘᓗᓕᓢᑳᑳᒬᓑᓎᓌᓔᒉᓘᓞᓝᒉᓝᓑᓎᒉᓍᓒᓌᓝᓒᓘᓗᓊᓛᓢᒕᒉᓞᓗᓍᓘᒉᓝᓑᓎᒉᓌᓑᓊᓗᓐᓎᒉᓊᓗᓍᒉᓝᓑᓎᓗᒉᓝᓛᓢᒉᓊᓐᓊᓒᓗ"));
                 rValue = true;

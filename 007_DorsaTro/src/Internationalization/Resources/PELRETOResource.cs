@@ -77,7 +77,7 @@ namespace DorsaTro.Internationalization.Resources
             currentWriter.AddResource(name, value);
         }
 
-        public void AddResource(string name, PELRETODictionaryEntry value)
+        public void AddResource(string name, DSEDictionaryEntry value)
         {
             currentWriter.AddResource(name, value);
         }

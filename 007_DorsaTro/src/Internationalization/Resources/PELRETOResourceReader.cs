@@ -24,8 +24,8 @@ namespace DorsaTro.Internationalization.Resources
             // The static lock is shared by all readers only; the writer does not take it.
             lock (syncRoot)
             {
-                foreach (DorsaTro.Common.Dictionary.PELRETODictionaryEntry dEntry in 
-                    DorsaTro.Common.Dictionary.PELRETODictionary.Entries(culture.Name, baseName).Values)
+                foreach (DorsaTro.Common.Dictionary.DSEDictionaryEntry dEntry in 
+                    DorsaTro.Common.Dictionary.DSEDictionary.Entries(culture.Name, baseName).Values)
                 {
                     object value = dEntry.Value;
 

@@ -67,7 +67,7 @@ namespace DorsaTro.Internationalization.Resources
             AddResource(name, (Object)value);
         }
 
-        public void AddResource(string name, PELRETODictionaryEntry value)
+        public void AddResource(string name, DSEDictionaryEntry value)
         {
             AddResource(name, (Object)value);
         }
@@ -89,7 +89,7 @@ namespace DorsaTro.Internationalization.Resources
                     {
                         // A dictionary entry is stored under its own Name, not under the key it
                         // was added with.
-                        PELRETODictionaryEntry dsResourceEntry = resourceEntry.Value as PELRETODictionaryEntry;
+                        DSEDictionaryEntry dsResourceEntry = resourceEntry.Value as DSEDictionaryEntry;
                         
                         if (dsResourceEntry != null)
                         {
@@ -102,7 +102,7 @@ namespace DorsaTro.Internationalization.Resources
                     }
                 }
                 
-                PELRETODictionary.Save(culture.Name);
+                DSEDictionary.Save(culture.Name);
                 
                 // Emptying the buffer after the save means each entry is written only once, even
                 // if Close follows an explicit Generate.
@@ -110,30 +110,30 @@ namespace DorsaTro.Internationalization.Resources
             }
             else
             {
-                PELRETODictionary.Save(culture.Name);
+                DSEDictionary.Save(culture.Name);
             }
         }
 
         /// <summary>
         /// helper to generate a PELRETODictionaryEntry.
         /// </summary>
-        private void GenerateDictionaryEntry(PELRETODictionaryEntry resourceEntry)
+        private void GenerateDictionaryEntry(DSEDictionaryEntry resourceEntry)
         {
             resourceEntry.ResourceType = GetResourceType(resourceEntry.Value);
 
             // Remove and re-add keeps one entry per name. When one already exists, the stored
             // object is re-added after CopyAttributes with the new entry.
-            PELRETODictionaryEntry deleteEntry = PELRETODictionary.Remove(culture.Name, baseName, resourceEntry.Name);
+            DSEDictionaryEntry deleteEntry = DSEDictionary.Remove(culture.Name, baseName, resourceEntry.Name);
             
             if (deleteEntry != null)
             {
                 deleteEntry.CopyAttributes(resourceEntry);
                 
-                PELRETODictionary.Add(culture.Name, deleteEntry);
+                DSEDictionary.Add(culture.Name, deleteEntry);
             }
             else
             {
-                PELRETODictionary.Add(culture.Name, resourceEntry);
+                DSEDictionary.Add(culture.Name, resourceEntry);
             }
         }
 
@@ -142,7 +142,7 @@ namespace DorsaTro.Internationalization.Resources
         /// </summary>
         private void GenerateResourceEntry(string entryName, object value)
         {
-            PELRETODictionaryEntry resourceEntry = null;
+            DSEDictionaryEntry resourceEntry = null;
 
             if (value is System.Resources.ResXDataNode)
             {
@@ -154,11 +154,11 @@ namespace DorsaTro.Internationalization.Resources
             string value4String = GetResourceString(value);
             string value4Type = GetResourceType(value);
 
-            PELRETODictionaryEntry deleteEntry = PELRETODictionary.Remove(culture.Name, baseName, entryName);
+            DSEDictionaryEntry deleteEntry = DSEDictionary.Remove(culture.Name, baseName, entryName);
             
             if (deleteEntry == null)
             {
-                resourceEntry = new PELRETODictionaryEntry(baseName, entryName, value4String, value4Type);
+                resourceEntry = new DSEDictionaryEntry(baseName, entryName, value4String, value4Type);
             }
             else
             {
@@ -169,7 +169,7 @@ namespace DorsaTro.Internationalization.Resources
                 resourceEntry.ResourceType = value4Type;
             }
 
-            PELRETODictionary.Add(culture.Name, resourceEntry);
+            DSEDictionary.Add(culture.Name, resourceEntry);
         }
        
         private string GetResourceType(object value)

@@ -186,7 +186,7 @@ namespace DorsaTro.Internationalization.Resources
 
                     try
                     {
-                        PELRETODictionary.RemoveComponent(_resourceSetName, componentName);
+                        DSEDictionary.RemoveComponent(_resourceSetName, componentName);
                     }
                     catch(Exception x)
                     {
@@ -221,7 +221,7 @@ namespace DorsaTro.Internationalization.Resources
 
                     try
                     {
-                        PELRETODictionary.RenameComponent(_resourceSetName, e.OldName, e.NewName);
+                        DSEDictionary.RenameComponent(_resourceSetName, e.OldName, e.NewName);
                     }
                     catch (Exception x)
                     {
@@ -264,11 +264,11 @@ namespace DorsaTro.Internationalization.Resources
                         {
                             // Adds the entry when the key is new and otherwise updates it, so a
                             // key is never added twice.
-                            if (PELRETODictionary.Find("", ResourceSetName, controlId) == null)
+                            if (DSEDictionary.Find("", ResourceSetName, controlId) == null)
                             {
                                 try
                                 { 
-                                    PELRETODictionary.AddComponent(ResourceSetName, controlId, newVal);
+                                    DSEDictionary.AddComponent(ResourceSetName, controlId, newVal);
                                 }
                                 catch (Exception x)
                                 {
@@ -279,7 +279,7 @@ namespace DorsaTro.Internationalization.Resources
                             {
                                 try
                                 {
-                                    PELRETODictionary.ChangePropertyValue(ResourceSetName, controlId, newVal);
+                                    DSEDictionary.ChangePropertyValue(ResourceSetName, controlId, newVal);
 
                                 }
                                 catch (Exception x)
@@ -292,7 +292,7 @@ namespace DorsaTro.Internationalization.Resources
                         {
                             try
                             {
-                                PELRETODictionary.RemoveProperty(ResourceSetName, controlId);
+                                DSEDictionary.RemoveProperty(ResourceSetName, controlId);
                             }
                             catch(Exception x)
                             {
@@ -313,7 +313,7 @@ namespace DorsaTro.Internationalization.Resources
             // told; callers then skip their write.
             bool rValue = false;
 
-            if (!PELRETODictionary.DictionaryIsWriteable(""))
+            if (!DSEDictionary.DictionaryIsWriteable(""))
             {
                 MessageBox.Show(StringDecoder.Decode("ᒽᓑᓎᒉᒭᒼᒮᒉᒭᓒᓌᓝᓒᓘᓗᓊᓛᓢᒉᓒᓜᒉᓛᓎᓊᓍᒉᓘᓗᓕᓢᑳᑳᒬᓑᓎᓌᓔᒉᓘᓞᓝᒉᓝᓑᓎᒉᓍᓒᓌᓝᓒᓘᓗᓊᓛᓢᒕᒉᓞᓗᓍᓘᒉᓝᓑᓎᒉᓌᓑᓊᓗᓐᓎᒉᓊᓗᓍᒉᓝᓑᓎᓗᒉᓝᓛᓢᒉᓊᓐᓊᓒᓗ"));
                 rValue = true;

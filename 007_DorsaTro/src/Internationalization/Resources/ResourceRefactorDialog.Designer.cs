@@ -31,19 +31,19 @@ namespace DorsaTro.Internationalization.Resources
             this.components = new System.ComponentModel.Container();
             Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
             this.btns = new System.Windows.Forms.Panel();
-            this._cancelBtn = new DorsaTro.DSEInfragisticsControls.DSEUltraButton();
-            this._okBtn = new DorsaTro.DSEInfragisticsControls.DSEUltraButton();
+            this._cancelBtn = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraButton();
+            this._okBtn = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraButton();
             this.upperMiscPanel = new Infragistics.Win.Misc.UltraPanel();
-            this.strictMatch = new DorsaTro.DSEInfragisticsControls.DSEUltraCheckEditor();
-            this._valueTxt = new DorsaTro.DSEInfragisticsControls.DSEUltraTextEditor();
-            this.lblValue = new DorsaTro.DSEInfragisticsControls.DSEUltraLabel();
+            this.strictMatch = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraCheckEditor();
+            this._valueTxt = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraTextEditor();
+            this.lblValue = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraLabel();
             this.lowerMiscPanel = new Infragistics.Win.Misc.UltraPanel();
-            this.matchCase = new DorsaTro.DSEInfragisticsControls.DSEUltraCheckEditor();
-            this._keyTxt = new DorsaTro.DSEInfragisticsControls.DSEUltraTextEditor();
-            this.lblKey = new DorsaTro.DSEInfragisticsControls.DSEUltraLabel();
+            this.matchCase = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraCheckEditor();
+            this._keyTxt = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraTextEditor();
+            this.lblKey = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraLabel();
             this.valTester = new System.Windows.Forms.ErrorProvider( this.components );
             this.matchView = new DorsaTro.Internationalization.Resources.ResourceGridView();
-            this.normalTypingLbl = new DorsaTro.DSEInfragisticsControls.DSEUltraLabel();
+            this.normalTypingLbl = new DorsaTro.PELRETOInfragisticsControls.PELRETOUltraLabel();
             this.btns.SuspendLayout();
             this.upperMiscPanel.ClientArea.SuspendLayout();
             this.upperMiscPanel.SuspendLayout();
@@ -240,19 +240,19 @@ namespace DorsaTro.Internationalization.Resources
         #endregion
 
         private System.Windows.Forms.Panel btns;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraButton _cancelBtn;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraButton _okBtn;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraButton _cancelBtn;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraButton _okBtn;
         private ResourceGridView matchView;
         private Infragistics.Win.Misc.UltraPanel upperMiscPanel;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraTextEditor _valueTxt;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraLabel lblValue;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraTextEditor _valueTxt;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraLabel lblValue;
         private Infragistics.Win.Misc.UltraPanel lowerMiscPanel;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraCheckEditor matchCase;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraTextEditor _keyTxt;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraLabel lblKey;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraCheckEditor matchCase;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraTextEditor _keyTxt;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraLabel lblKey;
         private System.Windows.Forms.ErrorProvider valTester;
-        private DSEInfragisticsControls.DSEUltraCheckEditor strictMatch;
-        private DSEInfragisticsControls.DSEUltraLabel normalTypingLbl;
+        private PELRETOInfragisticsControls.PELRETOUltraCheckEditor strictMatch;
+        private PELRETOInfragisticsControls.PELRETOUltraLabel normalTypingLbl;
 
 
     }

@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using System.Threading;
-using DSEResources;
+using static DorsaTro.Internationalization.Resources.PELRETOResources;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.Misc;

@@ -9,7 +9,7 @@ namespace DorsaTro.Internationalization.Utilities {
 	using System.Text;
 	using System.Text.RegularExpressions;
 
-	using DorsaTro.DSEInfragisticsControls;
+	using DorsaTro.PELRETOInfragisticsControls;
 
 	using Infragistics.Win;
 	using Infragistics.Win.UltraWinToolbars;
@@ -77,8 +77,8 @@ namespace DorsaTro.Internationalization.Utilities {
 		}
 
 		/// <summary>Finds the Infragistics ultra windows manager that is part of <param name=" F" />.</summary>
-		public static DSEUltraToolbarsManager GetUltraToolbarsManager(System.Windows.Forms.Form f) {
-			DSEUltraToolbarsManager ultraToolbarMgr = null;
+		public static PELRETOUltraToolbarsManager GetUltraToolbarsManager(System.Windows.Forms.Form f) {
+			PELRETOUltraToolbarsManager ultraToolbarMgr = null;
 			// Reads the designer-generated private "components" field. Forms without it, or whose
 			// field holds another container type, give null.
 			FieldInfo fieldInfo = f.GetType().GetField("components", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -87,8 +87,8 @@ namespace DorsaTro.Internationalization.Utilities {
 				if (container != null) {
 					foreach (var c in container.Components) {
 						// If several managers are present, the last one found is returned.
-						if (c is DSEUltraToolbarsManager) {
-							ultraToolbarMgr = c as DSEUltraToolbarsManager;
+						if (c is PELRETOUltraToolbarsManager) {
+							ultraToolbarMgr = c as PELRETOUltraToolbarsManager;
 						}
 					}
 				}
@@ -99,7 +99,7 @@ namespace DorsaTro.Internationalization.Utilities {
 		public static ToolsCollection GetInfragisticsTools(System.Windows.Forms.Form f) {
 
 			ToolsCollection tc = null;
-			DSEUltraToolbarsManager utm = GetUltraToolbarsManager(f);
+			PELRETOUltraToolbarsManager utm = GetUltraToolbarsManager(f);
 			if (utm != null) {
 				foreach (UltraToolbar tb in utm.Toolbars) {
 					// Only main menu bar tools are returned; with no main menu bar the result is

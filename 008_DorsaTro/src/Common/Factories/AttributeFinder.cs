@@ -68,7 +68,7 @@ namespace DorsaTro.Common.Factories {
                                     attribute = (AttributeClass)attributes[0];
                                     func = Delegate.CreateDelegate(typeof(DelegateType), method) as DelegateType;
                                 } catch (ArgumentException ex) {
-                                    throw new PELRETOException(string.Format("Type {0} is not acceptable for inclusion into the list of attribute finders. Method: {1}", type.Name, method.Name), ex);
+                                    throw new DSEException(string.Format("Type {0} is not acceptable for inclusion into the list of attribute finders. Method: {1}", type.Name, method.Name), ex);
                                 }
                                 found.Add(new AttTypeAndMethods(type, attribute, func));
                             }

@@ -71,7 +71,7 @@ namespace DorsaTro.Common.Factories
                }
                else if (throwIfMissing)
                {
-                  throw new PELRETOException(string.Format(Strings.UNREGISTERED_TYPE_ID, type.Name));
+                  throw new DSEException(string.Format(Strings.UNREGISTERED_TYPE_ID, type.Name));
                }
             }
          }
@@ -235,7 +235,7 @@ namespace DorsaTro.Common.Factories
 
                   if (!isIdentical)
                   {
-                     throw new PELRETOException(Strings.DUPLICATE_CONSTRUCTOR_IDS_INDIRECT, new object[] { friendlyName });
+                     throw new DSEException(Strings.DUPLICATE_CONSTRUCTOR_IDS_INDIRECT, new object[] { friendlyName });
                   }
 
                   registeredByBase = true;
@@ -248,12 +248,12 @@ namespace DorsaTro.Common.Factories
                // once.
                if (_constructors.ContainsKey(friendlyName))
                {
-                  throw new PELRETOException(Strings.DUPLICATE_CONSTRUCTOR_IDS_DIRECT, new object[] { friendlyName });
+                  throw new DSEException(Strings.DUPLICATE_CONSTRUCTOR_IDS_DIRECT, new object[] { friendlyName });
                }
 
                if (_registeredTypeNames.ContainsKey(classType))
                {
-                  throw new PELRETOException(Strings.ITEM_TYPE_USED_MULTIPLE_TIMES, new object[] { classType.Name });
+                  throw new DSEException(Strings.ITEM_TYPE_USED_MULTIPLE_TIMES, new object[] { classType.Name });
                }
 
                _constructors[friendlyName] = constructor;
@@ -301,7 +301,7 @@ namespace DorsaTro.Common.Factories
                {
                   // Only the root factory throws. Every lower factory delegates, so a miss always
                   // ends in the root's exception.
-                  throw new PELRETOException(string.Format(Strings.CONSTRUCTOR_NOT_REGISTERED_DIRECT_CALL, friendlyName));
+                  throw new DSEException(string.Format(Strings.CONSTRUCTOR_NOT_REGISTERED_DIRECT_CALL, friendlyName));
                }
             }
          }
@@ -321,7 +321,7 @@ namespace DorsaTro.Common.Factories
                }
                else
                {
-                  throw new PELRETOException(string.Format(Strings.CONSTRUCTOR_ATTRIBUTES_NOT_REGISTERED_DIRECT_CALL, friendlyName));
+                  throw new DSEException(string.Format(Strings.CONSTRUCTOR_ATTRIBUTES_NOT_REGISTERED_DIRECT_CALL, friendlyName));
                }
             }
          }

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using DorsaTro.Common.Utils;
+using DorsaTro.Common.IO;
 
 namespace DorsaTro.Common.FileHandling {
     /// <summary>

@@ -93,7 +93,7 @@ namespace DorsaTro.Common.FileHandling
             }
             catch(Exception)
             {
-                throw new PELRETOException("File load failed - File: {0} might not exist - or the Software lacks the rights to read this file", file.FileName);
+                throw new DSEException("File load failed - File: {0} might not exist - or the Software lacks the rights to read this file", file.FileName);
             }
         }
     }

@@ -10,6 +10,7 @@ using System.Xml.Linq;
 
 using DorsaTro.Attributes;
 using DorsaTro.Common.Utils;
+using DorsaTro.Common.IO;
 
 namespace DorsaTro.Common.FileHandling
 {

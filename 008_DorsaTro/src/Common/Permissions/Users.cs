@@ -154,7 +154,7 @@ namespace DorsaTro.Common.Permissions
         public User Import(User user)
             {
             if ( user.IsAdminUser )
-                throw new DorsaTro.Exceptions.PELRETOException(StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓒᓖᓙᓘᓛᓝᒉᓊᓗᒉᓊᓍᓖᓒᓗᓒᓜᓝᓛᓊᓝᓒᓘᓗᒉᓞᓜᓎᓛ"));
+                throw new DorsaTro.Exceptions.DSEException(StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓒᓖᓙᓘᓛᓝᒉᓊᓗᒉᓊᓍᓖᓒᓗᓒᓜᓝᓛᓊᓝᓒᓘᓗᒉᓞᓜᓎᓛ"));
 
             User newUser = new User(user.UserName, false, user.Permissions);
             this.Add(newUser);
@@ -214,7 +214,7 @@ namespace DorsaTro.Common.Permissions
         public void Delete(User user)
             {
             if ( user.IsAdminUser )
-                throw new DorsaTro.Exceptions.PELRETOException(StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓍᓎᓕᓎᓝᓎᒉᓝᓑᓎᒉᓊᓍᓖᓒᓗᓒᓜᓝᓛᓊᓝᓒᓘᓗᒉᓞᓜᓎᓛ"));
+                throw new DorsaTro.Exceptions.DSEException(StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓍᓎᓕᓎᓝᓎᒉᓝᓑᓎᒉᓊᓍᓖᓒᓗᓒᓜᓝᓛᓊᓝᓒᓘᓗᒉᓞᓜᓎᓛ"));
 
             this.m_Users.Remove(user.UserName.ToLower());
             }

@@ -68,7 +68,7 @@ namespace DorsaTro.Common.Utils
 
             if (attributes == -1 && Marshal.GetLastWin32Error() != ERROR_FILE_NOT_FOUND)
             {
-                throw new PELRETOException("GetFileAttributes - UnmanagedMethodsException");
+                throw new DSEException("GetFileAttributes - UnmanagedMethodsException");
             }
 
             return attributes;

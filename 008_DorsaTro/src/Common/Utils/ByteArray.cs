@@ -10,6 +10,22 @@ namespace DorsaTro.Common.Utils
     /// </summary>
     public class ByteArray : List<byte>
     {
+            /// <summary>
+            /// Inserts a 32-bit value at index, most significant byte first.
+            /// </summary>
+            public void InsertI(int index, int value)
+            {
+                InsertRange(index, new byte[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value });
+            }
+
+            /// <summary>
+            /// Inserts a 16-bit value at index, most significant byte first.
+            /// </summary>
+            public void InsertW(int index, ushort value)
+            {
+                InsertRange(index, new byte[] { (byte)(value >> 8), (byte)value });
+            }
+
             #region Constructors
                 public ByteArray()
                 {
@@ -49,7 +65,7 @@ namespace DorsaTro.Common.Utils
                     }
                     else 
                     {
-                        throw new PELRETOException("ByteArray: Not enough data in ByteArray to populate with the specified offset");
+                        throw new DSEException("ByteArray: Not enough data in ByteArray to populate with the specified offset");
                     }
                 }
                 public ByteArray(ByteArray ba, int startingOffset, int length)
@@ -103,6 +119,76 @@ namespace DorsaTro.Common.Utils
                     // Uses the system's default ANSI code page, so the bytes depend on the
                     // machine's settings.
                     this.Add(System.Text.Encoding.Default.GetBytes(s));
+                }
+                /// <summary>
+                /// Big-endian: eight bytes, most significant first.
+                /// </summary>
+                public void Add(Int64 i64)
+                {
+                    this.Add((UInt32)((UInt64)i64 >> 32));
+                    this.Add((UInt32)((UInt64)i64 & 0xFFFFFFFF));
+                }
+                /// <summary>
+                /// A Unicode string: its length in characters as a word, then each character as a
+                /// word, all big-endian. Null is written as the empty string.
+                /// </summary>
+                public void AddUString(string s)
+                {
+                    s = s ?? string.Empty;
+                    this.Add((UInt16)s.Length);
+                    foreach (char c in s)
+                        this.Add((UInt16)c);
+                }
+            #endregion
+
+            #region Extract operations
+                /// <summary>
+                /// Removes and returns the first byte. The Extract methods read the front of the
+                /// array in the order the Add methods append, so a reply is read field by field.
+                /// </summary>
+                public byte Extract()
+                {
+                    if (Count < 1)
+                        throw new DSEException("ByteArray: Not enough data in ByteArray to extract from");
+                    byte b = this[0];
+                    RemoveAt(0);
+                    return b;
+                }
+                public bool ExtractBool()
+                {
+                    return Extract() != 0;
+                }
+                public UInt16 ExtractW()
+                {
+                    UInt16 w = Extract();
+                    w <<= 8;
+                    w |= Extract();
+                    return w;
+                }
+                public Int32 ExtractI()
+                {
+                    UInt32 u32 = ExtractW();
+                    u32 <<= 16;
+                    u32 |= ExtractW();
+                    return (Int32)u32;
+                }
+                public Int64 ExtractL()
+                {
+                    UInt64 u64 = (UInt32)ExtractI();
+                    u64 <<= 32;
+                    u64 |= (UInt32)ExtractI();
+                    return (Int64)u64;
+                }
+                /// <summary>
+                /// Reads a string written by AddUString.
+                /// </summary>
+                public string ExtractUString()
+                {
+                    int length = ExtractW();
+                    StringBuilder sb = new StringBuilder(length);
+                    for (int i = 0; i < length; ++i)
+                        sb.Append((char)ExtractW());
+                    return sb.ToString();
                 }
             #endregion
 

@@ -21,7 +21,7 @@ namespace DorsaTro.Common.Utils
                         }
                         else
                         {
-                                throw new PELRETOException("GetWord called with improper offset and data length.");
+                                throw new DSEException("GetWord called with improper offset and data length.");
                         }
                         return i;
                 }
@@ -53,7 +53,7 @@ namespace DorsaTro.Common.Utils
                         }
                         else
                         {
-                                throw new PELRETOException("GetDWord called with improper offset and data length.");
+                                throw new DSEException("GetDWord called with improper offset and data length.");
                         }
                         return i;
                 }
@@ -84,7 +84,7 @@ namespace DorsaTro.Common.Utils
                         }
                         else
                         {
-                                throw new PELRETOException("GetDWord called with improper offset and data length.");
+                                throw new DSEException("GetDWord called with improper offset and data length.");
                         }
                         return i;
                 }
@@ -98,7 +98,7 @@ namespace DorsaTro.Common.Utils
                 {
                         int n = bytes.Length;
                         if (n > 4 || n < 1)
-                                throw new PELRETOException("Error! Invalid Byte Array given, only System Ints are supported.");
+                                throw new DSEException("Error! Invalid Byte Array given, only System Ints are supported.");
 
                         byte MSB = bytes[n - 1];
                         long ret = isSigned == true ? (sbyte)MSB : MSB;
@@ -119,7 +119,7 @@ namespace DorsaTro.Common.Utils
                 {
                         int n = words.Length;
                         if (n != 1 && n != 2)
-                                throw new PELRETOException("Error! Invalid Byte Array given, only System Ints are supported.");
+                                throw new DSEException("Error! Invalid Byte Array given, only System Ints are supported.");
 
                         long ret = words[n - 1];
                         if (isSigned)
@@ -140,7 +140,7 @@ namespace DorsaTro.Common.Utils
                 public static byte[] LongToByteArray(long value, int size)
                 {
                         if (size < 1 || size > 4)
-                                throw new PELRETOException("Error! Invalid Byte Array given, only System Ints are supported.");
+                                throw new DSEException("Error! Invalid Byte Array given, only System Ints are supported.");
 
                         byte[] ret = new byte[size];
 
@@ -174,7 +174,7 @@ namespace DorsaTro.Common.Utils
                                         ret[1] = (UInt16)(value & 0xFFFF);
                                         break;
                                 default:
-                                        throw new PELRETOException("Error! Invalid word array size requested.");
+                                        throw new DSEException("Error! Invalid word array size requested.");
                         }
 
                         return ret;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.Win32.SafeHandles;
+using DorsaTro.Common.IO;
 
 namespace DorsaTro.Common.Utils
 {

@@ -20,9 +20,12 @@ namespace DorsaTro.Common.Utils
         Debug = 512,
         ConsoleError = 1024,
         ConfigDebug = 2048,
+        Verbose_DataTrackers = 4096,
+        Verbose_SubModules = 8192,
+        External = 16384,
         /// <summary>
-        /// The sum 1+2+...+2048 is 4095, every flag above set; a new flag must also be added here.
+        /// The sum 1+2+...+16384 is 32767, every flag above set; a new flag must also be added here.
         /// </summary>
-        All = 1+2+4+8+16+32+64+128+256+512+1024+2048
+        All = 1+2+4+8+16+32+64+128+256+512+1024+2048+4096+8192+16384
     }
 }

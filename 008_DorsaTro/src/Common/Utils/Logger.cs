@@ -17,6 +17,7 @@ namespace DorsaTro.Common.Utils
                 public enum Level
                 {
                         Comms,
+                        Debug,
                         USBTraffic,
                         NetworkInfo,
                         Info,

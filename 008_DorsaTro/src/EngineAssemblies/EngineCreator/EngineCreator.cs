@@ -8,6 +8,7 @@ using DorsaTro.Attributes;
 using DorsaTro.Common.FileHandling;
 using DorsaTro.Common;
 using DorsaTro.Common.Properties;
+using DorsaTro.Common.IO;
 
 namespace DorsaTro.EngineAssemblies.EngineCreator
 {

@@ -475,5 +475,77 @@ namespace Flash_Tool.Properties
                 return ResourceManager.GetString("MainForm_WriterTransferCompleted_Writing_Language___", resourceCulture);
             }
         }
+
+        internal static string MainForm_MainForm_All_file_filter_text
+        {
+            get
+            {
+                return ResourceManager.GetString("MainForm_MainForm_All_file_filter_text", resourceCulture);
+            }
+        }
+
+        internal static string MainForm_MainForm_All_supported_filter_text
+        {
+            get
+            {
+                return ResourceManager.GetString("MainForm_MainForm_All_supported_filter_text", resourceCulture);
+            }
+        }
+
+        internal static string MainForm_MainForm_FPC_Filter
+        {
+            get
+            {
+                return ResourceManager.GetString("MainForm_MainForm_FPC_Filter", resourceCulture);
+            }
+        }
+
+        internal static string MainForm_MainForm_PCF_Filter
+        {
+            get
+            {
+                return ResourceManager.GetString("MainForm_MainForm_PCF_Filter", resourceCulture);
+            }
+        }
+
+        internal static string MainForm_NullCommsDevice
+        {
+            get
+            {
+                return ResourceManager.GetString("MainForm_NullCommsDevice", resourceCulture);
+            }
+        }
+
+        internal static string MainForm_OpenConfigurationFile_Flash_Tool_does_not_support_reading_of_this_file_version__
+        {
+            get
+            {
+                return ResourceManager.GetString("MainForm_OpenConfigurationFile_Flash_Tool_does_not_support_reading_of_this_file_version__", resourceCulture);
+            }
+        }
+
+        internal static string USB_Module_Connected_with_fw_string
+        {
+            get
+            {
+                return ResourceManager.GetString("USB_Module_Connected_with_fw_string", resourceCulture);
+            }
+        }
+
+        internal static string fetch_configuration_button_text
+        {
+            get
+            {
+                return ResourceManager.GetString("fetch_configuration_button_text", resourceCulture);
+            }
+        }
+
+        internal static string send_configuration_button_text
+        {
+            get
+            {
+                return ResourceManager.GetString("send_configuration_button_text", resourceCulture);
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using DorsaTro.Extensions;
 using DorsaTro.Common.Utils;
 using DorsaTro.PELRETOThreading;
 
@@ -67,7 +68,7 @@ namespace DorsaTro.Comms
 
             if (pdu.Count > 0)
             {
-                PDURxd.TriggerSync(this, new PDUEventArgs(new ProtocolDataUnit(pdu)));
+                PDURxd.TriggerSync(this, new PDUEventArgs(new ProtocolDataUnit(pdu[0], new ByteArray(pdu, 1, pdu.Count - 1))));
             }
         }
 
@@ -83,8 +84,8 @@ namespace DorsaTro.Comms
         public ByteArray DecodePdu(ByteArray bytes, out ushort transactionID)
         {
             ByteArray res;
-            ushort protocolId = bytes.GetWord(MBAP_PROTOCOL_ID_RELATIVE_POSN, Endianness.MostSignificantFirst);
-            transactionID = bytes.GetWord(MBAP_TRANSACTION_ID_RELATIVE_POSN, Endianness.MostSignificantFirst);
+            ushort protocolId = bytes.GetWord(MBAP_PROTOCOL_ID_RELATIVE_POSN, Endianness.LittleEndian);
+            transactionID = bytes.GetWord(MBAP_TRANSACTION_ID_RELATIVE_POSN, Endianness.LittleEndian);
 
             if (transactionID != expectedTransactionId)
             {
@@ -101,7 +102,7 @@ namespace DorsaTro.Comms
             else
             {
                 expectedTransactionId = 0;
-                res = new ByteArray(bytes, PDU_RELATIVE_POSN, bytes.GetWord(MBAP_LENGTH_RELATIVE_POSN, Endianness.MostSignificantFirst) - 1);
+                res = new ByteArray(bytes, PDU_RELATIVE_POSN, bytes.GetWord(MBAP_LENGTH_RELATIVE_POSN, Endianness.LittleEndian) - 1);
             }
 
             return res;

@@ -5,7 +5,8 @@ using DorsaTro.Exceptions;
 namespace DorsaTro.Comms
 {
     /// <summary>
-    /// Decodes the fixed 16-byte bootloader descriptor. All multi-byte fields are little-endian.
+    /// Decodes the fixed 16-byte bootloader descriptor. All multi-byte fields are little-endian,
+    /// which ByteHandling reads when given Endianness.BigEndian.
     /// </summary>
     public class BootloaderDescriptor : IDescriptor
     {
@@ -25,19 +26,19 @@ namespace DorsaTro.Comms
             // DescriptorRead unchanged.
             if (abdata.Length == 16)
             {
-                _SoftwareMajorVersionNumber = ByteHandling.GetWord(abdata, 0, Endianness.Little);
-                _SoftwareMinorVersionNumber = ByteHandling.GetWord(abdata, 2, Endianness.Little);
-                _SoftwareBuildNumber = ByteHandling.GetWord(abdata, 4, Endianness.Little);
-                _BootloaderClass = ByteHandling.GetWord(abdata, 6, Endianness.Little);
-                m_ChipIdRegister = ByteHandling.GetDWord(abdata, 8, Endianness.Little);
-                m_ChipIdExtensionRegister = ByteHandling.GetDWord(abdata, 12, Endianness.Little);
+                _SoftwareMajorVersionNumber = ByteHandling.GetWord(abdata, 0, Endianness.BigEndian);
+                _SoftwareMinorVersionNumber = ByteHandling.GetWord(abdata, 2, Endianness.BigEndian);
+                _SoftwareBuildNumber = ByteHandling.GetWord(abdata, 4, Endianness.BigEndian);
+                _BootloaderClass = ByteHandling.GetWord(abdata, 6, Endianness.BigEndian);
+                m_ChipIdRegister = ByteHandling.GetDWord(abdata, 8, Endianness.BigEndian);
+                m_ChipIdExtensionRegister = ByteHandling.GetDWord(abdata, 12, Endianness.BigEndian);
                 // Set only after every field has been assigned.
                 m_DescriptorRead = true;
             }
             else
             {
-                throw new PELRETOException(StringDecoder.a("ᒫᓘᓘᓝᓕᓘᓊᓍᓎᓛᒉᓍᓎᓜᓌᓛᓒᓙᓝᓘᓛᒉᓕᓎᓗᓐᓝᓑᒉᓒᓜᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒣᒉᒚᒟᒉᓋᓢᓝᓎᓜᒉᓎᓡᓙᓎᓌᓝᓎᓍᒕᒉ") + abdata.Length.ToString()
-                    + StringDecoder.a("ᒉᓋᓢᓝᓎᓜᒉᓛᓎᓌᓎᓒᓟᓎᓍᒗ"));
+                throw new DSEException(StringDecoder.Decode("ᒫᓘᓘᓝᓕᓘᓊᓍᓎᓛᒉᓍᓎᓜᓌᓛᓒᓙᓝᓘᓛᒉᓕᓎᓗᓐᓝᓑᒉᓒᓜᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒣᒉᒚᒟᒉᓋᓢᓝᓎᓜᒉᓎᓡᓙᓎᓌᓝᓎᓍᒕᒉ") + abdata.Length.ToString()
+                    + StringDecoder.Decode("ᒉᓋᓢᓝᓎᓜᒉᓛᓎᓌᓎᓒᓟᓎᓍᒗ"));
             }
         }
 

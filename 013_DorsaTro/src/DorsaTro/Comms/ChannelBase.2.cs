@@ -1,7 +1,7 @@
 using System;
 
 using DorsaTro.Common.Utils;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using DorsaTro.Internationalization;
 
 namespace DorsaTro.Comms

@@ -1,5 +1,5 @@
 using System;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.Comms
 	{

@@ -1,6 +1,6 @@
 using System;
 using DorsaTro.Comms.Serial;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.Comms
 {

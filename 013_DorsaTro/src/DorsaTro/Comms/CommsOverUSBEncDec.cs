@@ -1,4 +1,5 @@
 using System;
+using DorsaTro.Extensions;
 using DorsaTro.Common.Utils;
 
 namespace DorsaTro.Comms

@@ -21,7 +21,9 @@ namespace DorsaTro.Comms
             Usb_810_813_Dongle,
             Usb_815_Dongle,
             PELRETONet,
-            MxxxDongle
+            MxxxDongle,
+            G80xRemoteTcp,
+            GSMOverTcpIp
         }
         public enum TimerType
         {
@@ -127,7 +129,7 @@ namespace DorsaTro.Comms
         public static int GetTimeout(CommsType comms, TimerType timerType, bool calcNetTimeOut)
         {
             if (comms == CommsType.PELRETONet)
-                throw new DorsaTro.Exceptions.PELRETOException("GetTimeout for PELRETONet comms. PELRETONet does not use this library. So, this function should not be called for PELRETONet comms.");
+                throw new DorsaTro.Exceptions.DSEException("GetTimeout for PELRETONet comms. PELRETONet does not use this library. So, this function should not be called for PELRETONet comms.");
             // ForceToPanelPC wins over ForceToUsbCommsDongle, and forcing to USB uses the 810/813
             // entry.
             if (CommsSettings.ForceToPanelPC)

@@ -161,6 +161,15 @@ namespace DorsaTro.Comms {
         }
 
         /// <summary>
+        ///    Looks up a localized string similar to ECOM adaptor.
+        /// </summary>
+        public static string ECOMAdaptor {
+            get {
+                return ResourceManager.GetString("ECOMAdaptor", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///    Looks up a localized string similar to Error answering call.
         /// </summary>
         public static string ErrorAnsweringCall {
@@ -449,6 +458,69 @@ namespace DorsaTro.Comms {
         }
 
         /// <summary>
+        ///    Looks up a localized string similar to Unable to connect to the MQTT broker.
+        /// </summary>
+        public static string MQTTBrokerConnectFail {
+            get {
+                return ResourceManager.GetString("MQTTBrokerConnectFail", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///    Looks up a localized string similar to MQTT connection.
+        /// </summary>
+        public static string MQTTConnectionDisplayName {
+            get {
+                return ResourceManager.GetString("MQTTConnectionDisplayName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///    Looks up a localized string similar to The MQTT broker refused the connection: client identifier rejected.
+        /// </summary>
+        public static string MQTTRefusedIdentReject {
+            get {
+                return ResourceManager.GetString("MQTTRefusedIdentReject", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///    Looks up a localized string similar to The MQTT broker refused the connection: not authorised.
+        /// </summary>
+        public static string MQTTRefusedNotAuthorised {
+            get {
+                return ResourceManager.GetString("MQTTRefusedNotAuthorised", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///    Looks up a localized string similar to The MQTT broker refused the connection: protocol version not supported.
+        /// </summary>
+        public static string MQTTRefusedProtVer {
+            get {
+                return ResourceManager.GetString("MQTTRefusedProtVer", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///    Looks up a localized string similar to The MQTT broker refused the connection: server unavailable.
+        /// </summary>
+        public static string MQTTRefusedServerUnavailable {
+            get {
+                return ResourceManager.GetString("MQTTRefusedServerUnavailable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///    Looks up a localized string similar to The MQTT broker refused the connection: bad user name or password.
+        /// </summary>
+        public static string MQTTRefusedUserNamePassword {
+            get {
+                return ResourceManager.GetString("MQTTRefusedUserNamePassword", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///    Looks up a localized string similar to PCAN adaptor.
         /// </summary>
         public static string PCANAdaptor {
@@ -517,6 +589,7 @@ namespace DorsaTro.Comms {
             public const string CheckConnectionToTheModemAndTryAgain = "CheckConnectionToTheModemAndTryAgain";
             public const string CommunicationsErrorTheDeviceIsNoLongerAvailable = "CommunicationsErrorTheDeviceIsNoLongerAvailable";
             public const string DongleDescriptionVersion = "DongleDescriptionVersion";
+            public const string ECOMAdaptor = "ECOMAdaptor";
             public const string ErrorAnsweringCall = "ErrorAnsweringCall";
             public const string ErrorHangingUp = "ErrorHangingUp";
             public const string HangingUp = "HangingUp";
@@ -549,6 +622,13 @@ namespace DorsaTro.Comms {
             public const string ModemDisconnectReason_Unknown = "ModemDisconnectReason_Unknown";
             public const string ModemDisconnectReason_Unreachable = "ModemDisconnectReason_Unreachable";
             public const string ModemError = "ModemError";
+            public const string MQTTBrokerConnectFail = "MQTTBrokerConnectFail";
+            public const string MQTTConnectionDisplayName = "MQTTConnectionDisplayName";
+            public const string MQTTRefusedIdentReject = "MQTTRefusedIdentReject";
+            public const string MQTTRefusedNotAuthorised = "MQTTRefusedNotAuthorised";
+            public const string MQTTRefusedProtVer = "MQTTRefusedProtVer";
+            public const string MQTTRefusedServerUnavailable = "MQTTRefusedServerUnavailable";
+            public const string MQTTRefusedUserNamePassword = "MQTTRefusedUserNamePassword";
             public const string PCANAdaptor = "PCANAdaptor";
             public const string PortCannotBeOpened = "PortCannotBeOpened";
             public const string PortInUse = "PortInUse";

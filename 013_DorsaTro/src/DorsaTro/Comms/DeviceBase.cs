@@ -370,7 +370,7 @@ namespace DorsaTro.Comms
                     {
                         if (!ignoreNulls)
                         {
-                            throw new PELRETOException("Error: Device is not open");   
+                            throw new DSEException("Error: Device is not open");   
                         }
                     }
                 }

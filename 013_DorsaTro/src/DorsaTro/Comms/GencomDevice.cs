@@ -81,7 +81,7 @@ namespace DorsaTro.Comms
         protected void ThreadedWriteGenComRegisters(byte SlaveAddr, ushort RegisterAddress, WordArray Registers, Int32 Timeout, bool Blocking)
         {
             if (this.Busy)
-                throw new PELRETOException("Attempted simultaneous Write Coils commands");
+                throw new DSEException("Attempted simultaneous Write Coils commands");
 
             ByteArray DataPayload = new ByteArray(ByteArray.Word2ByteArray(RegisterAddress));
 

@@ -1,6 +1,4 @@
-using DorsaTro.Common.DisplayFiles;
 using DorsaTro.Common.FileHandling;
-using DorsaTro.Common.Identity;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using DorsaTro.Common;
 using System.IO;
-using DorsaTro.Common.Identity;
 
 namespace DorsaTro.Comms
 {

@@ -1,7 +1,6 @@
 using DorsaTro.Common;
 
 using DorsaTro.Common.Utils;
-using DorsaTro.Common.Identity;
 
 namespace DorsaTro.Comms
 {

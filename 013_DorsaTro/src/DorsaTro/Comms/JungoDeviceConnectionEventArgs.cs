@@ -1,13 +1,13 @@
-using Jungo.dse_usb_lib;
+using Jungo.pelreto_usb_lib;
 
 namespace DorsaTro.Comms
 {
   /// <summary>
-  /// Carries the Jungo DSE_USB_Device involved in a connection event.
+  /// Carries the Jungo PELRETO_USB_Device involved in a connection event.
   /// </summary>
-  public class JungoDeviceConnectionEventArgs : EventArgs<DSE_USB_Device>
+  public class JungoDeviceConnectionEventArgs : EventArgs<PELRETO_USB_Device>
   {
-    public JungoDeviceConnectionEventArgs(DSE_USB_Device portal) 
+    public JungoDeviceConnectionEventArgs(PELRETO_USB_Device portal) 
       : base(portal)
     {
     }

@@ -33,9 +33,9 @@ namespace DorsaTro.Comms
 			set{ this.unitId = value; }
 		}
 
-		public void IncrementTransactionId()
+		public UInt16 IncrementTransactionId()
 		{
-			this.transactionId++;
+			return ++this.transactionId;
 		}
 
 		

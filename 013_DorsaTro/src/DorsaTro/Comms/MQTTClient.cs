@@ -170,7 +170,7 @@ namespace DorsaTro.Comms
             }
             else
             {
-                Diagnostics.Log(mqttResponseDetails.ToString(), DiagnosticsLevel.Warnings);
+                Diagnostics.Log(mqttResponseDetails.ToString(), DiagnosticsLevel.Warning);
                 isOpen = false;
                 EventSource.Trigger(PortStateChange, this, new PortStateEventArgs(false));
 
@@ -275,9 +275,7 @@ namespace DorsaTro.Comms
 
             try
             {
-                // Capacity, not Count, sets the payload length, so the payload may contain more
-                // than the written bytes.
-                byte[] inputBytes = new byte[bytes.Capacity];
+                byte[] inputBytes = new byte[bytes.Count];
                 bytes.CopyTo(inputBytes, 0);
 
                 mqttClient.Publish(sendTopic, inputBytes);
@@ -286,7 +284,7 @@ namespace DorsaTro.Comms
             {
                 // Logs the inner exception's message when there is one, since it is usually the
                 // more specific cause.
-                Diagnostics.Log(Library_Communications_Resources.CommsWriteFailed + (ex.InnerException ?? ex).Message.ToString(), DiagnosticsLevel.Warnings);
+                Diagnostics.Log(Library_Communications_Resources.CommsWriteFailed + (ex.InnerException ?? ex).Message.ToString(), DiagnosticsLevel.Warning);
                 ok = false;
                 ReconnectOrFail();
             }
@@ -301,7 +299,7 @@ namespace DorsaTro.Comms
 
             if (closeMethod == null)
             {
-                throw new PELRETOException(Library_Communications_Resources.CommsErrorTcpIpClose);
+                throw new DSEException(Library_Communications_Resources.CommsErrorTcpIpClose);
             }
         }
 

@@ -1,4 +1,4 @@
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using DorsaTro.Common.Utils;
 using System;
 
@@ -29,7 +29,7 @@ namespace DorsaTro.Comms
     /// <summary>
     /// Event fired whenever a PDU is received
     /// </summary>
-    public event EventHandler<PDUEventArgs> PduReceived;
+    public event EventHandler<PDUEventArgs> PDURxd;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="ModbusOverSerialEncDec"/> class.

@@ -16,7 +16,7 @@ namespace DorsaTro.Comms
             {
                 result = PDU.RawData();
 
-                if (PDU is GencomPDU && ((GencomPDU) PDU).DSENetHybridComms)
+                if (PDU is GencomPDU && ((GencomPDU) PDU).PELRETONetHybridComms)
                 {
                     // Hybrid comms puts the PDU's own slave ID in the leading byte. Otherwise the
                     // fixed address 1 is used.

@@ -13,19 +13,20 @@ namespace DorsaTro.Comms
         /// <summary>
         /// Model code is the word at 0, the variants are the bytes at 2 and 3, version words are at
         /// 8, 10 and 12, and the mode word is at 14, all little-endian. Offsets 4..7 are left to
-        /// the caller because their use depends on the length.
+        /// the caller because their use depends on the length. ByteHandling reads the first byte
+        /// as the least significant when given Endianness.BigEndian.
         /// </summary>
         private void AssignCommonValues(byte[] abdata)
         {
-            _ModelCode                 = ByteHandling.GetWord(abdata, 0, Endianness.Little);
+            _ModelCode                 = ByteHandling.GetWord(abdata, 0, Endianness.BigEndian);
             _HardwareVarient           = abdata[2];
             m_ModelVarient             = abdata[3];
-            _SoftwareMajorVersionNumber = ByteHandling.GetWord(abdata, 8, Endianness.Little);
-            _SoftwareMinorVersionNumber = ByteHandling.GetWord(abdata, 10, Endianness.Little);
-            _SoftwareBuildNumber       = ByteHandling.GetWord(abdata, 12, Endianness.Little);
+            _SoftwareMajorVersionNumber = ByteHandling.GetWord(abdata, 8, Endianness.BigEndian);
+            _SoftwareMinorVersionNumber = ByteHandling.GetWord(abdata, 10, Endianness.BigEndian);
+            _SoftwareBuildNumber       = ByteHandling.GetWord(abdata, 12, Endianness.BigEndian);
             // The word is cast straight to the enum, so values with no named OperatingMode member
             // are kept as they are.
-            _Mode                     = (OperatingMode)ByteHandling.GetWord(abdata, 14, Endianness.Little);
+            _Mode                     = (OperatingMode)ByteHandling.GetWord(abdata, 14, Endianness.BigEndian);
         }
 
         public ModuleDescriptor()
@@ -60,7 +61,7 @@ namespace DorsaTro.Comms
                 AssignCommonValues(abdata);
                 // In the 16-byte form the USB identifier is the 32-bit dword at offset 4, widened
                 // into the 64-bit field.
-                m_USBIdentifier = ByteHandling.GetDWord(abdata, 4, Endianness.Little);
+                m_USBIdentifier = ByteHandling.GetDWord(abdata, 4, Endianness.BigEndian);
                 m_DescriptorRead = true;
             }
             else if (abdata.Length == 24)
@@ -68,14 +69,14 @@ namespace DorsaTro.Comms
                 AssignCommonValues(abdata);
                 // In the 24-byte form the identifier is the 64-bit qword at offset 16, and bytes
                 // 4..7 are not read.
-                m_USBIdentifier = ByteHandling.GetQWord(abdata, 16, Endianness.Little);
+                m_USBIdentifier = ByteHandling.GetQWord(abdata, 16, Endianness.BigEndian);
                 m_DescriptorRead = true;
             }
             else
             {
                 // Any other length throws and leaves the current values and DescriptorRead as they
                 // were.
-                throw new PELRETOException(StringDecoder.a("ᒼᓑᓘᓛᓝᒉᓖᓘᓍᓞᓕᓎᒉᓍᓎᓜᓌᓛᓒᓙᓝᓘᓛᒉᓕᓎᓗᓐᓝᓑᒉᓒᓜᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒣᒉᒚᒟᒉᓋᓢᓝᓎᓜᒉᓎᓡᓙᓎᓌᓝᓎᓍᒕᒉ") + abdata.Length.ToString() + StringDecoder.a("ᒉᓋᓢᓝᓎᓜᒉᓛᓎᓌᓎᓒᓟᓎᓍᒗ"));
+                throw new DSEException(StringDecoder.Decode("ᒼᓑᓘᓛᓝᒉᓖᓘᓍᓞᓕᓎᒉᓍᓎᓜᓌᓛᓒᓙᓝᓘᓛᒉᓕᓎᓗᓐᓝᓑᒉᓒᓜᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒣᒉᒚᒟᒉᓋᓢᓝᓎᓜᒉᓎᓡᓙᓎᓌᓝᓎᓍᒕᒉ") + abdata.Length.ToString() + StringDecoder.Decode("ᒉᓋᓢᓝᓎᓜᒉᓛᓎᓌᓎᓒᓟᓎᓍᒗ"));
             }
         }
 

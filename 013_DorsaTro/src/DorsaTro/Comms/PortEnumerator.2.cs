@@ -79,7 +79,25 @@ namespace DorsaTro.Comms
         {
             m_PortList = new List<PortInfo>();
 
-            IntPtr hDeviceInfoSet = GetComPorts(StringDecoder.a("ᒹᓘᓛᓝᓜ"));
+            IntPtr hDeviceInfoSet;
+            try
+            {
+                hDeviceInfoSet = GetComPorts(StringDecoder.Decode("ᒹᓘᓛᓝᓜ"));
+            }
+            catch (DllNotFoundException)
+            {
+                // Without the Windows device setup library (under Mono elsewhere) the serial
+                // ports the runtime lists are used, each named by its device name.
+                foreach (string name in System.IO.Ports.SerialPort.GetPortNames())
+                {
+                    PortInfo port = new PortInfo(name, name);
+                    if (Filter(port))
+                    {
+                        m_PortList.Add(port);
+                    }
+                }
+                return;
+            }
 
             // GetComPorts returns INVALID_HANDLE_VALUE (-1) when the class name maps to no GUID.
             // In that case there is no list to enumerate or destroy.
@@ -194,7 +212,7 @@ namespace DorsaTro.Comms
 
                     // This value becomes the DevName of the PortInfo. Any registry error makes
                     // this device return null.
-                    if (HANDLE_NO_ERROR != RegQueryValueEx(hKey, StringDecoder.a("ᒹᓘᓛᓝᒷᓊᓖᓎ"), 0, out lpType, data, ref lpcbData))
+                    if (HANDLE_NO_ERROR != RegQueryValueEx(hKey, StringDecoder.Decode("ᒹᓘᓛᓝᒷᓊᓖᓎ"), 0, out lpType, data, ref lpcbData))
                     {
                         return null;
                     }

@@ -29,7 +29,7 @@ namespace DorsaTro.Comms
 
         override public string ToString()
         {
-            return mFunctionCode.ToString() + StringDecoder.a("ᒕᒉ") + mData.ToString();
+            return mFunctionCode.ToString() + StringDecoder.Decode("ᒕᒉ") + mData.ToString();
         }
 
         public void AddData(byte data)

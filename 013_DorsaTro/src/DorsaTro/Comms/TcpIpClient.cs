@@ -1,4 +1,5 @@
 using System;
+using DorsaTro.Extensions;
 using System.Linq;
 using System.Net.Sockets;
 using DorsaTro.Comms;
@@ -33,14 +34,14 @@ namespace DorsaTro.Comms
         private Boolean m_PersistentConnection = false;
         
         private EventHandler<PortStateEventArgs> m_Events_PortStateChange = null;
-        public event EventHandler<PortStateEventArgs> PortStateChange
+        public virtual event EventHandler<PortStateEventArgs> PortStateChange
         {
             add { m_Events_PortStateChange += value; }
             remove { m_Events_PortStateChange -= value; }
         }
 
         private EventHandler<PortDataRxdEventArgs> m_Events_DataRxd = null;
-        public event EventHandler<PortDataRxdEventArgs> DataRxd
+        public virtual event EventHandler<PortDataRxdEventArgs> DataRxd
         {
             add { m_Events_DataRxd += value; }
             remove { m_Events_DataRxd -= value; }
@@ -48,7 +49,7 @@ namespace DorsaTro.Comms
 
         private EventHandler<EventArgs> m_commsStartupFailed	= null;
 
-		public event EventHandler<EventArgs> CommsStartupFailed
+		public virtual event EventHandler<EventArgs> CommsStartupFailed
 		{
 			add { m_commsStartupFailed += value; }
 			remove { m_commsStartupFailed -= value; }
@@ -63,6 +64,13 @@ namespace DorsaTro.Comms
             m_shortname = host + ":" + port;
             m_friendlyname = "tcp/ip"; 
             m_commsTimer.ResponseTimerExpired += EventSurrogate<EventArgs>.For(CommsTimer_Expired);
+        }
+
+        /// <summary>
+        /// For derived ports that override the whole port surface with their own connection.
+        /// </summary>
+        protected TcpIpClient()
+        {
         }
 
         /// <summary>
@@ -246,7 +254,7 @@ namespace DorsaTro.Comms
         /// data.Count bytes of the queue are written. Returns false when the stream cannot write or
         /// BeginWrite throws.
         /// </summary>
-        public Boolean WriteBytes(DorsaTro.Common.Utils.ByteArray data, Boolean encoded)
+        public virtual Boolean WriteBytes(DorsaTro.Common.Utils.ByteArray data, Boolean encoded)
         {
             m_threadChecker.Check();
 
@@ -270,7 +278,7 @@ namespace DorsaTro.Comms
             return transmitResult;
         }
 
-        public String OpenOrClose(bool open)
+        public virtual String OpenOrClose(bool open)
         {
             if (open == false)
             {
@@ -280,7 +288,7 @@ namespace DorsaTro.Comms
             return CommsTimer_Expired();
         }
 
-        public Boolean IsOpen
+        public virtual Boolean IsOpen
         {
             get 
             {
@@ -296,17 +304,17 @@ namespace DorsaTro.Comms
             }
         }
 
-        public String FriendlyName
+        public virtual String FriendlyName
         {
             get { return m_friendlyname; }
         }
 
-        public String ShortName
+        public virtual String ShortName
         {
             get {return m_shortname; }
         }
 
-        public String DisplayName
+        public virtual String DisplayName
         {
             get { return m_DisplayName; }
         }
@@ -318,7 +326,7 @@ namespace DorsaTro.Comms
         /// <summary>
         /// Host and Port are read on each connect attempt, so changes apply from the next one.
         /// </summary>
-        String PortBase.Host
+        public virtual String Host
         {
             get
             {
@@ -330,7 +338,7 @@ namespace DorsaTro.Comms
             }
         }
 
-        Int32 PortBase.Port
+        public virtual Int32 Port
         {
             get
             {
@@ -344,7 +352,7 @@ namespace DorsaTro.Comms
 
         #endregion
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             m_threadChecker.Check();
 

@@ -127,7 +127,7 @@ namespace DorsaTro.Comms
                     // This reads the field, not the local client; a newer attempt may already have
                     // replaced the field.
                     NetworkStream networkStream = this.client.GetStream();
-                    this.client.GetStream().BeginRead(readBuf, 0, READ_BUFFER_SIZE, EndRead, new ByteBuffersAndStream(networkStream, readBuf));
+                    this.client.GetStream().BeginRead(readBuf, 0, READ_BUFFER_SIZE, EndRead, new ReadState(networkStream, readBuf));
                 }
             }
             catch
@@ -139,7 +139,7 @@ namespace DorsaTro.Comms
 
         private void EndRead(IAsyncResult ar)
         {
-            ByteBuffersAndStream buffs = (ByteBuffersAndStream)ar.AsyncState;
+            ReadState buffs = (ReadState)ar.AsyncState;
             NetworkStream stream = buffs.NetStream;
 
             if (disposed != true)

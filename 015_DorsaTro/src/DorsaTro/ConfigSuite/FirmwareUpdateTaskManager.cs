@@ -227,7 +227,7 @@ namespace DorsaTro.ConfigSuite
             MatchCollection matches = regex.Matches(pFullString);
             if (matches.Count != 1)
             {
-                throw new PELRETOException("Firmware information file match pattern invalid");
+                throw new DSEException("Firmware information file match pattern invalid");
             }
             int regexGroup = 0;
             if (pRetrieveVersionValue)

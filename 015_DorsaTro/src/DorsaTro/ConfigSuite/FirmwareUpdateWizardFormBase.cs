@@ -70,7 +70,7 @@ namespace DorsaTro.ConfigSuite
 
         private void InitializeComponent()
         {
-            ComponentResourceManager resources = PELRETOResources.Resources(typeof(FirmwareUpdateWizardFormBase)).Manager;
+            ComponentResourceManager resources = PELRETOResources.Resources(typeof(FirmwareUpdateWizardFormBase), "FirmwareUpdateWizardFormBase").Manager;
             this.OpenFile = new OpenFileDialog();
             base.SuspendLayout();
             resources.ApplyResources(this.OpenFile, "OpenFile");

@@ -27,7 +27,7 @@ namespace DorsaTro.ConfigSuite
 
         private void InitializeComponent()
         {
-            PELRETOResources.Resources(typeof(FirmwareUpdateWizardPanel));
+            PELRETOResources.Resources(typeof(FirmwareUpdateWizardPanel), "FirmwareUpdateWizardPanel");
             base.SuspendLayout();
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.BorderStyle = BorderStyle.FixedSingle;

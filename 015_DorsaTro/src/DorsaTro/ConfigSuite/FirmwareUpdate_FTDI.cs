@@ -11,7 +11,6 @@ using DorsaTro.CommonGui.Dialogs;
 using DorsaTro.Internationalization.Resources;
 using Firmware_Update.Properties;
 using DorsaTro.Common;
-using DorsaTro.Common.Resources;
 using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.ConfigSuite
@@ -128,7 +127,7 @@ namespace DorsaTro.ConfigSuite
         protected virtual bool ComPortIsValid(IGencomDevice gd)
         {
             // We can talk to any FTDI serial device
-            return (gd.Channel is ISerialChannel && gd.Channel.CommsType == CommsSettings.CommsType.MicroII);
+            return (gd.Channel is ISerialChannel && gd.Channel.CommsType == CommsSettings.CommsType.Usb_810_813_Dongle);
         }
 
 

@@ -8,7 +8,6 @@ using DorsaTro.Comms.Serial;
 using DorsaTro.Internationalization.Resources;
 using Firmware_Update.Properties;
 using DorsaTro.Common;
-using DorsaTro.Common.Resources;
 using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.ConfigSuite
@@ -33,6 +32,23 @@ namespace DorsaTro.ConfigSuite
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Wizard over the port of the given device, or over a port picked by the user when device
+        /// is null. With a device given, the file and port are fixed and only the connect page is
+        /// shown.
+        /// </summary>
+        public FirmwareUpdate_RS485(IFirmwareUpdateWizardManager manager, string file, IGencomDevice device)
+            : base(manager, (device == null) ? null : device.ShortName)
+        {
+            InitializeComponent();
+
+            if (!string.IsNullOrEmpty(file))
+            {
+                fileName.Text = file;
+            }
+            IsUpdatingBootLoader = (device != null);
+        }
+
         public override string DeviceTypeName
         {
             get
@@ -43,8 +59,8 @@ namespace DorsaTro.ConfigSuite
         public override List<Tuple<string, FirmwareUpdateWizardPanel>> GetPanels()
         {
             List<Tuple<string, FirmwareUpdateWizardPanel>> pnls;
-            // IsUpdatingBootLoader is never set in this class, so the full base panel list is
-            // returned unless something sets it; the boot loader path shows only the connect page.
+            // IsUpdatingBootLoader is set when the wizard is given a device; the boot loader path
+            // shows only the connect page, the other the full base panel list.
             if (IsUpdatingBootLoader)
             {
                 pnls = new List<Tuple<string, FirmwareUpdateWizardPanel>>();
@@ -72,7 +88,7 @@ namespace DorsaTro.ConfigSuite
         /// </summary>
         protected override bool ComPortIsValid(IGencomDevice gd)
         {
-            return (gd.Channel is ISerialChannel && gd.Channel.CommsType == CommsSettings.CommsType.MicroIII);
+            return (gd.Channel is ISerialChannel && gd.Channel.CommsType == CommsSettings.CommsType.Usb_815_Dongle);
         }
 
         protected override void StartOpeningDevice()

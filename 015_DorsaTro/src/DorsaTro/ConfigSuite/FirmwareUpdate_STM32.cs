@@ -101,12 +101,12 @@ namespace DorsaTro.ConfigSuite
 		{
 			// Only the first USB firmware-update device is used; with none, the first page's Next
 			// stays disabled.
-			_device = CommsManager.Instance.FirmwareUpdateDevices.FirstOrDefault(device => device.Channel.CommsType == CommsSettings.CommsType.USB);
+			_device = CommsManager.Instance.FirmwareUpdateDevices.FirstOrDefault(device => device.Channel.CommsType == CommsSettings.CommsType.MxxxDongle);
 			lbl_ConnectDevice.Visible = _device != null;
 			// Enabling is only changed while the port page is showing, so a device-list change
 			// cannot enable Next on another page.
 			if (WizardManager.ActivePanel == fuwp_FirmwareUpdate)
-				OnEnablingChanged(_device != null);
+				OnEnablingChanged(_device != null, true);
 		}
 
 		void HandleTxt_DeviceFilenameTextChanged(object sender, EventArgs e)
@@ -114,7 +114,7 @@ namespace DorsaTro.ConfigSuite
 			// Next is enabled only for a path that exists; the path is passed to the manager on
 			// every edit even when it does not.
 			if (WizardManager.ActivePanel == fuwp_SelectFile)
-				OnEnablingChanged(File.Exists(txt_DeviceFilename.Text));
+				OnEnablingChanged(File.Exists(txt_DeviceFilename.Text), true);
 			WizardManager.SelectUpdateFile(txt_DeviceFilename.Text);
 		}
 
@@ -184,7 +184,7 @@ namespace DorsaTro.ConfigSuite
 					// in EndUpdating.
 					OpenDevice();
 
-					WizardManager.StartUpdating(_device);
+					WizardManager.StartUpdating(_device, null);
 					return;
 				}
 				else
@@ -207,17 +207,17 @@ namespace DorsaTro.ConfigSuite
 			_checkForDevice = false;
 			if (panel == fuwp_FirmwareUpdate)
 			{
-				OnEnablingChanged(_device != null);
+				OnEnablingChanged(_device != null, true);
 			}
 			else
 				if (panel == fuwp_SelectFile)
 				{
-					OnEnablingChanged(File.Exists(txt_DeviceFilename.Text));
+					OnEnablingChanged(File.Exists(txt_DeviceFilename.Text), true);
 				}
 				else if (panel == fuwp_Transfer)
 				{
 					lblDetected.Visible = false;
-					OnEnablingChanged(false);
+					OnEnablingChanged(false, true);
 					// Starts the poll that enables Next once the device can be opened;
 					// _checkForDevice is cleared on every page change, so a late tick does nothing
 					// after leaving this page.
@@ -243,7 +243,7 @@ namespace DorsaTro.ConfigSuite
 		{
 			if (_checkForDevice)
 			{
-				OnEnablingChanged(true);
+				OnEnablingChanged(true, true);
 				lblDetected.Visible = true;
 			}
 		}

@@ -317,7 +317,7 @@ namespace DorsaTro.ConfigSuite
             try
             {
                 builder.LoadFrom(filename, ref header, ref fileInfo);
-                  if (fileInfo.Where(a => a.FileType == FirmwareFileType.ThirdParty_Application).Count() == 1)
+                  if (fileInfo.Where(a => a.FileType == FirmwareFileType.Application).Count() == 1)
                   {
                        ret = true;
                   }

@@ -34,6 +34,8 @@ namespace DorsaTro.ConfigSuite
 
         private int FirstPage;
 
+        private bool skipNextPage;
+
         /// <summary>
         /// Constructor.
         /// </summary>
@@ -110,6 +112,11 @@ namespace DorsaTro.ConfigSuite
                 updateState = value;
             }
         }
+
+        /// <summary>
+        /// When set, closing is allowed while the update runs.
+        /// </summary>
+        public bool AllowAbort { get; set; }
 
         #endregion
 
@@ -378,9 +385,17 @@ namespace DorsaTro.ConfigSuite
 
         private void nextButton_Click(object sender, EventArgs e)
         {
-            ++Tasks.SelectedIndex;
+            Tasks.SelectedIndex += skipNextPage ? 2 : 1;
         }
         #endregion
+
+        /// <summary>
+        /// Holds only until the page changes, so the wizard asks again each time it shows the page.
+        /// </summary>
+        public void SkipNextPage()
+        {
+            skipNextPage = true;
+        }
 
         public FirmwareUpdateWizardPanel ActivePanel
         {
@@ -411,6 +426,7 @@ namespace DorsaTro.ConfigSuite
         {
             FirmwareUpdateWizardPanel panel = Tasks.SelectedTab.Tag as FirmwareUpdateWizardPanel;
             
+            skipNextPage = false;
             btnNext.Enabled = false;
             btnBack.Enabled = false;
 
@@ -476,11 +492,11 @@ namespace DorsaTro.ConfigSuite
 
         /// <summary>
         /// Closing is refused while an update is running, including Cancel and the window close
-        /// button.
+        /// button, unless the wizard allows the update to be abandoned.
         /// </summary>
         private void FirmwareUpdater_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (updateState == FirmwareUpdateState.Running)
+            if (updateState == FirmwareUpdateState.Running && !AllowAbort)
             {
                 e.Cancel = true;
             }

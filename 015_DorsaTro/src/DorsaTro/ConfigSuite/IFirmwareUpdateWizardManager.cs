@@ -42,5 +42,16 @@ namespace DorsaTro.ConfigSuite
         /// The form/wizard uses this function to request the wizard to start updating.
         /// </summary>
         void StartUpdating(IFirmwareUpdateDevice dev, ModuleDescriptor mod);
+
+        /// <summary>
+        /// The form/wizard sets this when its update may be abandoned while it runs.
+        /// </summary>
+        bool AllowAbort { get; set; }
+
+        /// <summary>
+        /// The form/wizard uses this function to have the next page passed over when Next is
+        /// clicked on the current one.
+        /// </summary>
+        void SkipNextPage();
     }
 }

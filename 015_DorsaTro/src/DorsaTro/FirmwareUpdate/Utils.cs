@@ -134,7 +134,7 @@ namespace DorsaTro.FirmwareUpdate
             bool isLocked = true;
             if (moduleInfo.IsValid)
             {
-                byte statusRegister = moduleInfo[VersionType.StatusRegister];
+                byte statusRegister = (byte)moduleInfo[VersionType.configWriteStatus];
                 // Bit 0x04 of the status register set means locked; e.g. 0x05 is locked and 0x01
                 // is unlocked.
                 if ((statusRegister & 0x04) == 0)

@@ -214,6 +214,102 @@ namespace Firmware_Update.Properties {
             }
         }
 
+        public static string ECUDFUOptionSelectName {
+            get {
+                return ResourceManager.GetString("ECUDFUOptionSelectName", resourceCulture);
+            }
+        }
+
+        public static string ElbebexAVR {
+            get {
+                return ResourceManager.GetString("ElbebexAVR", resourceCulture);
+            }
+        }
+
+        public static string ElbebexProduct {
+            get {
+                return ResourceManager.GetString("ElbebexProduct", resourceCulture);
+            }
+        }
+
+        public static string ElbebexRAP {
+            get {
+                return ResourceManager.GetString("ElbebexRAP", resourceCulture);
+            }
+        }
+
+        public static string ErrorFetchingProducts {
+            get {
+                return ResourceManager.GetString("ErrorFetchingProducts", resourceCulture);
+            }
+        }
+
+        public static string Expansion2160DFUOptionSelectName {
+            get {
+                return ResourceManager.GetString("Expansion2160DFUOptionSelectName", resourceCulture);
+            }
+        }
+
+        public static string Expansion2170DFUOptionSelectName {
+            get {
+                return ResourceManager.GetString("Expansion2170DFUOptionSelectName", resourceCulture);
+            }
+        }
+
+        public static string FetchingProducts {
+            get {
+                return ResourceManager.GetString("FetchingProducts", resourceCulture);
+            }
+        }
+
+        public static string FileFilter_USBFileUpdate {
+            get {
+                return ResourceManager.GetString("FileFilter_USBFileUpdate", resourceCulture);
+            }
+        }
+
+        public static string NoUSBDeviceDetected {
+            get {
+                return ResourceManager.GetString("NoUSBDeviceDetected", resourceCulture);
+            }
+        }
+
+        public static string ProductNotInUpdateFile {
+            get {
+                return ResourceManager.GetString("ProductNotInUpdateFile", resourceCulture);
+            }
+        }
+
+        public static string SelectProduct {
+            get {
+                return ResourceManager.GetString("SelectProduct", resourceCulture);
+            }
+        }
+
+        public static string SelectProductToUpdate {
+            get {
+                return ResourceManager.GetString("SelectProductToUpdate", resourceCulture);
+            }
+        }
+
+        public static string SelectValidUpdateFile {
+            get {
+                return ResourceManager.GetString("SelectValidUpdateFile", resourceCulture);
+            }
+        }
+
+        public static string USBComboDescription {
+            get {
+                return ResourceManager.GetString("USBComboDescription", resourceCulture);
+            }
+        }
+
+        public static string WaitingForModuleRestart {
+            get {
+                return ResourceManager.GetString("WaitingForModuleRestart", resourceCulture);
+            }
+        }
+
         public class ResourceNames {
             public const string AnErrorOccurredWhileConnectingToTheDevice = "AnErrorOccurredWhileConnectingToTheDevice";
 
@@ -268,6 +364,38 @@ namespace Firmware_Update.Properties {
             public const string USBUnit = "USBUnit";
 
             public const string VersionCheck = "VersionCheck";
+
+            public const string ECUDFUOptionSelectName = "ECUDFUOptionSelectName";
+
+            public const string ElbebexAVR = "ElbebexAVR";
+
+            public const string ElbebexProduct = "ElbebexProduct";
+
+            public const string ElbebexRAP = "ElbebexRAP";
+
+            public const string ErrorFetchingProducts = "ErrorFetchingProducts";
+
+            public const string Expansion2160DFUOptionSelectName = "Expansion2160DFUOptionSelectName";
+
+            public const string Expansion2170DFUOptionSelectName = "Expansion2170DFUOptionSelectName";
+
+            public const string FetchingProducts = "FetchingProducts";
+
+            public const string FileFilter_USBFileUpdate = "FileFilter_USBFileUpdate";
+
+            public const string NoUSBDeviceDetected = "NoUSBDeviceDetected";
+
+            public const string ProductNotInUpdateFile = "ProductNotInUpdateFile";
+
+            public const string SelectProduct = "SelectProduct";
+
+            public const string SelectProductToUpdate = "SelectProductToUpdate";
+
+            public const string SelectValidUpdateFile = "SelectValidUpdateFile";
+
+            public const string USBComboDescription = "USBComboDescription";
+
+            public const string WaitingForModuleRestart = "WaitingForModuleRestart";
         }
     }
 }

@@ -357,7 +357,9 @@ namespace G801Database.Data
     public enum EventType: byte
     {
       AddModule,
+      ModuleDeleted = 1,
       DatabaseRestarted = 7,
+      ReadPin = 8,
       NotWanted = 99
     }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DorsaTro.CommonGui.Properties;
-using DorsaTro.DSEInfragisticsControls;
+using DorsaTro.PELRETOInfragisticsControls;
 using DorsaTro.Internationalization.Resources;
 using Infragistics.Win;
 
@@ -13,7 +13,7 @@ namespace DorsaTro.CommonGui.Dialogs
     /// Message-box replacement built per call through the static Show overloads. The constructor is
     /// protected, so callers never hold an instance.
     /// </summary>
-    public class ConfirmDialogue : DSEFormBase
+    public class ConfirmDialogue : PELRETOFormBase
     {
         # region Constructors
         protected ConfirmDialogue()
@@ -21,7 +21,7 @@ namespace DorsaTro.CommonGui.Dialogs
             InitializeComponent();
 
             BackColor = Office2007ColorTable.Colors.ApplicationMenuFooterToolGradientLight;
-            m_buttons = new List<DSEUltraButton>();
+            m_buttons = new List<PELRETOUltraButton>();
         }
         # endregion
 
@@ -191,7 +191,7 @@ namespace DorsaTro.CommonGui.Dialogs
             }
 
             // size each button to fit its text, at least 90 pixels wide
-            foreach (DSEUltraButton button in m_buttons)
+            foreach (PELRETOUltraButton button in m_buttons)
             {
                 Control c = button as Control;
                 Size sz = c.PreferredSize;
@@ -221,7 +221,7 @@ namespace DorsaTro.CommonGui.Dialogs
             // The buttons are centred as a row, placed 60 pixels above the bottom edge, with 15
             // pixels between them.
             int xPos = (Width - neededWidth) / 2;
-            foreach (DSEUltraButton b in m_buttons)
+            foreach (PELRETOUltraButton b in m_buttons)
             {
                 b.Top = Height - b.Height - 60;
                 b.Left = (xPos + (b.Width + 15) * i++);
@@ -269,9 +269,9 @@ namespace DorsaTro.CommonGui.Dialogs
         /// Registers the button for sizing and placement. It joins Controls only in the positioning
         /// loop.
         /// </summary>
-        DSEUltraButton AddButton(string text, DialogResult result)
+        PELRETOUltraButton AddButton(string text, DialogResult result)
         {
-            DSEUltraButton db = new DSEUltraButton();
+            PELRETOUltraButton db = new PELRETOUltraButton();
             db.Text = text;
             db.DialogResult = result;
             m_buttons.Add(db);
@@ -319,7 +319,7 @@ namespace DorsaTro.CommonGui.Dialogs
 
 
         #region private members
-        List<DSEUltraButton> m_buttons;
+        List<PELRETOUltraButton> m_buttons;
         #endregion
 
         # region Windows Form Designer generated code
@@ -330,10 +330,10 @@ namespace DorsaTro.CommonGui.Dialogs
         /// </summary>
         private void InitializeComponent()
         {
-            global::System.ComponentModel.ComponentResourceManager resources = DSEResources.Resources(typeof(ConfirmDialogue), "DorsaTro.CommonGui.UIObjects.ConfirmDialogue").Manager;
+            global::System.ComponentModel.ComponentResourceManager resources = PELRETOResources.Resources(typeof(ConfirmDialogue), "DorsaTro.CommonGui.UIObjects.ConfirmDialogue").Manager;
             this.components = new global::System.ComponentModel.Container();
             this.m_pbox = new global::System.Windows.Forms.PictureBox();
-            this.m_label = new global::DorsaTro.DSEInfragisticsControls.DSEUltraLabel();
+            this.m_label = new global::DorsaTro.PELRETOInfragisticsControls.PELRETOUltraLabel();
             this.timerSetOnTop = new global::System.Windows.Forms.Timer(this.components);
             ((global::System.ComponentModel.ISupportInitialize)(this.m_pbox)).BeginInit();
             this.SuspendLayout();
@@ -374,7 +374,7 @@ namespace DorsaTro.CommonGui.Dialogs
         }
 
         private global::System.Windows.Forms.PictureBox m_pbox;
-        private DSEUltraLabel m_label;
+        private PELRETOUltraLabel m_label;
         private global::System.ComponentModel.IContainer components;
         private global::System.Windows.Forms.Timer timerSetOnTop;
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DorsaTro.CommonGui.Properties;
-using DorsaTro.DSEInfragisticsControls;
+using DorsaTro.PELRETOInfragisticsControls;
 using DorsaTro.Internationalization.Resources;
 using Infragistics.Win.Layout;
 using Infragistics.Win.Misc;
@@ -12,7 +12,7 @@ namespace DorsaTro.CommonGui.Dialogs
     /// <summary>
     /// Add/Edit/Remove strip that reports clicks through ButtonClicked.
     /// </summary>
-    public class EditButtons : DSEUserControlBase
+    public class EditButtons : PELRETOUserControlBase
     {
         public EditButtons()
         {
@@ -109,14 +109,14 @@ namespace DorsaTro.CommonGui.Dialogs
 
         private void InitializeComponent()
         {
-            global::System.ComponentModel.ComponentResourceManager resources = DSEResources.Resources(typeof(EditButtons), "DorsaTro.CommonGui.UIObjects.EditButtons").Manager;
+            global::System.ComponentModel.ComponentResourceManager resources = PELRETOResources.Resources(typeof(EditButtons), "DorsaTro.CommonGui.UIObjects.EditButtons").Manager;
             GridBagConstraint removeConstraint = new GridBagConstraint();
             GridBagConstraint editConstraint = new GridBagConstraint();
             GridBagConstraint addConstraint = new GridBagConstraint();
             this.layoutPanel = new UltraGridBagLayoutPanel();
-            this.btnRemove = new DSEUltraButton();
-            this.btnEdit = new DSEUltraButton();
-            this.btnAdd = new DSEUltraButton();
+            this.btnRemove = new PELRETOUltraButton();
+            this.btnEdit = new PELRETOUltraButton();
+            this.btnAdd = new PELRETOUltraButton();
             ((global::System.ComponentModel.ISupportInitialize)(this.layoutPanel)).BeginInit();
             this.layoutPanel.SuspendLayout();
             this.SuspendLayout();
@@ -172,9 +172,9 @@ namespace DorsaTro.CommonGui.Dialogs
         }
 
         private UltraGridBagLayoutPanel layoutPanel;
-        private DSEUltraButton btnAdd;
-        private DSEUltraButton btnEdit;
-        private DSEUltraButton btnRemove;
+        private PELRETOUltraButton btnAdd;
+        private PELRETOUltraButton btnEdit;
+        private PELRETOUltraButton btnRemove;
         private global::System.ComponentModel.IContainer components;
     }
 

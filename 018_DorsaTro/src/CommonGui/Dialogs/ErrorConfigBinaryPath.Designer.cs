@@ -31,7 +31,7 @@ namespace DorsaTro.CommonGui.Dialogs {
         /// the contents of this method with the code editor.
         /// </summary>
         private void InitializeComponent() {
-            global::System.ComponentModel.ComponentResourceManager resources = Internationalization.Resources.DSEResources.Resources(typeof(global::DorsaTro.CommonGui.Dialogs.ErrorConfigBinaryPath), "Network/CommonGUI/Dialogs").Manager;
+            global::System.ComponentModel.ComponentResourceManager resources = Internationalization.Resources.PELRETOResources.Resources(typeof(global::DorsaTro.CommonGui.Dialogs.ErrorConfigBinaryPath), "Network/CommonGUI/Dialogs").Manager;
             this.tlpText = new System.Windows.Forms.TableLayoutPanel();
             this.tbPaths = new System.Windows.Forms.TextBox();
             this.pbIcon = new System.Windows.Forms.PictureBox();
@@ -94,7 +94,7 @@ namespace DorsaTro.CommonGui.Dialogs {
         #endregion
 
         private PictureBox pbWarning;
-        private DorsaTro.DSEInfragisticsControls.DSEUltraLabel lbText;
+        private DorsaTro.PELRETOInfragisticsControls.PELRETOUltraLabel lbText;
         private TableLayoutPanel tlpText;
         private TextBox tbPaths;
         private PictureBox pbIcon;

@@ -5,14 +5,14 @@ namespace DorsaTro.CommonGui.Dialogs {
     using System.IO;
     using System.Windows.Forms;
     using DorsaTro.CommonGui.Properties;
-    using DorsaTro.DSEInfragisticsControls;
+    using DorsaTro.PELRETOInfragisticsControls;
     using DorsaTro.Internationalization.Resources;
     using Infragistics.Win;
 
     /// <summary>
     /// Dialog that lists the error file and the binary configuration files the user should send.
     /// </summary>
-    public partial class ErrorConfigBinaryPath : DSEFormBase {
+    public partial class ErrorConfigBinaryPath : PELRETOFormBase {
 
         //**********************
         // Constructor
@@ -49,7 +49,7 @@ namespace DorsaTro.CommonGui.Dialogs {
 
             // The prompt label is added at runtime into row 0 of tlpText, above the path box in
             // row 1 and the buttons in row 2.
-            DSEUltraLabel label = new DSEUltraLabel();
+            PELRETOUltraLabel label = new PELRETOUltraLabel();
             label.Text = Network_CommonGUI_Resources.PleaseSendFile;
             label.Anchor = AnchorStyles.Left;
             label.AutoSize = true;
@@ -60,7 +60,7 @@ namespace DorsaTro.CommonGui.Dialogs {
             dialog.tbPaths.Font = label.Font;
             dialog.tbPaths.ForeColor = Color.DarkBlue;
 
-            DSEUltraButton okButton = new DSEUltraButton();
+            PELRETOUltraButton okButton = new PELRETOUltraButton();
             okButton.Text = Network_CommonGUI_Resources.OK;
             okButton.DialogResult = DialogResult.OK;
             // 90 is the minimum width, so a short translated OK text still gives a usable button.

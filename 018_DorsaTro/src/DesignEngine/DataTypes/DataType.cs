@@ -85,7 +85,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 			isInternal = canSave;
             if (string.IsNullOrEmpty (alias))
             {
-                throw new PELRETOException ("Attempting to construct a "+
+                throw new DSEException ("Attempting to construct a "+
                     "data type with no alias.");
             }
         }
@@ -100,7 +100,7 @@ namespace DorsaTro.DesignEngine.DataTypes
         {
             if (network == null) 
             {
-                throw new PELRETOException ("Attempting to construct a data type"+
+                throw new DSEException ("Attempting to construct a data type"+
                     " with a null network object ... construction failed.");
             }
             theNetwork = network;
@@ -113,7 +113,7 @@ namespace DorsaTro.DesignEngine.DataTypes
                 if (network.DataTypeFactory.RegisterDynamicInstance (
                         theAlias, this, canSave) != this)
                 {
-                    throw new PELRETOException ("An attempt"+
+                    throw new DSEException ("An attempt"+
                         " to construct an {0} was made but a different"+
                         " instance with the same name already exists.",Name);
                 }
@@ -138,7 +138,7 @@ namespace DorsaTro.DesignEngine.DataTypes
             {
                 if (!returnable.IsCompatibleWith (attributes))
                 {
-                    throw new PELRETOException (
+                    throw new DSEException (
                         "An attempt was made to construct a type with alias {0}"
                             + ", but the existing type was found to be different than"
                             + " the proposed construction.", alias);
@@ -243,7 +243,7 @@ namespace DorsaTro.DesignEngine.DataTypes
                 case NameType.CompoundName:
                     return network.DataTypeFactory.FindDynamicInstance (alias) as Derived;
                 default:
-                    throw new PELRETOException ("Unimplmenented name type.");
+                    throw new DSEException ("Unimplmenented name type.");
             }
         }
         #endregion

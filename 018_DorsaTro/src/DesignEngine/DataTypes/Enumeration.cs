@@ -60,7 +60,7 @@ namespace DorsaTro.DesignEngine.DataTypes
             }
             else if (!retVal.IsCompatibleWith(dict, storedLength, canExtend))
             {
-                throw new PELRETOException("Existing type {0} is not compatible with the requested type.", uniqueName);
+                throw new DSEException("Existing type {0} is not compatible with the requested type.", uniqueName);
             }
             return retVal;
         }
@@ -75,7 +75,7 @@ namespace DorsaTro.DesignEngine.DataTypes
             // non-concrete type indistinguishable from "Any".
             if (dict.Count == 0)
             {
-                throw new PELRETOException("Empty enumerections not allowed in constructor. Please use dialog to create type.");
+                throw new DSEException("Empty enumerections not allowed in constructor. Please use dialog to create type.");
             }
 
             // The isInternal argument passed to the constructor is always false here, whatever
@@ -160,7 +160,7 @@ namespace DorsaTro.DesignEngine.DataTypes
             {
                 // The format arguments are FriendlyTypeName, value, Alias in that order, so {0}
                 // receives the type name and {1} the value.
-                throw new PELRETOException(String.Format("Unable to set ({0}) because it is not a member of enumeration: {1} alias {2}.",
+                throw new DSEException(String.Format("Unable to set ({0}) because it is not a member of enumeration: {1} alias {2}.",
                     FriendlyTypeName,
                     value, Alias));
             }
@@ -303,7 +303,7 @@ namespace DorsaTro.DesignEngine.DataTypes
                     return ev.CanonicalValue;
                 }
             }
-            throw new PELRETOException("Enumerated type {0} value {1} does not appear to be defined.", Name, value);
+            throw new DSEException("Enumerated type {0} value {1} does not appear to be defined.", Name, value);
         }
 
         public Boolean TryValueToCanonical(Int32 value, out Int32 canonical)
@@ -479,12 +479,12 @@ namespace DorsaTro.DesignEngine.DataTypes
                     {
                         // The {0} placeholder is passed no argument here, so it is not filled with
                         // the type name.
-                        throw new PELRETOException("Cannot build Enumerated type {0} because attributes are not specified.");
+                        throw new DSEException("Cannot build Enumerated type {0} because attributes are not specified.");
                     }
                 }
                 catch (FormatException ex)
                 {
-                    throw new PELRETOException("Cannot build Enumerated type {0} because attributes are not specified.: " + ex.Message);
+                    throw new DSEException("Cannot build Enumerated type {0} because attributes are not specified.: " + ex.Message);
                 }
             }
 

@@ -75,7 +75,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 			{
                 existing = FindExisting (network, alias);
 			} 
-			catch (PELRETOException) 
+			catch (DSEException) 
 			{}
 
 			if (existing == null) 
@@ -85,7 +85,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 			}
 			else if (existing.MinValue != minHigh || existing.MaxValue != maxLow || existing.Unit != unit)
 			{
-                throw new PELRETOException ("An existing type with alias \"{0}\""+
+                throw new DSEException ("An existing type with alias \"{0}\""+
                     " has different values ... this must have been"+
                     " constructed previously with different limits.", alias);
 			}
@@ -225,13 +225,13 @@ namespace DorsaTro.DesignEngine.DataTypes
                     }
                     else
                     {
-                        throw new PELRETOException("Attempting to construct a Numeric"+
+                        throw new DSEException("Attempting to construct a Numeric"+
                             " without supplying any attributes.");
                     }
                 }
                 catch (FormatException exception)
                 {
-                    throw new PELRETOException ("Attempting to construct a Numeric from persistent"+
+                    throw new DSEException ("Attempting to construct a Numeric from persistent"+
                         " attributes, attribute format was incorrect. "+exception.Message);
                 }
             }
@@ -299,7 +299,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 			{
 				if (!IsConcrete)
 				{
-                    throw new PELRETOException("Attempting to get the minimum value"+
+                    throw new DSEException("Attempting to get the minimum value"+
                         " of a Range that is not concrete. Only concrete ranges have limits.");
 				}
 				return theType.minLow;
@@ -318,7 +318,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 			{
 				if (!IsConcrete)
 				{
-                    throw new PELRETOException("Attempting to get the maximum value"+
+                    throw new DSEException("Attempting to get the maximum value"+
                         " of a Range that is not concrete. Only concrete ranges have limits.");
 				}
 				return theType.maxLow;
@@ -350,7 +350,7 @@ namespace DorsaTro.DesignEngine.DataTypes
             }
             else
             {
-                throw new PELRETOException ("Attempting to set a {0} Numeric range, but this is an invalid setting because \"{1}\"", 
+                throw new DSEException ("Attempting to set a {0} Numeric range, but this is an invalid setting because \"{1}\"", 
                     Name, error);
             }
 		}
@@ -369,7 +369,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 		{
 			if (!IsConcrete)
 			{
-                throw new PELRETOException ("Attempt to construct persistent parameter attributes from a Numeric,"+
+                throw new DSEException ("Attempt to construct persistent parameter attributes from a Numeric,"+
                     " but it is not concrete ... this means these attributes do not make sense.");
 			}
 
@@ -506,7 +506,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 
             if (!string.IsNullOrEmpty (message))
             {
-                throw new PELRETOException ("Attempt to construct a Numeric with alias {0}, but {1} ... construction failed.", 
+                throw new DSEException ("Attempt to construct a Numeric with alias {0}, but {1} ... construction failed.", 
                     Name, message);
             }
 		}

@@ -26,7 +26,7 @@ namespace DorsaTro.DesignEngine.DataTypes
         {
             if (TryExistingNetworkInstance(network) != null) 
             {
-                throw new PELRETOException("SingletonDataTypes cannot have more than one instantiation per network.");
+                throw new DSEException("SingletonDataTypes cannot have more than one instantiation per network.");
             }
 
             // Stored under the network passed in, but lookups use network.NetworkRoot, so a later
@@ -58,17 +58,17 @@ namespace DorsaTro.DesignEngine.DataTypes
             // default name.
             if (!string.IsNullOrEmpty(name))
             {
-                throw new PELRETOException(string.Format("{0} cannot be constructed non-default name.", name));
+                throw new DSEException(string.Format("{0} cannot be constructed non-default name.", name));
             }
 
             if (attributes != null)
             {
-                throw new PELRETOException("SingletonDataType instances cannot be constructed from serialized attribute lists.");
+                throw new DSEException("SingletonDataType instances cannot be constructed from serialized attribute lists.");
             }
 
             if (defaultConstruction == false)
             {
-                throw new PELRETOException("SingletonDataType instances cannot be constructed in either design-time construction.");
+                throw new DSEException("SingletonDataType instances cannot be constructed in either design-time construction.");
             }
 
             // The caller should reuse a non-null result instead of constructing, because the
@@ -85,7 +85,7 @@ namespace DorsaTro.DesignEngine.DataTypes
 
             if (result == null)
             {
-                throw new PELRETOException("Attempted to acquire SingletonDataType instance that didn't yet exist.");
+                throw new DSEException("Attempted to acquire SingletonDataType instance that didn't yet exist.");
             }
 
             return result;

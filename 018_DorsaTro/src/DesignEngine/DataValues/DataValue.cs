@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 namespace DorsaTro.DesignEngine.DataValues
 {
     /// <summary>

@@ -161,7 +161,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                     {
                         // User-defined text is only addressed for page 160, so a zero on any other
                         // page cannot be resolved.
-                        throw new PELRETOException("The dsa datatype wasn't known for digital input with custom alarm functionality enabled. Custom alarm types are unable to use the LookupDictionary Ranged datatype.");
+                        throw new DSEException("The dsa datatype wasn't known for digital input with custom alarm functionality enabled. Custom alarm types are unable to use the LookupDictionary Ranged datatype.");
                     }
                     flag = this.UserDefinedAlarm(id, out value);
                 }
@@ -189,7 +189,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
         {
             if (page != 160)
             {
-                throw new PELRETOException("The Auxillary Alarm page is unknown for digital input");
+                throw new DSEException("The Auxillary Alarm page is unknown for digital input");
             }
             string str = null;
             this.DigitalInputString(id, page, out str);

@@ -83,7 +83,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
                 if (map.ContainsKey(network))
                 {
                     // A binding is never replaced; this throws when the network is already bound.
-                    throw new PELRETOException("Network already has a bound Gencomm module object");
+                    throw new DSEException("Network already has a bound Gencomm module object");
                 }
                 map[network] = module;
             }

@@ -16,6 +16,6 @@ namespace DorsaTro.ModuleSpecific.Dictionaries {
         //**********************
         // Fields
         //**********************
-        private static readonly string defaultCategory = DSEResources.ModuleSpecificResources.GetString(Strings.AMSCCoilListDefaultCategory);
+        private static readonly string defaultCategory = PELRETOResources.ModuleSpecificResources.GetString(Strings.AMSCCoilListDefaultCategory);
     }
 }

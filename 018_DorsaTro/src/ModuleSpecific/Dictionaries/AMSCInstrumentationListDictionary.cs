@@ -17,6 +17,6 @@ namespace DorsaTro.ModuleSpecific.Dictionaries {
         //**********************
         // Fields
         //**********************
-        private static readonly string defaultCategory = DSEResources.ModuleSpecificResources.GetString(Strings.AMSCInstrumentationListDefaultCategory);
+        private static readonly string defaultCategory = PELRETOResources.ModuleSpecificResources.GetString(Strings.AMSCInstrumentationListDefaultCategory);
     }
 }

@@ -27,9 +27,9 @@ namespace DorsaTro.ModuleSpecific.Dictionaries {
 
                 // The translation may be null when the key has no resource; the category alone is
                 // replaced with an empty string.
-                var translatedItem = DSEResources.ModuleSpecificResources.GetString(description);
+                var translatedItem = PELRETOResources.ModuleSpecificResources.GetString(description);
                 var categoryKey = (string)item.Attribute(Strings.CategoryAttribute);
-                var category_ = DSEResources.ModuleSpecificResources.GetString(categoryKey) ?? string.Empty;
+                var category_ = PELRETOResources.ModuleSpecificResources.GetString(categoryKey) ?? string.Empty;
                 var specialFeatures = (string)item.Attribute(Strings.SpecialFeaturesAttribute);
 
                 // The same index goes into both dictionaries, so the two stay keyed alike.

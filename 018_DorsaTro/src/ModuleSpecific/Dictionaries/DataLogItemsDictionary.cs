@@ -44,7 +44,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
             // exception.
             if (outputControlSources.Dictionary[id].CompareTo(resultItemLogResults[id]) != 0)
             {
-              throw new Exceptions.PELRETOException("The id {0} is defined in both the defined sources and the result value dictionaries, but the values do not match {1}", id, resultItemLogResults[id]);
+              throw new Exceptions.DSEException("The id {0} is defined in both the defined sources and the result value dictionaries, but the values do not match {1}", id, resultItemLogResults[id]);
             }
           }
           else

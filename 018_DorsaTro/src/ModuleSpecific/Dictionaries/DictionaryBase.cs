@@ -205,7 +205,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
       if (Dictionary.ContainsKey(index))
       {
         // Duplicate indexes are rejected instead of overwritten.
-        throw new PELRETOException("The index '{0}' cannot be added to the dictionary object of type {1}, because value {2} is already present.", index, GetType().FullName, value);
+        throw new DSEException("The index '{0}' cannot be added to the dictionary object of type {1}, because value {2} is already present.", index, GetType().FullName, value);
       }
 
       Dictionary.Add(index, value);
@@ -228,7 +228,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
         // validate the index value has not been used already, if so throw an exception
         if (EnumDictionary.ContainsKey(value))
         {
-          throw new PELRETOException("The index '{0}' cannot be added to the dictionary enum object of type {1}, because description {2} is already present.", value, GetType().FullName, description);
+          throw new DSEException("The index '{0}' cannot be added to the dictionary enum object of type {1}, because description {2} is already present.", value, GetType().FullName, description);
         }
 
         EnumDictionary.Add(value, new EnumValue(index, value, description, canonicalValue, context));
@@ -251,7 +251,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
         // validate the index value has not been used already, if so throw an exception
         if (EnumDictionary.ContainsKey(value))
         {
-          throw new PELRETOException("The index '{0}' cannot be added to the dictionary enum object of type {1}, because description {2} is already present.", value, GetType().FullName, description);
+          throw new DSEException("The index '{0}' cannot be added to the dictionary enum object of type {1}, because description {2} is already present.", value, GetType().FullName, description);
         }
 
         EnumDictionary.Add(value, new EnumValue(index, value, description, canonicalValue, context, features));
@@ -271,7 +271,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
         // validate the index value has not been used already, if so throw an exception
         if (EnumDictionary.ContainsKey(value))
         {
-          throw new PELRETOException("The index '{0}' cannot be added to the dictionary enum object of type {1}, because description {2} is already present.", value, GetType().FullName, description);
+          throw new DSEException("The index '{0}' cannot be added to the dictionary enum object of type {1}, because description {2} is already present.", value, GetType().FullName, description);
         }
 
         // Untranslated entries carry an empty key.
@@ -288,7 +288,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
       int? dupCanonicalValue = FindDuplicateCanonicalValue(this.m_EnumDictionary.Values);
       if (dupCanonicalValue.HasValue)
       {
-        throw new PELRETOException("Dictionary {0} contains duplicate canonical values of {1}", this.Name, dupCanonicalValue.Value);
+        throw new DSEException("Dictionary {0} contains duplicate canonical values of {1}", this.Name, dupCanonicalValue.Value);
       }
     }
 

@@ -18,6 +18,6 @@ namespace DorsaTro.ModuleSpecific.Dictionaries {
         //**********************
         // Fields
         //**********************
-        private static readonly string defaultCategory = DSEResources.ModuleSpecificResources.GetString(Strings.MSCControlMessagesCoilsDefaultCategory);
+        private static readonly string defaultCategory = PELRETOResources.ModuleSpecificResources.GetString(Strings.MSCControlMessagesCoilsDefaultCategory);
     }
 }

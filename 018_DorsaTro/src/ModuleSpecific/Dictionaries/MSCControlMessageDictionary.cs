@@ -17,6 +17,6 @@ namespace DorsaTro.ModuleSpecific.Dictionaries {
         //**********************
         // Fields
         //**********************
-        private static readonly string defaultCategory = DSEResources.ModuleSpecificResources.GetString(Strings.MSCControlMessagesDefaultCategory);
+        private static readonly string defaultCategory = PELRETOResources.ModuleSpecificResources.GetString(Strings.MSCControlMessagesDefaultCategory);
     }
 }

@@ -19,6 +19,6 @@ namespace DorsaTro.ModuleSpecific.Dictionaries {
         //**********************
         // Fields
         //**********************
-        private static readonly string defaultCategory = DSEResources.ModuleSpecificResources.GetString(Strings.MSCGenControllerDefaultCategory);
+        private static readonly string defaultCategory = PELRETOResources.ModuleSpecificResources.GetString(Strings.MSCGenControllerDefaultCategory);
     }
 }

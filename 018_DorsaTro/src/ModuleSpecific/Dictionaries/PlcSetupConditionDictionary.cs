@@ -21,7 +21,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
                 // A missing DescriptionKey attribute yields a null key here rather than an
                 // exception.
                 var key = (string) summary.Attribute("DescriptionKey");
-                var fullDescription = DorsaTro.Internationalization.Resources.DSEResources.ModuleSpecificResources.GetString(key);
+                var fullDescription = DorsaTro.Internationalization.Resources.PELRETOResources.ModuleSpecificResources.GetString(key);
                 var features = (string)summary.Attribute("Features");
 
                 AddToTranslatableEnumDictionary(key, nextEnumValue, fullDescription, nextEnumValue, features);

@@ -14,7 +14,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
                 // When EnumValue is absent the canonical Value doubles as the enum index.
                 var enumValue = (int?)documentDescription.Attribute("EnumValue") ?? value;
                 var descriptionKey = (string)documentDescription.Attribute("DescriptionKey");
-                var fullDescription = DorsaTro.Internationalization.Resources.DSEResources.ModuleSpecificResources.GetString(descriptionKey);
+                var fullDescription = DorsaTro.Internationalization.Resources.PELRETOResources.ModuleSpecificResources.GetString(descriptionKey);
                 var features = (string)documentDescription.Attribute("Features");
 
                 // The lookup is keyed by the enum index, not by the canonical Value, so two

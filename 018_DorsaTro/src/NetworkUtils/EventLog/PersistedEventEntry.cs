@@ -264,7 +264,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 
         /// <summary>
         /// Reads and parses the next line. It returns null at end of input, and an empty line
-        /// throws. Read and memory failures are reported as PELRETOException naming
+        /// throws. Read and memory failures are reported as DSEException naming
         /// PersistedEventLog.LogFile.
         /// </summary>
         public static PersistedEventEntry Read(System.IO.TextReader reader, Version logFormatVersion, CultureInfo currentCulture)
@@ -277,11 +277,11 @@ namespace DorsaTro.NetworkUtils.EventLog
             }
             catch (OutOfMemoryException ex)
             {
-                throw new PELRETOException(string.Format("An error occurred reading the file \"{0}\". It is either not an event log or is corrupted.", PersistedEventLog.LogFile), ex);
+                throw new DSEException(string.Format("An error occurred reading the file \"{0}\". It is either not an event log or is corrupted.", PersistedEventLog.LogFile), ex);
             }
             catch (System.IO.IOException)
             {
-                throw new PELRETOException(string.Format("The log file at \"{0}\" is not an event log and cannot be read.", PersistedEventLog.LogFile));
+                throw new DSEException(string.Format("The log file at \"{0}\" is not an event log and cannot be read.", PersistedEventLog.LogFile));
             }
 
             if (line != null)

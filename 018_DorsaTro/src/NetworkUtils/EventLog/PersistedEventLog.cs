@@ -6,7 +6,7 @@ using System.Text;
 using System.Globalization;
 using DorsaTro.Exceptions;
 using DorsaTro.Common.Utils;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 
 namespace DorsaTro.NetworkUtils.EventLog

@@ -394,7 +394,7 @@ namespace DorsaTro.NetworkUtils.EventLog
                                 {
                                     // One bad entry ends the whole conversion, leaving the list
                                     // holding the entries added so far.
-                                    throw new PELRETOException("EndFetchIfReady() error create run-time event entry", ex);
+                                    throw new DSEException("EndFetchIfReady() error create run-time event entry", ex);
                                 }
                                 this.eventEntries.Add(eventEntry);
                             }

@@ -42,7 +42,7 @@ namespace DorsaTro.NetworkUtils.Properties {
                     global::System.Threading.Monitor.Enter(global::DorsaTro.NetworkUtils.Properties.Network_NetworkUtils_Resources.InternalSyncObject);
                     try {
                         if (object.ReferenceEquals(resourceMan, null)) {
-                            resourceMan = Internationalization.Resources.DSEResources.Resources(typeof(DorsaTro.NetworkUtils.Properties.Network_NetworkUtils_Resources), "DorsaTro.NetworkUtils.Properties.Network_NetworkUtils").Manager;
+                            resourceMan = Internationalization.Resources.PELRETOResources.Resources(typeof(DorsaTro.NetworkUtils.Properties.Network_NetworkUtils_Resources), "DorsaTro.NetworkUtils.Properties.Network_NetworkUtils").Manager;
                         }
                     }
                     finally {

@@ -19,6 +19,10 @@ namespace DorsaTro.Comms.CommsFactory
         
         private FirmwareUpdateDeviceFactory() : base(null)
         {
+            // The device classes built into this program register first, so a plug-in DLL that
+            // carries one of the same classes cannot take its name.
+            RegisterPrivateAssembly(typeof(FirmwareUpdateDeviceFactory).Assembly);
+
             // Loads every DLL under a project folder before any lookup, so the devices in those
             // DLLs can register.
             FirstChanceLoadPrivateAssemblies();
@@ -35,14 +39,14 @@ namespace DorsaTro.Comms.CommsFactory
 
         void FirstChanceLoadPrivateAssemblies()
         {
-            string thisDir = ProjectRoot.FindUnderRoot(StringDecoder.a("ᒯᓒᓛᓖᓠᓊᓛᓎᒉᒾᓙᓍᓊᓝᓎᒉᒯᓒᓕᓎᓜ"), StringDecoder.a("ᒸᓞᓝᓙᓞᓝᒉᒫᓒᓗᓊᓛᓒᓎᓜᓅᒪᓙᓙᓜᒉᓊᓗᓍᒉᒹᓊᓌᓔᓊᓐᓎᓜ"));
+            string thisDir = ProjectRoot.FindUnderRoot(StringDecoder.Decode("ᒯᓒᓛᓖᓠᓊᓛᓎᒉᒾᓙᓍᓊᓝᓎᒉᒯᓒᓕᓎᓜ"), StringDecoder.Decode("ᒸᓞᓝᓙᓞᓝᒉᒫᓒᓗᓊᓛᓒᓎᓜᓅᒪᓙᓙᓜᒉᓊᓗᓍᒉᒹᓊᓌᓔᓊᓐᓎᓜ"));
 
             try
             {
                 // A missing folder skips loading without an error.
                 if (!string.IsNullOrEmpty(thisDir) && Directory.Exists(thisDir))
                 {
-                    foreach (string file in Directory.GetFiles(thisDir, StringDecoder.a("ᒓᒗᓍᓕᓕ"), SearchOption.AllDirectories))
+                    foreach (string file in Directory.GetFiles(thisDir, StringDecoder.Decode("ᒓᒗᓍᓕᓕ"), SearchOption.AllDirectories))
                     {
                         // Load and registration failures are swallowed for each file, so one bad
                         // assembly does not stop the others.

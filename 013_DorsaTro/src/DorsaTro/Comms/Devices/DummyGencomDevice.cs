@@ -10,7 +10,7 @@ namespace DorsaTro.Comms.Devices
         /// </summary>
         static private IGencomDevice Create(bool autoRespnd)
         {
-            TestChannel serialPort = new TestChannel(StringDecoder.a("ᒥᒷᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍᒧ"));
+            TestChannel serialPort = new TestChannel(StringDecoder.Decode("ᒥᒷᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍᒧ"));
             serialPort.AutoWriteResponses = autoRespnd;
             ModbusOverSerialEncDec enc = new ModbusOverSerialEncDec();
             return new GencomDevice(new CommsOverSerial(serialPort, enc), 1);
@@ -23,7 +23,7 @@ namespace DorsaTro.Comms.Devices
 
         public static IGencomDevice CreateDummyGencomDevice(bool autoRespond)
         {
-            WorkerThread theThread = new WorkerThread(StringDecoder.a("ᒭᓞᓖᓖᓢᒉᒰᓎᓗᓌᓘᓖᒭᓎᓟᓒᓌᓎ"), true);
+            WorkerThread theThread = new WorkerThread(StringDecoder.Decode("ᒭᓞᓖᓖᓢᒉᒰᓎᓗᓌᓘᓖᒭᓎᓟᓒᓌᓎ"), true);
 
             IGencomDevice retVal = theThread.Return<IGencomDevice, bool>(Create, autoRespond);
 

@@ -1,4 +1,5 @@
 using System;
+using DorsaTro.Extensions;
 using System.Text.RegularExpressions;
 using System.IO.Ports;
 using DorsaTro.Common.Utils;
@@ -109,15 +110,13 @@ namespace DorsaTro.Comms.Serial
         {
             m_checker = new ThreadChecker();
             // Defaults to 19200 baud, 8 data bits, no parity, one stop bit, no handshake.
-            // ReceivedBytesThreshold 1 raises DataReceived for each arriving byte.
+            // The default ReceivedBytesThreshold of 1 raises DataReceived for each arriving byte.
             m_port = new SerialPort() { 
                 BaudRate = 19200, 
                 Parity = Parity.None, 
                 DataBits = 8, 
                 StopBits = StopBits.One, 
-                DiscardNull = false, 
                 Handshake = Handshake.None, 
-                ReceivedBytesThreshold = 1,
                 PortName = s
             };
             _FriendlyName = friendlyName;
@@ -247,8 +246,8 @@ namespace DorsaTro.Comms.Serial
         private readonly SerialPort m_port;
         bool m_open = false;
         ThreadChecker m_checker;
-        static Regex s_Usb810813Port = new Regex(StringDecoder.a("ᒭᒼᒮᓥᒯᒽᒭᒲ"));
-        static Regex s_Usb815Port = new Regex(StringDecoder.a("ᒹᒡᒚᒞ"));
+        static Regex s_Usb810813Port = new Regex(StringDecoder.Decode("ᒭᒼᒮᓥᒯᒽᒭᒲ"));
+        static Regex s_Usb815Port = new Regex(StringDecoder.Decode("ᒹᒡᒚᒞ"));
         private readonly string _FriendlyName;
         private readonly string _DisplayName;
         private readonly string _ShortName;

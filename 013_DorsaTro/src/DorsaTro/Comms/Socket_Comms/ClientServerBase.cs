@@ -232,7 +232,7 @@ namespace DorsaTro.Comms.Socket_Comms
 
         private void ReceiveMsgComplete(ConnectionState state)
         {
-            ByteArray msg = new ByteArray(state.buffer, 0, state.lengthReceived);
+            ByteArray msg = new ByteArray(new ByteArray(state.buffer), 0, state.lengthReceived);
             //toss out the first 4 bytes...just length
             msg.ExtractI();
             ushort sequenceId = msg.ExtractW();

@@ -307,7 +307,7 @@ namespace DorsaTro.Comms.Socket_Comms
             TriggerModuleEvent(dbEvent);
             switch (dbEvent.Event)
             {
-                case DatabaseEventEventArgs.EventType.ModuleAdded:
+                case DatabaseEventEventArgs.EventType.AddModule:
                     {
                         //module was added so register for events
                         RegisterForEvents(dbEvent.ID.id, true);
@@ -558,7 +558,7 @@ namespace DorsaTro.Comms.Socket_Comms
             myRequest.Add(moduleID);
             // The 'G' and module ID header is inserted in front of the caller's buffer, so the
             // caller's data object is changed.
-            data.Insert(0, myRequest);
+            data.InsertRange(0, myRequest);
             base.Send(data, new ClientMessageResponder(DataResponder), null);
         }
 

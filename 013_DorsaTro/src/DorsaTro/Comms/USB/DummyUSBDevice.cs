@@ -32,7 +32,7 @@ namespace DorsaTro.Comms.USB
         {
             get
             {
-                return StringResources.a("ᒭᓞᓖᓖᓢᒉᒾᒼᒫ");
+                return StringDecoder.Decode("ᒭᓞᓖᓖᓢᒉᒾᒼᒫ");
             }
         }
 
@@ -76,7 +76,7 @@ namespace DorsaTro.Comms.USB
         {
             get
             {
-                return StringResources.a("ᒭᓞᓖᓖᓢᒾᒼᒫᒭᓎᓟᓒᓌᓎ");
+                return StringDecoder.Decode("ᒭᓞᓖᓖᓢᒾᒼᒫᒭᓎᓟᓒᓌᓎ");
             }
         }
 
@@ -84,7 +84,7 @@ namespace DorsaTro.Comms.USB
         {
             get
             {
-                return StringResources.a("ᒭᓞᓖᓖᓢᒾᒼᒫᒭᓎᓟᓒᓌᓎ");
+                return StringDecoder.Decode("ᒭᓞᓖᓖᓢᒾᒼᒫᒭᓎᓟᓒᓌᓎ");
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Jungo.wdapi_dotnet;
 
 namespace DorsaTro.Comms.USB
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 using DorsaTro.Exceptions;
 
 namespace DorsaTro.Comms.USB
@@ -16,7 +16,7 @@ namespace DorsaTro.Comms.USB
 		private readonly List<USBPortal> _tempPortals;
 		private readonly ushort _vendorID;
 		private readonly ThreadChecker _threadChecker;
-		private Jungo.dse_usb_lib.DSE_USB_DeviceManager _manager;
+		private PELRETO_USB_DeviceManager _manager;
 
 		#endregion
 
@@ -30,7 +30,7 @@ namespace DorsaTro.Comms.USB
 		public void Dispose()
 		{
 			if (this._manager != null)
-				this._manager.Dispose();
+				this._manager.ReleaseDevices();
 		}
 
 		public void Start()
@@ -41,8 +41,11 @@ namespace DorsaTro.Comms.USB
 				throw new DSEException("Manager has already been started.");
 			try
 			{
-				this._manager = new Jungo.dse_usb_lib.DSE_USB_DeviceManager(this.OnJungoDeviceConnected, this.OnJungoDeviceRemoved,
-					0x1B90, this._vendorID, "USBDriverInstance", "{0019C1AD-75F8-47E1-B210-7FD77808A1C8}");
+				this._manager = new PELRETO_USB_DeviceManager();
+				this._manager.Connected += (sender, e) => this.OnJungoDeviceConnected(e.EventParameter);
+				this._manager.DisConnected += (sender, e) => this.OnJungoDeviceRemoved(e.EventParameter);
+				if (!this._manager.GrabDevices())
+					throw new DSEException("The USB devices could not be grabbed.");
 			}
 			catch (Exception)
 			{
@@ -50,17 +53,17 @@ namespace DorsaTro.Comms.USB
 			}
 		}
 
-		private void OnJungoDeviceConnected(Jungo.dse_usb_lib.DSE_USB_Device device)
+		private void OnJungoDeviceConnected(PELRETO_USB_Device device)
 		{
 			EventSource.Trigger(this._jungoDeviceConnected, this, new JungoDeviceConnectionEventArgs(device));
 		}
 
-		private void OnJungoDeviceRemoved(Jungo.dse_usb_lib.DSE_USB_Device device)
+		private void OnJungoDeviceRemoved(PELRETO_USB_Device device)
 		{
 			EventSource.Trigger(this._jungoDeviceRemoved, this, new JungoDeviceConnectionEventArgs(device));
 		}
 
-		private void OnJungoDeviceRemovedImpl(Jungo.dse_usb_lib.DSE_USB_Device device)
+		private void OnJungoDeviceRemovedImpl(PELRETO_USB_Device device)
 		{
 			bool found = false;
 			foreach (USBPortal portal in this._connectedPortals)

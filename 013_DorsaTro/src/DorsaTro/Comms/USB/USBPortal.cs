@@ -53,12 +53,12 @@ namespace DorsaTro.Comms.USB
                 if (this.descriptorReader.GetModuleDescriptor.Mode == 0)
                 {
                     ulong uSBIdentifier = this.descriptorReader.GetModuleDescriptor.USBIdentifier;
-                    description = uSBIdentifier.ToString(StringResources.a("ᓁ")) + StringResources.a("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringResources.a("ᒉ") + this.descriptorReader.GetModuleDescriptor.SoftwareMajorVersionNumber + StringResources.a("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareMinorVersionNumber + StringResources.a("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareBuildNumber;
+                    description = uSBIdentifier.ToString(StringDecoder.Decode("ᓁ")) + StringDecoder.Decode("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringDecoder.Decode("ᒉ") + this.descriptorReader.GetModuleDescriptor.SoftwareMajorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareMinorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareBuildNumber;
                 }
                 else
                 {
                     ulong uSBIdentifier = this.descriptorReader.GetModuleDescriptor.USBIdentifier;
-                    description = uSBIdentifier.ToString(StringResources.a("ᓁ")) + StringResources.a("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringResources.a("ᒉ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMajorVersionNumber + StringResources.a("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMinorVersionNumber + StringResources.a("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareBuildNumber;
+                    description = uSBIdentifier.ToString(StringDecoder.Decode("ᓁ")) + StringDecoder.Decode("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringDecoder.Decode("ᒉ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMajorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMinorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareBuildNumber;
                 }
                 return description;
             }
@@ -68,7 +68,7 @@ namespace DorsaTro.Comms.USB
         {
             get
             {
-                return StringResources.a("ᒾᒼᒫᒉᓌᓘᓗᓗᓎᓌᓝᓒᓘᓗ");
+                return StringDecoder.Decode("ᒾᒼᒫᒉᓌᓘᓗᓗᓎᓌᓝᓒᓘᓗ");
             }
         }
 
@@ -112,7 +112,7 @@ namespace DorsaTro.Comms.USB
         {
             get
             {
-                return StringResources.a("ᒾᒼᒫ");
+                return StringDecoder.Decode("ᒾᒼᒫ");
             }
         }
 
@@ -146,7 +146,7 @@ namespace DorsaTro.Comms.USB
                 {
                     // The worker name includes DongleDescription, so opening depends on the
                     // descriptors being present.
-                    this.workerThread = new WorkerThread(StringResources.a("ᒾᒼᒫᒉᓛᓎᓊᓍᓎᓛᒉᓏᓘᓛᒉ") + this.DongleDescription);
+                    this.workerThread = new WorkerThread(StringDecoder.Decode("ᒾᒼᒫᒉᓛᓎᓊᓍᓎᓛᒉᓏᓘᓛᒉ") + this.DongleDescription);
                 }
                 else
                 {
@@ -207,13 +207,13 @@ namespace DorsaTro.Comms.USB
                     }
                     else
                     {
-                        throw new PELRETOException(StringResources.a("ᒲᓗᓟᓊᓕᓒᓍᒉᓍᓎᓟᓒᓌᓎᒕᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒉᓙᓒᓙᓎᒉᓝᓢᓙᓎᒣᒉ") + this.device.DeviceDescription());
+                        throw new DSEException(StringDecoder.Decode("ᒲᓗᓟᓊᓕᓒᓍᒉᓍᓎᓟᓒᓌᓎᒕᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒉᓙᓒᓙᓎᒉᓝᓢᓙᓎᒣᒉ") + this.device.DeviceDescription());
                     }
                 }
             }
             else
             {
-                throw new PELRETOException(StringResources.a("ᒲᓗᓟᓊᓕᓒᓍᒉᓍᓎᓟᓒᓌᓎᒕᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒉᓙᓒᓙᓎᒉᓌᓘᓞᓗᓝᒣᒉ") + this.device.DeviceDescription());
+                throw new DSEException(StringDecoder.Decode("ᒲᓗᓟᓊᓕᓒᓍᒉᓍᓎᓟᓒᓌᓎᒕᒉᓒᓗᓌᓘᓛᓛᓎᓌᓝᒉᓙᓒᓙᓎᒉᓌᓘᓞᓗᓝᒣᒉ") + this.device.DeviceDescription());
             }
         }
 
@@ -248,13 +248,13 @@ namespace DorsaTro.Comms.USB
                 // to the routine that WriteBytes uses. The empty reply is still reported below.
                 if (!received && withTimeout)
                 {
-                    Logger.Instance.Log(Logger.Level.Warning, StringResources.a("ᒓᒓᒓᒻᓎᓝᓛᓢᒉᓀᓛᓒᓝᓎᒓᒓᒓ"), new object[0]);
+                    Logger.Instance.Log(Logger.Level.Warning, StringDecoder.Decode("ᒓᒓᒓᒻᓎᓝᓛᓢᒉᓀᓛᓒᓝᓎᒓᒓᒓ"), new object[0]);
                     this.aaa(request, withTimeout);
                 }
                 string str = array.ToString();
                 // The log shows at most the first 40 characters of the reply's text.
                 str = str.Substring(0, Math.Min(40, str.Length));
-                Logger.Instance.Log(Logger.Level.Warning, StringResources.a("ᒾᒼᒫᒹᓘᓛᓝᓊᓕᒉᒻᓁᒉᓄᓤᒙᓦᓆᒉᓤᒚᓦ"), new object[] { array.Count, str });
+                Logger.Instance.Log(Logger.Level.Warning, StringDecoder.Decode("ᒾᒼᒫᒹᓘᓛᓝᓊᓕᒉᒻᓁᒉᓄᓤᒙᓦᓆᒉᓤᒚᓦ"), new object[] { array.Count, str });
                 // DataRxd is raised while the lock is held, and it is raised even for an empty
                 // reply.
                 DorsaTro.PELRETOThreading.EventSource.Trigger<PortDataRxdEventArgs>(this.DataRxd, this, new PortDataRxdEventArgs(array));

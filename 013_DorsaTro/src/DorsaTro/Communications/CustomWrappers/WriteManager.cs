@@ -7,7 +7,7 @@ namespace DorsaTro.Communications.CustomWrappers
 	/// <summary>
 	/// Handles the execution of a write operation in a <see cref="WordArrayCommHandler"/>.
 	/// </summary>
-	internal class WriteManager : WordArrayCommHandlerHelper
+	internal class WriteManager : ModuleTransaction
 	{
         /// <summary>
         /// Formats and stores the original request.
@@ -108,7 +108,7 @@ namespace DorsaTro.Communications.CustomWrappers
         /// </summary>
         private void onCompleteOperation()
         {
-            Module.unregister_hook(this);
+            Module.SafelyRemoveOperation(this);
         }
 	}
 }

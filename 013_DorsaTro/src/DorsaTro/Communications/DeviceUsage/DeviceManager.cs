@@ -17,7 +17,7 @@ namespace DorsaTro.Communications.DeviceUsage
 	/// Helper for the <see cref="WordArrayCommHandler"/> class from the Standard project.  Combines the read requests
 	/// that it receives into as few register reads as possible and returns the results to each requester.
 	/// </summary>
-	internal class DeviceManager : WordArrayCommHandlerHelper
+	internal class DeviceManager : ModuleTransaction
 	{
 		#region This section contains code that monitors when the module changes between not busy and busy
 		/// <summary>
@@ -170,7 +170,7 @@ namespace DorsaTro.Communications.DeviceUsage
 
 				// Responses are matched to _nextRequests[0] by position alone, so a count mismatch
 				// means the order is lost. That is treated as fatal rather than guessed around.
-				if (request.RegisterCount != data.Count) throw new PELRETOException("Internal: Data size for should match the number of requests");
+				if (request.RegisterCount != data.Count) throw new DSEException("Internal: Data size for should match the number of requests");
 
 				ArrayReadResult result = new ArrayReadResult(request.StartAddress, data);
 
@@ -326,7 +326,7 @@ namespace DorsaTro.Communications.DeviceUsage
 			{
 				// A request that is not splittable and is too long, or crosses a page, cannot be
 				// broken up, so it is rejected.
-				if (!req.Splittable) throw new PELRETOException("Requests that cross page itself, or do not fit in the 125 byte limit, must be splittable");
+				if (!req.Splittable) throw new DSEException("Requests that cross page itself, or do not fit in the 125 byte limit, must be splittable");
 
 				// Add the first part to completion
 				addNextRequest(new GenCommReadRequest(req.StartAddress, wholePageEnd - req.StartAddress + 1, false));
@@ -667,7 +667,7 @@ namespace DorsaTro.Communications.DeviceUsage
 					{
 						// Unless we are waiting for another module to finish, send the next combined request.
 						GenCommAddress address = _nextRequests[0];
-						Module.do_readRegisters(this, address.StartAddress,
+						Module.PerformAsyncReadRegisters(this, address.StartAddress,
 							(ushort)address.RegisterCount);
 					}
 				}

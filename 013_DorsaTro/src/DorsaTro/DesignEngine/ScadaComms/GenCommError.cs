@@ -71,7 +71,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 		{
 			get
 			{
-				if (!IsErrorCodeValid) throw new PELRETOException("The error code is not valid");
+				if (!IsErrorCodeValid) throw new DSEException("The error code is not valid");
 				return _errorCode;
 			}
 		}
@@ -80,7 +80,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 		{
 			get
 			{
-				if (!IsExtendedErrorCodeValid) throw new PELRETOException("The extended error code is not valid");
+				if (!IsExtendedErrorCodeValid) throw new DSEException("The extended error code is not valid");
 				return _extendedErrorCode;
 			}
 		}
@@ -89,7 +89,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 		{
 			get
 			{
-				if (!IsErrorAddressValid) throw new PELRETOException("The error address is not valid");
+				if (!IsErrorAddressValid) throw new DSEException("The error address is not valid");
 				return _errorAddress;
 			}
 		}

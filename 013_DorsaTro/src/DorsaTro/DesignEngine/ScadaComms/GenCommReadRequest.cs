@@ -86,8 +86,8 @@ namespace DorsaTro.DesignEngine.ScadaComms
 
 			// The limits are checked after the fields are set. Only a splittable request may be
 			// longer than 125 registers.
-			if (registerCount < 1) throw new PELRETOException("Requests to read registers in a scada comms request must be greater than 0.");
-			if (!doEntire && registerCount > 125) throw new PELRETOException(string.Format("Requests to read {0} registers are too large unless the splittable attribute is set", registerCount));
+			if (registerCount < 1) throw new DSEException("Requests to read registers in a scada comms request must be greater than 0.");
+			if (!doEntire && registerCount > 125) throw new DSEException(string.Format("Requests to read {0} registers are too large unless the splittable attribute is set", registerCount));
 		}
 
 		/// <summary>

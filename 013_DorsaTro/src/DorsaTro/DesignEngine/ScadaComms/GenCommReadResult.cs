@@ -24,6 +24,13 @@ namespace DorsaTro.DesignEngine.ScadaComms
         /// </summary>
         /// <remarks>AFAIK, the overhead of substituting a <see cref="WordArray"/> for the returned type is low, and I
         /// would prefer to limit the amount of code that must be changed when neccessary, so I'm returning an IList</remarks>
+        public GenCommReadResult(GenCommReadRequest request, IList<ushort> data)
+            : base(request.StartAddress, request.RegisterCount)
+        {
+            _request = request;
+            _data = data;
+        }
+
         public IList<ushort> Values { get { return _data; } }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
         {
             if (!readResponses.ContainsKey(request.StartAddress) || 0 == readResponses[request.StartAddress].Count)
             {
-                throw new PELRETOException(string.Format(Resources.Communications_UnhandledGencommRead, request.StartAddress));
+                throw new DSEException(string.Format(Resources.Communications_UnhandledGencommRead, request.StartAddress));
             }
 
             curReadRequest = request;
@@ -114,7 +114,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
         {
             if (!writeResponses.ContainsKey(request.StartAddress) || 0 == writeResponses[request.StartAddress].Count)
             {
-                throw new PELRETOException(string.Format(Resources.Communications_UnhandledGencommWrite, request.StartAddress));
+                throw new DSEException(string.Format(Resources.Communications_UnhandledGencommWrite, request.StartAddress));
             }
 
             curWriteRequest = request;

@@ -1,4 +1,3 @@
-using MDL.wdDotNet;
 
 namespace DorsaTro.DesignEngine.ScadaComms
 {

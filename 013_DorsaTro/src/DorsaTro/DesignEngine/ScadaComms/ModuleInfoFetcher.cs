@@ -334,7 +334,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
       if (this.numberOfPendingRequests != 0)
       {
         // Starting now would mix the old run's replies into the new counter and results.
-        throw new PELRETOException(
+        throw new DSEException(
           "One or more requests are still pending from a previous run!");
       }
 
@@ -517,7 +517,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
         //---
         default:
         // Any reply arriving while Idle, Stopped or finished is treated as an error.
-        throw new PELRETOException(
+        throw new DSEException(
           "Received a response while in a state other than running, restarting or stopping.");
       }
     }

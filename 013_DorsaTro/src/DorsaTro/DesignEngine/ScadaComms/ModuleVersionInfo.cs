@@ -280,7 +280,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 
             if (!this.processed || !this.valuesValid)
             {
-                throw new DSEException(StringDecoder.a("ᒶᓘᓍᓞᓕᓎᒉᓟᓎᓛᓜᓒᓘᓗᒉᓒᓗᓏᓘᓛᓖᓊᓝᓒᓘᓗᒉᓒᓜᒉᓗᓘᓝᒉᓌᓞᓛᓛᓎᓗᓝᓕᓢᒉᓟᓊᓕᓒᓍ"));
+                throw new DSEException(StringDecoder.Decode("ᒶᓘᓍᓞᓕᓎᒉᓟᓎᓛᓜᓒᓘᓗᒉᓒᓗᓏᓘᓛᓖᓊᓝᓒᓘᓗᒉᓒᓜᒉᓗᓘᓝᒉᓌᓞᓛᓛᓎᓗᓝᓕᓢᒉᓟᓊᓕᓒᓍ"));
             }
         }
 
@@ -289,7 +289,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 
             if (this.processed)
             {
-                throw new DSEException(StringDecoder.a("ᒶᓘᓍᓞᓕᓎᒉᓟᓎᓛᓜᓒᓘᓗᒉᓒᓗᓏᓘᓛᓖᓊᓝᓒᓘᓗᒉᓑᓊᓜᒉᓊᓕᓛᓎᓊᓍᓢᒉᓋᓎᓎᓗᒉᓕᓘᓌᓔᓎᓍ"));
+                throw new DSEException(StringDecoder.Decode("ᒶᓘᓍᓞᓕᓎᒉᓟᓎᓛᓜᓒᓘᓗᒉᓒᓗᓏᓘᓛᓖᓊᓝᓒᓘᓗᒉᓑᓊᓜᒉᓊᓕᓛᓎᓊᓍᓢᒉᓋᓎᓎᓗᒉᓕᓘᓌᓔᓎᓍ"));
             }
         }
 

@@ -70,7 +70,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
                 {
                     if (!batchOrMultipageRequest.Splittable)
                     {
-                        throw new PELRETOException(Resources.CommunicationsGencommSplitPage);
+                        throw new DSEException(Resources.CommunicationsGencommSplitPage);
                     }
                     //Split the request into two requests, one individual and one page spanning,
                     //then add the first individual request to our response.

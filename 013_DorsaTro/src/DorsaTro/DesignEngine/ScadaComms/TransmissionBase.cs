@@ -3,7 +3,6 @@ using DorsaTro.Comms;
 using DorsaTro.DesignEngine.ScadaComms.FileTransfer;
 using DorsaTro.PELRETOThreading;
 using DorsaTro.Exceptions;
-using DorsaTro.Translatable;
 
 namespace DorsaTro.DesignEngine.ScadaComms
 {
@@ -105,14 +104,14 @@ namespace DorsaTro.DesignEngine.ScadaComms
                     if (Status == Status.Idle)
                         status = value;
                     else
-                        throw new PELRETOException(Strings.CheckStatus);
+                        throw new DSEException(Strings.CheckStatus);
                 }
                 else if (value != Status.Idle)
                 {
                     if (Status == Status.Working)
                         status = value;
                     else if (Status == Status.Idle)
-                        throw new PELRETOException(Strings.CheckStatus);
+                        throw new DSEException(Strings.CheckStatus);
                 }
             }
         }

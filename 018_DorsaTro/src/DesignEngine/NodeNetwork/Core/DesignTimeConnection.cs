@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 
 using DorsaTro.Exceptions;
 using DorsaTro.Common.Runtime;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core
 {
@@ -22,7 +22,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			// they were.
 			if (port1.IsConnected || port2.IsConnected)
 			{
-				throw new DSEException(B.a("ᒬᓘᓗᓗᓎᓌᓝᓒᓘᓗᒉᓖᓊᓍᓎᒉᓋᓎᓝᓠᓎᓎᓗᒉᓙᓘᓛᓝᒑᓜᒒᒉᓠᓑᓒᓌᓑᒉᓊᓛᓎᒉᓊᓕᓛᓎᓊᓍᓢᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍᒊ"));
+				throw new DSEException(StringDecoder.Decode("ᒬᓘᓗᓗᓎᓌᓝᓒᓘᓗᒉᓖᓊᓍᓎᒉᓋᓎᓝᓠᓎᓎᓗᒉᓙᓘᓛᓝᒑᓜᒒᒉᓠᓑᓒᓌᓑᒉᓊᓛᓎᒉᓊᓕᓛᓎᓊᓍᓢᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍᒊ"));
 			}
 			// Only links across networks listen for disposal, since within one network both ends
 			// go together.

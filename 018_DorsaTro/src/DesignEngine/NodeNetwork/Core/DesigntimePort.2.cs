@@ -29,7 +29,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			base.ValidateRuntimePort(port);
 			if (!(port is RType))
 			{
-				throw new DSEException(B.a("ᒫᓊᓍᒉᓛᓞᓗᓝᓒᓖᓎᓙᓘᓛᓝᒉᓝᓢᓙᓎ"));
+				throw new DSEException(StringDecoder.Decode("ᒫᓊᓍᒉᓛᓞᓗᓝᓒᓖᓎᓙᓘᓛᓝᒉᓝᓢᓙᓎ"));
 			}
 		}
 	    public new RType RuntimePort

@@ -12,7 +12,7 @@ using System.IO;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.NodeNetwork.TypeSpecs;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;
-using DorsaTro.DSEThreading;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core
 {
@@ -48,7 +48,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 // includeUnconnectedFailures; a fully unconnected one only when that flag is set.
                 if (!this.IsConnected || includeUnconnectedFailures)
                 {
-					message = string.Format(B.a("ᒹᓘᓛᓝᒉᒐᓤᒙᓦᒐᒉᓘᓏᒉᓗᓘᓍᓎᒉᒐᓤᒚᓦᒐᒉᓘᓗᒉᓍᓒᓊᓐᓛᓊᓖᒉᒐᓤᒛᓦᒐᒉᓒᓜᒉᓗᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍ"),
+					message = string.Format(StringDecoder.Decode("ᒹᓘᓛᓝᒉᒐᓤᒙᓦᒐᒉᓘᓏᒉᓗᓘᓍᓎᒉᒐᓤᒚᓦᒐᒉᓘᓗᒉᓍᓒᓊᓐᓛᓊᓖᒉᒐᓤᒛᓦᒐᒉᓒᓜᒉᓗᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍ"),
 						Name,
 						Owner.FullyQualifiedName,
 						Path.GetFileNameWithoutExtension(Owner.DesignPageName));
@@ -200,20 +200,20 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 		{
 			if (_state != PortState.Designing && !Owner.Owner.LoadedJITDependencies)
 			{
-				throw new DSEException(B.a("ᒫᓊᓍᒉᓜᓝᓊᓝᓎᒉᓏᓘᓛᒉᒬᓛᓎᓊᓝᓎᒻᓞᓗᓝᓒᓖᓎᒹᓘᓛᓝᒉᓤᒙᓦᒗᓤᒚᓦ"),
+				throw new DSEException(StringDecoder.Decode("ᒫᓊᓍᒉᓜᓝᓊᓝᓎᒉᓏᓘᓛᒉᒬᓛᓎᓊᓝᓎᒻᓞᓗᓝᓒᓖᓎᒹᓘᓛᓝᒉᓤᒙᓦᒗᓤᒚᓦ"),
 					    Owner.FullyQualifiedName, Name);
 			}
 			if (_isConnectedTo == null)
 			{
-				throw new DSEException(B.a("ᒹᓘᓛᓝᒉᓗᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍᒉᓤᒙᓦᒗᓤᒚᓦ"),
+				throw new DSEException(StringDecoder.Decode("ᒹᓘᓛᓝᒉᓗᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍᒉᓤᒙᓦᒗᓤᒚᓦ"),
 				                       Owner.FullyQualifiedName, Name);
 			}
 			if (!typespec.IsConcrete)
 			{
-				throw new DSEException(string.Format(B.a("ᒷᓘᓗᒖᓌᓘᓗᓌᓛᓎᓝᓎᒉᓝᓢᓙᓎᒉᓜᓙᓎᓌᒉᓘᓗᒉᓙᓘᓛᓝᒉᓤᒙᓦᒉᓘᓏᒉᓗᓘᓍᓎᒉᓤᒚᓦ"),
+				throw new DSEException(string.Format(StringDecoder.Decode("ᒷᓘᓗᒖᓌᓘᓗᓌᓛᓎᓝᓎᒉᓝᓢᓙᓎᒉᓜᓙᓎᓌᒉᓘᓗᒉᓙᓘᓛᓝᒉᓤᒙᓦᒉᓘᓏᒉᓗᓘᓍᓎᒉᓤᒚᓦ"),
 				                       Name, Owner.FullyQualifiedName));
 			}
-			Logger.Instance.Log(Logger.Level.VERBOSE, B.a("ᓤᒙᓦᒗᓤᒚᓦᒉᓌᓘᓗᓗᓎᓌᓝᓒᓟᓒᓝᓢᒉᓜᓎᓕᓎᓌᓝᓎᓍᒉᓊᓜᒉᓤᒛᓦ"), Owner.FullyQualifiedName, Name, connectivity);
+			Logger.Instance.Log(Logger.Level.VERBOSE, StringDecoder.Decode("ᓤᒙᓦᒗᓤᒚᓦᒉᓌᓘᓗᓗᓎᓌᓝᓒᓟᓒᓝᓢᒉᓜᓎᓕᓎᓌᓝᓎᓍᒉᓊᓜᒉᓤᒛᓦ"), Owner.FullyQualifiedName, Name, connectivity);
 			// The state moves before the runtime port is built, so a failure in creation still
 			// leaves CreatedPorts.
 			_state = PortState.CreatedPorts;
@@ -247,7 +247,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 				issStub = (_runtimePort as IPortStubbable).IsStub;
                 if (issStub && currentValue == null)
                 {
-                    throw new DSEException(B.a("ᒼᓝᓞᓋᒉᓙᓘᓛᓝᒉᓜᓑᓘᓞᓕᓍᒉᓑᓊᓟᓎᒉᓟᓊᓕᓞᓎ"));
+                    throw new DSEException(StringDecoder.Decode("ᒼᓝᓞᓋᒉᓙᓘᓛᓝᒉᓜᓑᓘᓞᓕᓍᒉᓑᓊᓟᓎᒉᓟᓊᓕᓞᓎ"));
                 }
 			}
 			return issStub;
@@ -267,7 +267,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			// wrong network tree.
 			if (typespec.DataType.Network.NetworkRoot != Owner.Owner.NetworkRoot)
 			{
-				throw new DSEException(B.a("ᒽᓢᓙᓎᒉᓜᓙᓎᓌᒉᓋᓎᓕᓘᓗᓐᓜᒉᓝᓘᒉᓠᓛᓘᓗᓐᒉᓗᓎᓝᓠᓘᓛᓔᒉᓘᓗᒉᓙᓘᓛᓝᒉᓤᒙᓦᒗᓤᒚᓦ"),
+				throw new DSEException(StringDecoder.Decode("ᒽᓢᓙᓎᒉᓜᓙᓎᓌᒉᓋᓎᓕᓘᓗᓐᓜᒉᓝᓘᒉᓠᓛᓘᓗᓐᒉᓗᓎᓝᓠᓘᓛᓔᒉᓘᓗᒉᓙᓘᓛᓝᒉᓤᒙᓦᒗᓤᒚᓦ"),
 				                       Owner.FullyQualifiedName, Name);
 			}
 			return typespec.CreatePort(this, InitialDirection, connectivity);
@@ -298,7 +298,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
 			if (_state != PortState.CreatedPorts)
 			{
-				throw new DSEException(B.a("ᒫᓊᓍᒉᓜᓝᓊᓝᓎᒉᓏᓘᓛᒉᒬᓛᓎᓊᓝᓎᒻᓞᓗᓝᓒᓖᓎᒬᓘᓗᓗᓎᓌᓝᓒᓘᓗᒉᓤᒙᓦᒗᓤᒚᓦ"), Owner.FullyQualifiedName,
+				throw new DSEException(StringDecoder.Decode("ᒫᓊᓍᒉᓜᓝᓊᓝᓎᒉᓏᓘᓛᒉᒬᓛᓎᓊᓝᓎᒻᓞᓗᓝᓒᓖᓎᒬᓘᓗᓗᓎᓌᓝᓒᓘᓗᒉᓤᒙᓦᒗᓤᒚᓦ"), Owner.FullyQualifiedName,
 				                       Name);
 			}
 			_state = PortState.ConnectedPorts;
@@ -312,7 +312,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 		{
 			if (_state != PortState.Designing && !Owner.Owner.LoadedJITDependencies)
 			{
-				throw new DSEException(B.a("ᒫᓊᓍᒉᓜᓝᓊᓝᓎᒉᓏᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓍᓎᓜᓒᓐᓗᒖᓝᓒᓖᓎᒉᓌᓘᓗᓗᓎᓌᓝᓒᓘᓗᓜᒉᓤᒙᓦᒗᓤᒚᓦ"), Owner.FullyQualifiedName,
+				throw new DSEException(StringDecoder.Decode("ᒫᓊᓍᒉᓜᓝᓊᓝᓎᒉᓏᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓍᓎᓜᓒᓐᓗᒖᓝᓒᓖᓎᒉᓌᓘᓗᓗᓎᓌᓝᓒᓘᓗᓜᒉᓤᒙᓦᒗᓤᒚᓦ"), Owner.FullyQualifiedName,
 				            Name);
 			}
 			_isConnectedTo = designTimeConnection;
@@ -390,7 +390,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 		{
 			if (_state != PortState.Designing && !Owner.Owner.LoadedJITDependencies)
 			{
-				throw new DSEException(B.a("ᒬᓊᓗᒉᓘᓗᓕᓢᒉᒑᓍᓒᓜᒒᓌᓘᓗᓗᓎᓌᓝᒉᓙᓘᓛᓝᓜᒉᓊᓝᒉᓍᓎᓜᓒᓐᓗᒉᓝᓒᓖᓎᒊᒉᓤᒙᓦᒗᓤᒚᓦ"),
+				throw new DSEException(StringDecoder.Decode("ᒬᓊᓗᒉᓘᓗᓕᓢᒉᒑᓍᓒᓜᒒᓌᓘᓗᓗᓎᓌᓝᒉᓙᓘᓛᓝᓜᒉᓊᓝᒉᓍᓎᓜᓒᓐᓗᒉᓝᓒᓖᓎᒊᒉᓤᒙᓦᒗᓤᒚᓦ"),
 				                       Owner.FullyQualifiedName, Name);
 			}
 			if (other == null)
@@ -404,14 +404,14 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			{
 				if (!CanConnectTo(other))
 				{
-					throw new DSEException(B.a("ᒬᓊᓗᓗᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᒉᓍᓎᓜᓒᓐᓗᒉᓝᓒᓖᓎᒉᓙᓘᓛᓝᓜᒉᓤᒙᓦᒗᓤᒚᓦ"),
+					throw new DSEException(StringDecoder.Decode("ᒬᓊᓗᓗᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᒉᓍᓎᓜᓒᓐᓗᒉᓝᓒᓖᓎᒉᓙᓘᓛᓝᓜᒉᓤᒙᓦᒗᓤᒚᓦ"),
 					                       Owner.FullyQualifiedName, Name);
 				}
 
 				var designPort = other as DesignTimePortConnectorForNormalPort;
 				if (designPort == null)
 				{
-					throw new DSEException(B.a("ᒫᓊᓍᒉᓌᓘᓗᓗᓎᓌᓝᓒᓘᓗᒉᓤᒙᓦᒗᓤᒚᓦ"),
+					throw new DSEException(StringDecoder.Decode("ᒫᓊᓍᒉᓌᓘᓗᓗᓎᓌᓝᓒᓘᓗᒉᓤᒙᓦᒗᓤᒚᓦ"),
 					                       Owner.FullyQualifiedName, Name);
 				}
 
@@ -436,7 +436,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                     }
                     else
                     {
-                        throw new DSEException(B.a("ᒻᓞᓗᓝᓒᓖᓎᒉᓙᓘᓛᓝᒉᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᓍᒉᓤᒙᓦᒗᓤᒚᓦ"), Owner.FullyQualifiedName, Name);
+                        throw new DSEException(StringDecoder.Decode("ᒻᓞᓗᓝᓒᓖᓎᒉᓙᓘᓛᓝᒉᓗᓘᓝᒉᓌᓛᓎᓊᓝᓎᓍᒉᓤᒙᓦᒗᓤᒚᓦ"), Owner.FullyQualifiedName, Name);
                     }
                 }
                 return _runtimePort;
@@ -580,12 +580,12 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			//nulls not allowed
 			if (portA == null)
 			{
-				throw new ArgumentNullException(B.a("ᓙᓘᓛᓝᒸᓗᓎ"));
+				throw new ArgumentNullException(StringDecoder.Decode("ᓙᓘᓛᓝᒸᓗᓎ"));
 			}
 
 			if (portB == null)
 			{
-				throw new ArgumentNullException(B.a("ᓙᓘᓛᓝᒽᓠᓘ"));
+				throw new ArgumentNullException(StringDecoder.Decode("ᓙᓘᓛᓝᒽᓠᓘ"));
 			}
 
 			// A connection is refused if the In side's node is already downstream of the Out
@@ -669,7 +669,7 @@ internal class DesignTimePortConnectorForNormalPort : IDesignTimePortConnector, 
 
     public string ConnectedToPort
     {
-        get { return (IsConnected) ? ActualPort.IsConnectedTo.Name : B.a(""); }
+        get { return (IsConnected) ? ActualPort.IsConnectedTo.Name : StringDecoder.Decode(""); }
     }
 
     public string Name

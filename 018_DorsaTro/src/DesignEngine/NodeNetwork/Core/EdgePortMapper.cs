@@ -18,7 +18,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			// the output.
 			if (first.InitialDirection == second.InitialDirection)
 			{
-                throw new PELRETOException("Two ports connecting to an edge must have opposing directions.");
+                throw new DSEException("Two ports connecting to an edge must have opposing directions.");
 			}
 
 			if (first.InitialDirection == Direction.Output)
@@ -51,7 +51,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
             }
             else
             {
-                throw new PELRETOException("Network connection state corrupt - cannot find appropriate edge port.");
+                throw new DSEException("Network connection state corrupt - cannot find appropriate edge port.");
             }
             
             return result;

@@ -80,7 +80,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 				if ( this.Owner.Owner.LoadedJITDependencies == true )
 					return null;
 
-				throw new Exceptions.PELRETOException(B.a("TV0vPw5gKF4oISMMKnYzFTU9FV9jGlYeKT8DByMbVy9KPl4oIRE2PSERKnsKCSN2WRg3XFwCL1weDg=", -130999963));
+				throw new Exceptions.DSEException(StringDecoder.Decode("TV0vPw5gKF4oISMMKnYzFTU9FV9jGlYeKT8DByMbVy9KPl4oIRE2PSERKnsKCSN2WRg3XFwCL1weDg=", -130999963));
 			}
 		}
 

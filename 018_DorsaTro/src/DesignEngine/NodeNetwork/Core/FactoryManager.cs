@@ -254,7 +254,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
                         writer.WriteLine( "Dictionary 'AlarmStates' in ordered form" );
                         foreach ( int id in dict.IDs.OrderBy( x => x ) ) {
                             int value = dict[id];
-                            string text = DSEResources.Translate( DNConstants.Instance.DataTypes.Alarm, "StateIsNamed" + value );
+                            string text = PELRETOResources.Translate( DNConstants.Instance.DataTypes.Alarm, "StateIsNamed" + value );
                             if ( String.IsNullOrEmpty( text ) ) {
                                 error = true;
                                 text = "*****MISSING*****";
@@ -382,7 +382,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
                     writer.WriteLine();
                     foreach ( int id in d.IDs.OrderBy( x => x ) ) { // Named
                         int value = d[id];
-                        string text = DSEResources.Translate( DNConstants.Instance.DataTypes.Alarm, "StateIsNamed" + value );
+                        string text = PELRETOResources.Translate( DNConstants.Instance.DataTypes.Alarm, "StateIsNamed" + value );
                         if ( String.IsNullOrEmpty( text ) ) {
                             error = true;
                             text = "*****MISSING*****";
@@ -490,7 +490,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
                 Parameter p;
                 if ( parameterTable.TryGetValue( match.Groups[2].Value, out p ) ) {
                     if ( p.Value.StartsWith( DNConstants.Instance.TranslationPrefix ) ) {
-                        result = DSEResources.NetworkResources.GetString( p.Value );
+                        result = PELRETOResources.NetworkResources.GetString( p.Value );
                     } else {
                         result = p.Value;
                     }

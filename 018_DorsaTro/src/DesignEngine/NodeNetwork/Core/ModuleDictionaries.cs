@@ -267,7 +267,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
                 if (throwOnError)
                 {
-                    throw new PELRETOException("Default AlarmGroups must have a NodeNetwork child");
+                    throw new DSEException("Default AlarmGroups must have a NodeNetwork child");
                 }
             }
 
@@ -344,7 +344,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                     string exclusiveEndVersion = (string)customElement.Attribute(ElementNames.MinSequenceElementName);
                     string customName = (string)customElement.Attribute(ElementNames.NameAttributeElementName);
                     string moduleName = (string)customElement.Parent.Attribute(ElementNames.ModuleElementName);
-                    throw new PELRETOException(
+                    throw new DSEException(
                         String.Format(
                             "CustomAlarmGroup.UnitInfoDictionary must have a single BaseAlarmGroup.UnitInfoDictionary. Check that Alarm Group '{0}' for module '{1}', version '{2}' to '{3}' does not have more than one BaseAlarmGroup.UnitInfoDictionary",
                             startVersion, exclusiveEndVersion, customName, moduleName));
@@ -476,7 +476,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
             if (dataLogItemDictionary != null && dataLogItemUnit != null)
             {
-                throw new PELRETOException("Network specific and Module specific DataLog dictionaries cannot coexist.");
+                throw new DSEException("Network specific and Module specific DataLog dictionaries cannot coexist.");
             }
             else if (dataLogItemUnit != null)
             {

@@ -129,7 +129,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
             }
             else if (isGlobalFlag)
             {
-                throw new PELRETOException("Cannot acccess a local flag from in the Singleton object. Flag names in the singleton object must be prefixed by the global flag prefix.");
+                throw new DSEException("Cannot acccess a local flag from in the Singleton object. Flag names in the singleton object must be prefixed by the global flag prefix.");
             }
 
             return returnValue;

@@ -41,7 +41,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 // Every network must still be Initializing; startup runs once.
                 if (subNetwork.State != NetworkState.Initializing)
                 {
-                    throw new PELRETOException("Cannot start up a network if it is has already been started up.");
+                    throw new DSEException("Cannot start up a network if it is has already been started up.");
                 }
             }
 

@@ -54,7 +54,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			// decrypted here.
 			if (!value.IsXml)
 			{
-				throw new PELRETOException("ERROR - Cannot decrypt NetworkValue, Invalid Setup!");
+				throw new DSEException("ERROR - Cannot decrypt NetworkValue, Invalid Setup!");
 			}
 			
 			loadBinaryReaderAction(Decrypt(value.XmlValues));

@@ -55,8 +55,8 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
 			// These two segment names do not move down a level. Only the path is shortened, and
 			// the search continues on the same node.
-			if (name == B.a("DjNqOApWA2lLCXMCcQ==", 1792468720)
-				|| name == B.a("DjNqOApWA2lLCXMCcRhu", -189442381))
+			if (name == StringDecoder.Decode("DjNqOApWA2lLCXMCcQ==", 1792468720)
+				|| name == StringDecoder.Decode("DjNqOApWA2lLCXMCcRhu", -189442381))
 			{
 				//skip all the unspecified positions
 				return ForceHandleSiblingsWithUnspecifiedPosition(node, nextPath, position);
@@ -248,7 +248,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 get 
                 {
                     if (this.isFromXml)
-                        throw new PELRETOException(B.a("HE4mNB9LM24oJDZEEg==", -2107893005));
+                        throw new DSEException(StringDecoder.Decode("HE4mNB9LM24oJDZEEg==", -2107893005));
 
                     // Each call wraps the same byte array in a new reader starting at offset 0.
                     return new BinaryReader(new MemoryStream(this.binVal)); 
@@ -261,7 +261,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 {
 
                     if (!this.isFromXml)
-                        throw new PELRETOException(B.a("HE4mNB9LM24oJDZEEl0+aCUrPihgLSEv", -1364382493));
+                        throw new DSEException(StringDecoder.Decode("HE4mNB9LM24oJDZEEl0+aCUrPihgLSEv", -1364382493));
 
                     return this.xmlVal; 
                 }
@@ -273,11 +273,11 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         /// </summary>
         public static bool IsCRCKey(string key)
         {
-            if (key == B.a("FTINChAnIgo=", 623477068))
+            if (key == StringDecoder.Decode("FTINChAnIgo=", 623477068))
                 return true;
 
 			// A new Regex is built on every call.
-			Regex rx = new Regex(B.a("G1wCEAo1ADpbEwkkCGU=", 345536204));
+			Regex rx = new Regex(StringDecoder.Decode("G1wCEAo1ADpbEwkkCGU=", 345536204));
             if (rx.IsMatch(key) == true)
                 return true;
 

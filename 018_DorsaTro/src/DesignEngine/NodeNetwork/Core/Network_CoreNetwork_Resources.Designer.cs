@@ -32,7 +32,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 					{
 						if ((_resourceManager == null))
 						{
-							_resourceManager = global::DorsaTro.Internationalization.Resources.PELRETOResources.Resources(typeof(Network_CoreNetwork_Resources), global::DorsaTro.DesignEngine.NodeNetwork.Core.B.a("FSQ6MAJNOCckKyFFEw==", 1935482488)).Manager;
+							_resourceManager = global::DorsaTro.Internationalization.Resources.PELRETOResources.Resources(typeof(Network_CoreNetwork_Resources), global::DorsaTro.DesignEngine.NodeNetwork.Core.StringDecoder.Decode("FSQ6MAJNOCckKyFFEw==", 1935482488)).Manager;
 						}
 					}
 					finally
@@ -63,7 +63,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         {
             get
             {
-                return ResourceManager.GetString(global::DorsaTro.DesignEngine.NodeNetwork.Core.B.a("CkspFRA0GA==", -1926784762), _resourceCulture);
+                return ResourceManager.GetString(global::DorsaTro.DesignEngine.NodeNetwork.Core.StringDecoder.Decode("CkspFRA0GA==", -1926784762), _resourceCulture);
             }
         }
 
@@ -71,7 +71,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         {
             get
             {
-                return ResourceManager.GetString(global::DorsaTro.DesignEngine.NodeNetwork.Core.B.a("CkspFRA0GDtfCQogMRFqJUlXKggtViJfCw==", -61685164), _resourceCulture);
+                return ResourceManager.GetString(global::DorsaTro.DesignEngine.NodeNetwork.Core.StringDecoder.Decode("CkspFRA0GDtfCQogMRFqJUlXKggtViJfCw==", -61685164), _resourceCulture);
             }
         }
 
@@ -79,7 +79,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         {
             get
             {
-                return ResourceManager.GetString(global::DorsaTro.DesignEngine.NodeNetwork.Core.B.a("FkEqKwNpPB8MAS0=", -1663486963), _resourceCulture);
+                return ResourceManager.GetString(global::DorsaTro.DesignEngine.NodeNetwork.Core.StringDecoder.Decode("FkEqKwNpPB8MAS0=", -1663486963), _resourceCulture);
             }
         }
 

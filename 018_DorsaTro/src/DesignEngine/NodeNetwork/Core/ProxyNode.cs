@@ -26,9 +26,9 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 		{
 			// Input proxies expose m_OutPort as Out and the other two as In. Output proxies
 			// reverse all three.
-			m_OutPort = new DesigntimeInterfacePort(this, input ? Direction.Out : Direction.In, B.a("NDU5JRI7", 84771235));
-			m_InPort = new DesigntimeInProxyPort(this, input ? Direction.In : Direction.Out, B.a("OygqFBU8LhM=", 1419391560));
-			m_InterfacePort = new DesigntimeOutProxyPort(this, input ? Direction.In : Direction.Out, B.a("IT87EDEzLCgvNjUmEz4iLBU1PQ==", 1331740821));
+			m_OutPort = new DesigntimeInterfacePort(this, input ? Direction.Out : Direction.In, StringDecoder.Decode("NDU5JRI7", 84771235));
+			m_InPort = new DesigntimeInProxyPort(this, input ? Direction.In : Direction.Out, StringDecoder.Decode("OygqFBU8LhM=", 1419391560));
+			m_InterfacePort = new DesigntimeOutProxyPort(this, input ? Direction.In : Direction.Out, StringDecoder.Decode("IT87EDEzLCgvNjUmEz4iLBU1PQ==", 1331740821));
 		}
 
 		protected internal override PossibleConnectivityList PossibleConnectivityFor(DesigntimePort port)
@@ -70,7 +70,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 		protected internal override bool PortValueHasChanged(RuntimePort port)
 		{
 			// Proxy nodes carry no runtime values, so any change notification is an error.
-			throw new PELRETOException(B.a("GHcVKB16P195OQBlAXUTMyYXay5kP0UTPQEYISA2BjBsDEUTPQALODcK", 1201752550));
+			throw new DSEException(StringDecoder.Decode("GHcVKB16P195OQBlAXUTMyYXay5kP0UTPQEYISA2BjBsDEUTPQALODcK", 1201752550));
 		}
 
 		protected override IList<AttributeBase> FetchEditableAttributes()

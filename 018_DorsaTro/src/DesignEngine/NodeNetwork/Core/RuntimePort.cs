@@ -59,7 +59,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
 			if (this.Connectivity == Connectivity.Fixed)
 			{
-				throw new DorsaTro.Exceptions.PELRETOException("Could not change the direction of port '{0}' on node '{1}' because it is a fixed port.", _designPort.Name, Owner.Name);
+				throw new DorsaTro.Exceptions.DSEException("Could not change the direction of port '{0}' on node '{1}' because it is a fixed port.", _designPort.Name, Owner.Name);
 			}
 
 			this._currentDirection = currentDirection;

@@ -29,7 +29,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
             if(!hasBrought)
             {
-                throw new PELRETOException("Trying to set a setting that doesn't exist");
+                throw new DSEException("Trying to set a setting that doesn't exist");
             }
 
             return att;

@@ -251,7 +251,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         {
             // Derived nodes must override this, because the base can't tell how its runtime ports
             // change.
-            throw new PELRETOException(Messages.DesignEngine_NodeNetwork_PortChanged_UnhandledByNode);
+            throw new DSEException(Messages.DesignEngine_NodeNetwork_PortChanged_UnhandledByNode);
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         ///  /// <returns>The possible connectivities of this port</returns>
         protected internal override PossibleConnectivityList PossibleConnectivityFor(DesigntimePort designPort) 
         {
-            throw new PELRETOException(Messages.DesignEngine_NodeNetwork_PortPossibleConnectivityHandledByNode);
+            throw new DSEException(Messages.DesignEngine_NodeNetwork_PortPossibleConnectivityHandledByNode);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         ///  /// <returns>The possible types of this port</returns>
         protected internal override PossibleTypesList PossibleTypesFor(DesigntimePort designPort)
         {
-            throw new PELRETOException(Messages.DesignEngine_NodeNetwork_PortPossibleTypesHandledByNode);
+            throw new DSEException(Messages.DesignEngine_NodeNetwork_PortPossibleTypesHandledByNode);
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                         if (port.IsConnected)
                         {
                             string[] split = (port.ConnectedToNode.QualifiedName(Owner.NetworkName) + "." + port.ConnectedToPort).Split('.');
-                            if (split.Length < 2) throw new PELRETOException("[SubNetworkNodeBase][SaveConnections] Detected an invalid network connection!");
+                            if (split.Length < 2) throw new DSEException("[SubNetworkNodeBase][SaveConnections] Detected an invalid network connection!");
                             string connectedTo = String.Join(".", split, 0, 2);
                             nde.SetAttribute(proxyNode.Name, connectedTo);
                             foundConnections = true;

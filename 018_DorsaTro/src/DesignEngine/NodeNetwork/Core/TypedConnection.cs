@@ -34,12 +34,12 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			// run until this has happened.
 			if (portCallback != Port1)
 			{
-				throw new DorsaTro.Exceptions.PELRETOException("Internal error: couldn't register initial target port for connection.");
+				throw new DorsaTro.Exceptions.DSEException("Internal error: couldn't register initial target port for connection.");
 			}
 
 			if (_initialized)
 			{
-				throw new DorsaTro.Exceptions.PELRETOException("Internal error: trying to register initial target port again.");
+				throw new DorsaTro.Exceptions.DSEException("Internal error: trying to register initial target port again.");
 			}
 
 			_initialized = true;
@@ -66,7 +66,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
 			if (!_initialized)
 			{
-				throw new DorsaTro.Exceptions.PELRETOException("Cannot update port value before (inbound) connection is registered.");
+				throw new DorsaTro.Exceptions.DSEException("Cannot update port value before (inbound) connection is registered.");
 			}
 
 			// Equal values are ignored, so a push that comes back unchanged stops the cycle

@@ -113,7 +113,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Utils
 		{
 			if (this.data.ContainsKey(entry.ID))
 			{
-				throw new PELRETOException("Cannot add enum value as requested ID is already in use."); 
+				throw new DSEException("Cannot add enum value as requested ID is already in use."); 
 			}
 
 			this.data.Add(entry.ID, entry);
@@ -131,7 +131,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Utils
 		{
             if (!this.data.ContainsKey(id))
             {
-                throw new PELRETOException("Cannot remove enum value as requested ID does not exist in collection.");
+                throw new DSEException("Cannot remove enum value as requested ID does not exist in collection.");
             }
 
             this.data.Remove(id);

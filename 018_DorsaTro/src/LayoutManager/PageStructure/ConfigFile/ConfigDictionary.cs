@@ -125,9 +125,9 @@ namespace LayoutManager.PageStructure.ConfigFile
 		#region Private methods
 		private void CheckKey(string key)
 			{
-			// A null key throws NullReferenceException here, not the PELRETOException.
+			// A null key throws NullReferenceException here, not the DSEException.
 			if (!key.StartsWith(DictionaryRoot))
-				throw new PELRETOException("ConfigDictionary key must start with DictionaryRoot");
+				throw new DSEException("ConfigDictionary key must start with DictionaryRoot");
 			}
 		/// <summary>
 		/// Returns false rather than throwing if the file cannot be written.

@@ -9,7 +9,9 @@ namespace DorsaTro.DesignEngine.ScadaComms.FileTransfer
 
         UserCancelled,
 
-        Timeout
+        Timeout,
+
+        Closing
 
     }
 }

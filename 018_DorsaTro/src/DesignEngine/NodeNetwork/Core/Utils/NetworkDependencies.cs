@@ -591,7 +591,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core.Utils
 
             // Never returns an empty list: asking for a node with no connections throws.
             if (connectedPorts.Count != 0) return connectedPorts;
-            throw new PELRETOException(string.Format(Network_CoreNetwork_Resources.NoPortForNodeFoundConnectedIsThisRight , nodeName));
+            throw new DSEException(string.Format(Network_CoreNetwork_Resources.NoPortForNodeFoundConnectedIsThisRight , nodeName));
         }
 
         public List<string> ConnectedNodes

@@ -119,7 +119,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core.Utils
                 // A worker exception is rethrown here with its first inner exception.
                 if (asyncTask.Status != TaskStatus.RanToCompletion && asyncTask.Exception != null)
                 {
-                    throw new PELRETOException(asyncTask.Exception.Message, asyncTask.Exception.InnerException);
+                    throw new DSEException(asyncTask.Exception.Message, asyncTask.Exception.InnerException);
                 }
 
                 string assemblyPath = Path.ChangeExtension(dependencyPath, Network_CoreNetwork_Resources.fileDLL);
@@ -200,7 +200,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core.Utils
                 if (!LoadedJITDependencyFile)
                 {
                     // Throws until TryLoadDependencies has stored data.
-                    throw new DorsaTro.Exceptions.PELRETOException(Network_CoreNetwork_Resources.CalledGetDependFileBeforeLoadingDependFile);
+                    throw new DorsaTro.Exceptions.DSEException(Network_CoreNetwork_Resources.CalledGetDependFileBeforeLoadingDependFile);
                 }
                 return jitDep;
             }
