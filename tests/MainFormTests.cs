@@ -1,50 +1,41 @@
-using System;
-using System.Reflection;
-using System.Threading;
-using System.Windows.Forms;
+using Infragistics.Win.Misc;
+using Infragistics.Win.UltraWinEditors;
+using Stubs.Devices;
 using Xunit;
 
 public class MainFormTests
 {
-    /// <summary>
-    /// Runs a piece of UI code on its own STA thread, as the program's start does.
-    /// </summary>
-    internal static void OnUiThread(Action action)
-    {
-        Exception failure = null;
-        Thread thread = new Thread(() =>
-        {
-            try { action(); }
-            catch (Exception ex) { failure = ex; }
-        });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.Start();
-        thread.Join();
-        if (failure != null)
-            throw new Exception("UI thread failed", failure);
-    }
-
-    internal static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-    }
-
     [Fact]
     public void OpensWithTheUsbEntryAndNoModuleConnected()
     {
-        OnUiThread(() =>
+        Ui.Run(() =>
         {
-            using (MainForm form = new MainForm())
-            {
-                var combo = Field<Infragistics.Win.UltraWinEditors.UltraComboEditor>(form, "commsDeviceSelectUltraComboEditor");
-                var statusBar = Field<Infragistics.Win.UltraWinStatusBar.UltraStatusBar>(form, "statusBar");
-
-                Assert.Equal("USB", combo.Items[0].DisplayText);
-                Assert.Same(combo.Items[0], combo.SelectedItem);
-                Assert.True(form.USBIsSelected);
-                Assert.Equal("USB module not connected", statusBar.Panels["status"].Text);
-                Assert.False(Field<Infragistics.Win.Misc.UltraButton>(form, "fetchConfigurationUltraButton").Enabled);
-            }
+            UltraComboEditor combo = Ui.Field<UltraComboEditor>("commsDeviceSelectUltraComboEditor");
+            Assert.Equal("USB", combo.Items[0].DisplayText);
+            Assert.Same(combo.Items[0], combo.SelectedItem);
+            Assert.True(Ui.Form.USBIsSelected);
+            Assert.False(Ui.Field<UltraButton>("fetchConfigurationUltraButton").Enabled);
+            return 0;
         });
+        Assert.Equal("USB module not connected", Ui.Status);
+    }
+
+    [Fact]
+    public void StatusFollowsTheUsbModuleWithItsFirmwareVersion()
+    {
+        UltraButton connect = Ui.Field<UltraButton>("commsDeviceConnectUltraButton");
+        SimulatedUsbModule module = new SimulatedUsbModule(major: 4, minor: 5, build: 6);
+        SimulatedUsbModule.Plug(module);
+        try
+        {
+            Assert.True(Ui.WaitFor(() => Ui.Status == "USB module connected (firmware 4.5.6)"), Ui.Status);
+            Assert.True(Ui.Run(() => connect.Enabled));
+        }
+        finally
+        {
+            SimulatedUsbModule.Unplug(module);
+        }
+        Assert.True(Ui.WaitFor(() => Ui.Status == "USB module not connected"), Ui.Status);
+        Assert.False(Ui.Run(() => connect.Enabled));
     }
 }

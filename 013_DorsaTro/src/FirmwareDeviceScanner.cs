@@ -202,8 +202,8 @@ internal class FirmwareDeviceScanner : DeviceManagerBase, IDisposable
     private IFirmwareUpdateDevice CreateUSBCANBootloader()
     {
         WorkerThread thread = new WorkerThread("CommsManager_CreateUSBCANBootloader", true);
-        // The device is built on its own worker thread over a new CommsCAN channel, with 5 passed
-        // as srcAddr. It is returned unopened.
+        // The device is built on its own worker thread over a new CommsECOMCAN channel, with 5
+        // passed as srcAddr. It is returned unopened.
         IFirmwareUpdateDevice bootloader = thread.Return<IFirmwareUpdateDevice, ICommsChannel, byte>(this.CreateUSBCANBootloader, new CommsECOMCAN(), 5);
 
         // The worker thread is quit only when the device is disposed.

@@ -79,7 +79,7 @@ namespace DorsaTro.PELRETOThreading
       // That is, make sure that when this is the first time an application is messages,
       // or thread is running, then, the STAThread attribute is used
       // STA = single thread apartment
-      Application.Run();
+      Application.Run(new ApplicationContext(new LoopOwner()));
 
       // Make sure we don't hog references
       lock (WorkerThread.sBackgroundThreads)
@@ -90,6 +90,24 @@ namespace DorsaTro.PELRETOThreading
       }
     }
     #endregion
+
+    /// <summary>
+    /// Never shown; it is the main form of the worker's message loop. Under Mono a loop with no
+    /// main form is not the one ExitThread ends (the quit goes to the first thread that showed a
+    /// window, ending the program's own loop), so each worker's loop has this form.
+    /// </summary>
+    private class LoopOwner : Form
+    {
+      public LoopOwner()
+      {
+        CreateHandle();
+      }
+
+      protected override void SetVisibleCore(bool value)
+      {
+        base.SetVisibleCore(false);
+      }
+    }
 
     #region Methods
     private void OnQuit()

@@ -332,7 +332,7 @@ namespace DorsaTro.ConfigSuite
           
         {
           this.OpenFile.Filter = CS_Resources.FileFilter_Dfu
-              + CS_Resources.FileFilter_All;
+              + "|" + CS_Resources.FileFilter_All;
         }
         else
         {

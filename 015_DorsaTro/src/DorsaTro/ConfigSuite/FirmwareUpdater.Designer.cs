@@ -226,7 +226,8 @@ namespace DorsaTro.ConfigSuite
             // 
             imageList.ImageStream = (ImageListStreamer)resources.GetObject(StringDecoder.Decode("ᓒᓖᓊᓐᓎᒵᓒᓜᓝᒚᒗᒲᓖᓊᓐᓎᒼᓝᓛᓎᓊᓖ"));
             imageList.TransparentColor = Color.Transparent;
-            imageList.Images.SetKeyName(0, StringDecoder.Decode("ᓍᓒᓊᓕᒜᒛᒗᓒᓌᓘ"));
+            // The image list stays empty when the form's resources hold no image stream.
+            if (imageList.Images.Count > 0) imageList.Images.SetKeyName(0, StringDecoder.Decode("ᓍᓒᓊᓕᒜᒛᒗᓒᓌᓘ"));
             // 
             // lblNote
             // 

@@ -439,8 +439,8 @@ namespace DorsaTro.Comms.Socket_Comms
                     {
                         var myRequest = new ByteArray();
                         myRequest.Add((byte)'a');
-                        myRequest.Add(PassthroughClientVersion.Major);
-                        myRequest.Add(PassthroughClientVersion.Minor);
+                        myRequest.Add((UInt32)PassthroughClientVersion.Major);
+                        myRequest.Add((UInt32)PassthroughClientVersion.Minor);
                         var reply = SendAndBlock(myRequest);
                         if (reply != null)
                         {
@@ -472,8 +472,8 @@ namespace DorsaTro.Comms.Socket_Comms
             myRequest.Add((byte)'A');
             myRequest.AddUString(userName);
             myRequest.AddUString(hashPassword);
-            myRequest.Add(majorVersion);
-            myRequest.Add(minorVersion);
+            myRequest.Add((UInt32)majorVersion);
+            myRequest.Add((UInt32)minorVersion);
             var reply = SendAndBlock(myRequest);
             if (reply != null)
             {
