@@ -80,4 +80,53 @@ internal static class Ui
         }
         return true;
     }
+
+    /// <summary>
+    /// Waits for a message box (or other dialog) on the window's thread, answers it with the
+    /// given result, and gives its text: the caption, then the message.
+    /// </summary>
+    public static string AnswerDialog(DialogResult answer = DialogResult.OK, int milliseconds = 10000)
+    {
+        Form dialog = null;
+        if (!WaitFor(() => (dialog = OpenDialog()) != null, milliseconds))
+            return null;
+        return Run(() =>
+        {
+            string text = dialog.Text + ": " + string.Join(" ", AllTexts(dialog));
+            dialog.DialogResult = answer;
+            dialog.Close();
+            return text;
+        });
+    }
+
+    private static Form OpenDialog()
+    {
+        foreach (Form open in Application.OpenForms)
+        {
+            if (open != form && open.Visible && open.Modal)
+                return open;
+        }
+        return null;
+    }
+
+    private static System.Collections.Generic.IEnumerable<string> AllTexts(Control control)
+    {
+        // Mono's message box draws its message itself and keeps it in a private field.
+        foreach (FieldInfo field in control.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            if (field.FieldType == typeof(string) && field.DeclaringType.Assembly == typeof(Form).Assembly)
+            {
+                string text = field.GetValue(control) as string;
+                if (!string.IsNullOrEmpty(text))
+                    yield return text;
+            }
+        }
+        foreach (Control child in control.Controls)
+        {
+            if (!string.IsNullOrEmpty(child.Text))
+                yield return child.Text;
+            foreach (string text in AllTexts(child))
+                yield return text;
+        }
+    }
 }
