@@ -8,7 +8,6 @@ using DorsaTro.DesignEngine.LayoutManager;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;
 using DorsaTro.Exceptions;
 using DorsaTro.Common.Utils;
-using DorsaTro.Common.AssemblyMetadata;
 using System.Windows.Forms;
 using System.Threading;
 using System.Xml.Linq;
@@ -190,7 +189,7 @@ namespace DorsaTro.GuiComponents
                 m_LoadedRootDocument = LoadedFromFile["Layouts"];
                 timing.Reset();
                 System.Xml.XmlNode networkXML = m_LoadedRootDocument["Network"];
-                DSEThreading.ThreadUtils.Initialise();
+                PELRETOThreading.ThreadUtils.Initialise();
                 m_networkOjb = new Network(networkRoot, loadedCache, networkXML, compiledNetworkLoadedFrom, loadedFromFileName, preferredCache, cacheToUse, networkAndConfig, bindInputsToUpdate);
                 timing.Reset();
                 if (bindInputsToUpdate)
