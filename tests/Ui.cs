@@ -27,6 +27,9 @@ internal static class Ui
                         {
                             form = new MainForm();
                             form.Shown += (sender, e) => ready.Set();
+                            // The window is put away while the display is still there: Mono's
+                            // finalizers cannot free a painted control's drawing buffer without it.
+                            AppDomain.CurrentDomain.DomainUnload += (sender, e) => form.Invoke((Action)form.Dispose);
                         }
                         catch (Exception ex)
                         {

@@ -4,9 +4,13 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build tests/FlashTool.Tests.csproj -c Release -o tests/bin
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+# Lets Mono's SerialPort open the simulated serial module's pseudo-terminal (stubs/Devices/PtyModemLines.c);
+# preloaded into Mono alone, as the X server does not take it.
+gcc -shared -fPIC -o tests/bin/PtyModemLines.so stubs/Devices/PtyModemLines.c -ldl
+preload="env LD_PRELOAD=$PWD/tests/bin/PtyModemLines.so"
 export MONO_IOMAP=all
 if [ -z "${DISPLAY:-}" ]; then
-  xvfb-run -a mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
+  xvfb-run -a $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
 else
-  mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
+  $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
 fi

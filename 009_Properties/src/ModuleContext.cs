@@ -20,6 +20,9 @@ public class ModuleContext
     private ModuleVersionInfo versionInfo = new ModuleVersionInfo();
     // Set while the firmware updater has the module; no version read is started then.
     private bool released;
+    // The window's thread, which the fetcher and the module belong to; c() and b() are called on
+    // the write thread and do their work here.
+    private readonly ThreadBinder thread = new ThreadBinder();
 
     public ModuleContext(IMainView view)
     {
@@ -112,8 +115,11 @@ public class ModuleContext
     /// </summary>
     public void c()
     {
-        released = true;
-        DropModule();
+        thread.Call(delegate()
+        {
+            released = true;
+            DropModule();
+        }, true);
     }
 
     /// <summary>
@@ -121,9 +127,12 @@ public class ModuleContext
     /// </summary>
     public void b()
     {
-        released = false;
-        device = null;
-        DeterminHardwareIDs();
+        thread.Call(delegate()
+        {
+            released = false;
+            device = null;
+            DeterminHardwareIDs();
+        }, true);
     }
 
     private ModuleDescriptor Descriptor

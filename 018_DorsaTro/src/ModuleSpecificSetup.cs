@@ -6,7 +6,6 @@ using DorsaTro.Common.Factories;
 using DorsaTro.Common.Persistence;
 using DorsaTro.DesignEngine;
 using DorsaTro.DesignEngine.DataTypes;
-using DorsaTro.DesignEngine.Graphics;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.Units;
 using DorsaTro.Exceptions;

@@ -9,11 +9,9 @@ using DorsaTro.Common.Utils;
 using DorsaTro.DesignEngine.NodeNetwork;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.LayoutManager;
-using DorsaTro.DesignEngine.LayoutManager.Comms;
 using DorsaTro.DesignEngine.LayoutManager.Nodes;
 using DorsaTro.DesignEngine.ScadaComms;
 using DorsaTro.DesignEngine.ScadaComms.FileTransfer;
-using DorsaTro.ElementHandler;
 using DorsaTro.FileHeaders;
 
 [DesignNode (ShapeType.NONE)]

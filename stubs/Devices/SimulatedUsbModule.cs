@@ -3,7 +3,7 @@
 // device interface GUID (vendor 0x1B90, product 1), hands out its module and bootloader
 // descriptors over the control pipe, and answers Gencomm (Modbus function 0x03 read holding
 // registers, 0x10 write multiple registers) on its bulk pipes from the register map it holds.
-// Writes change the map.
+// Writes change the map. The file transfer and PIN registers go to its ModuleFileStore.
 //
 // Plugged in or not: no module is plugged in by default. FLASHTOOL_SIM_USB=1 in the environment
 // plugs one in when the USB stand-ins are first used; SimulatedUsbModule.Plug()/Unplug() plug one
@@ -21,7 +21,7 @@ namespace Stubs.Devices
     /// One simulated USB module. Its identity is fixed at construction; its registers can be read
     /// and written by the program over USB and by tests through the indexer.
     /// </summary>
-    public class SimulatedUsbModule
+    public partial class SimulatedUsbModule
     {
         public const string EnvironmentVariable = "FLASHTOOL_SIM_USB";
 
@@ -67,6 +67,12 @@ namespace Stubs.Devices
         private readonly Queue<byte[]> inPackets = new Queue<byte[]>();
         private USBDeviceInfo info;
 
+        /// <summary>
+        /// The module's file memory, which takes the file transfer and PIN registers
+        /// (0x8000-0x8051). Hooks marked "ModuleFileStore hook" hand it those registers.
+        /// </summary>
+        public ModuleFileStore Files { get; private set; }
+
         static SimulatedUsbModule()
         {
             if (Environment.GetEnvironmentVariable(EnvironmentVariable) == "1")
@@ -96,6 +102,7 @@ namespace Stubs.Devices
             ChipIdExtension = 0;
             Mode = GencomMode;
             SeedRegisters();
+            Files = new ModuleFileStore(address => this[address]); // ModuleFileStore hook
         }
 
         #region Plugging in and out
@@ -307,6 +314,7 @@ namespace Stubs.Devices
 
             registers[0x0300] = 0x0001;                     // manufacturer code
             registers[0x0301] = ModelCode;                  // model number
+            registers[0x1002] = 0x0200;                     // control function flags 2: the reset key at 4104 is taken
 
             registers[0x8C00] = firmware;                   // required configuration
             registers[0x8C01] = firmware;                   // required SCADA
@@ -415,7 +423,7 @@ namespace Stubs.Devices
         {
             byte[] request = new byte[length];
             Array.Copy(buffer, offset, request, 0, length);
-            byte[] reply = Answer(request);
+            byte[] reply = Files.Silent ? null : Answer(request); // ModuleFileStore hook: a silent module answers nothing
             if (reply == null)
                 return;
 
@@ -463,6 +471,8 @@ namespace Stubs.Devices
         /// </summary>
         protected virtual byte[] Answer(byte[] request)
         {
+            if (Mode == BootloaderMode)
+                return AnswerBootloader(request);
             if (Mode != GencomMode || request.Length < 2)
                 return null;
 
@@ -473,7 +483,7 @@ namespace Stubs.Devices
                 case 0x03:
                     return ReadHoldingRegisters(request, address);
                 case 0x10:
-                    return WriteMultipleRegisters(request, address);
+                    return ResetKeyWritten(request) ? null : WriteMultipleRegisters(request, address);
                 default:
                     return ModbusException(address, function, 0x01);
             }
@@ -495,13 +505,11 @@ namespace Stubs.Devices
             reply[0] = address;
             reply[1] = 0x03;
             reply[2] = (byte)(2 * count);
-            lock (syncRoot)
+            ushort[] values = Files.Read((ushort)start, count) ?? ReadRegisters((ushort)start, count); // ModuleFileStore hook
+            for (int i = 0; i < count; i++)
             {
-                for (int i = 0; i < count; i++)
-                {
-                    reply[3 + 2 * i] = (byte)(registers[start + i] >> 8);
-                    reply[4 + 2 * i] = (byte)registers[start + i];
-                }
+                reply[3 + 2 * i] = (byte)(values[i] >> 8);
+                reply[4 + 2 * i] = (byte)values[i];
             }
             return reply;
         }
@@ -519,13 +527,16 @@ namespace Stubs.Devices
             if (start + count > registers.Length)
                 return ModbusException(address, 0x10, 0x02);
 
-            lock (syncRoot)
+            ushort[] values = new ushort[count];
+            for (int i = 0; i < count; i++)
             {
-                for (int i = 0; i < count; i++)
-                {
-                    registers[start + i] = (ushort)((request[7 + 2 * i] << 8) | request[8 + 2 * i]);
-                }
+                values[i] = (ushort)((request[7 + 2 * i] << 8) | request[8 + 2 * i]);
             }
+            bool? taken = Files.Write((ushort)start, values); // ModuleFileStore hook: refused, taken, or not its registers
+            if (taken == false)
+                return ModbusException(address, 0x10, 0x03);
+            if (taken == null)
+                WriteRegisters((ushort)start, values);
             return new byte[] { address, 0x10, request[2], request[3], request[4], request[5] };
         }
 

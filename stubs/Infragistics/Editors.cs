@@ -25,9 +25,47 @@ namespace Infragistics.Win.UltraWinEditors
         private UIElement uiElement;
         private IUIElementDrawFilter drawFilter;
 
+        private EditorWithText editor;
+
         public UltraComboEditor()
         {
             items = new ValueListItemsCollection(base.Items);
+        }
+
+        /// <summary>Empties the edit text, leaving no item selected.</summary>
+        public void Clear()
+        {
+            SelectedIndex = -1;
+            Text = string.Empty;
+        }
+
+        /// <summary>True while the combo has the input focus, the time its text can be edited.</summary>
+        public bool IsInEditMode
+        {
+            get { return Focused; }
+        }
+
+        /// <summary>The editor that works the combo's text and list, made once when first asked for.</summary>
+        public EditorWithText Editor
+        {
+            get { return editor ?? (editor = CreateEditorWithText()); }
+        }
+
+        protected virtual EditorWithText CreateEditorWithText()
+        {
+            return new EditorWithCombo(this);
+        }
+
+        /// <summary>The editor for an owner that embeds the combo's editing, such as a grid cell.</summary>
+        protected virtual EditorWithText CreateEditorWithText(EmbeddableEditorOwnerBase owner)
+        {
+            return new EditorWithCombo(this);
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (editor == null) editor = CreateEditorWithText();
         }
 
         public event EventHandler ValueChanged;
@@ -74,6 +112,15 @@ namespace Infragistics.Win.UltraWinEditors
             set { base.DropDownStyle = value == DropDownStyle.DropDownList ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown; }
         }
 
+        public ValueListSortStyle SortStyle
+        {
+            get { return items.SortStyle; }
+            set { items.SortStyle = value; }
+        }
+
+        /// <summary>When set, typed text must match an item's display text before the combo can be left.</summary>
+        public bool LimitToList { get; set; }
+
         public IUIElementDrawFilter DrawFilter
         {
             get { return drawFilter; }
@@ -112,6 +159,7 @@ namespace Infragistics.Win.UltraWinEditors
                     found = items[i].DisplayText == Text;
                 }
                 if (!found && ItemNotInList != null) ItemNotInList(this, new ValidationErrorEventArgs());
+                if (!found && LimitToList) e.Cancel = true;
             }
             base.OnValidating(e);
         }
@@ -148,12 +196,64 @@ namespace Infragistics.Win.UltraWinEditors
     }
 
     /// <summary>A text box whose Value is its text.</summary>
-    public class UltraTextEditor : TextBox, ISupportInitialize, IUltraControl
+    /// <summary>
+    /// What the text editors share: a text box whose Value is its text, with an appearance.
+    /// </summary>
+    public abstract class TextEditorControlBase : TextBox
+    {
+        private Appearance appearance;
+
+        public event EventHandler ValueChanged;
+
+        /// <summary>The editor's colours and alignment; changes to it show at once.</summary>
+        public Appearance Appearance
+        {
+            get
+            {
+                if (appearance == null)
+                {
+                    appearance = new Appearance();
+                    appearance.Changed += Appearance_Changed;
+                }
+                return appearance;
+            }
+            set
+            {
+                if (appearance != null) appearance.Changed -= Appearance_Changed;
+                appearance = value ?? new Appearance();
+                appearance.Changed += Appearance_Changed;
+                Appearance_Changed(appearance, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>True while the editor has the input focus, the time its text is edited.</summary>
+        public bool IsInEditMode
+        {
+            get { return Focused; }
+        }
+
+        private void Appearance_Changed(object sender, EventArgs e)
+        {
+            if (!appearance.BackColor.IsEmpty) BackColor = appearance.BackColor;
+            if (!appearance.ForeColor.IsEmpty) ForeColor = appearance.ForeColor;
+            if (appearance.TextHAlign != HAlign.Default)
+            {
+                TextAlign = appearance.TextHAlign == HAlign.Center ? HorizontalAlignment.Center
+                    : appearance.TextHAlign == HAlign.Right ? HorizontalAlignment.Right : HorizontalAlignment.Left;
+            }
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (ValueChanged != null) ValueChanged(this, EventArgs.Empty);
+        }
+    }
+
+    public class UltraTextEditor : TextEditorControlBase, ISupportInitialize, IUltraControl
     {
         private UIElement uiElement;
         private IUIElementDrawFilter drawFilter;
-
-        public event EventHandler ValueChanged;
 
         public IUIElementDrawFilter DrawFilter
         {
@@ -174,12 +274,6 @@ namespace Infragistics.Win.UltraWinEditors
         public void EndInit()
         {
             ResumeLayout();
-        }
-
-        protected override void OnTextChanged(EventArgs e)
-        {
-            base.OnTextChanged(e);
-            if (ValueChanged != null) ValueChanged(this, EventArgs.Empty);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -432,6 +526,64 @@ namespace Infragistics.Win.UltraWinEditors
         AppearanceData IUltraControl.ResolveAppearance(UIElement element)
         {
             return AppearanceData.FromControl(this, ContentAlignment.MiddleLeft);
+        }
+    }
+
+    public enum NumericType
+    {
+        Integer,
+        Double
+    }
+
+    /// <summary>
+    /// A spin editor for a number held between MinValue and MaxValue. Value, MinValue and
+    /// MaxValue are an int for NumericType.Integer and a double for NumericType.Double.
+    /// </summary>
+    public class UltraNumericEditor : NumericUpDown
+    {
+        private NumericType numericType = NumericType.Integer;
+
+        public UltraNumericEditor()
+        {
+            base.Minimum = int.MinValue;
+            base.Maximum = int.MaxValue;
+        }
+
+        public ButtonDisplayStyle SpinButtonDisplayStyle { get; set; }
+
+        /// <summary>A double shows two decimal places; an integer none.</summary>
+        public NumericType NumericType
+        {
+            get { return numericType; }
+            set
+            {
+                numericType = value;
+                DecimalPlaces = value == NumericType.Double ? 2 : 0;
+            }
+        }
+
+        public new object Value
+        {
+            get { return FromDecimal(base.Value); }
+            set { base.Value = Math.Min(Math.Max(Convert.ToDecimal(value), base.Minimum), base.Maximum); }
+        }
+
+        public object MinValue
+        {
+            get { return FromDecimal(base.Minimum); }
+            set { base.Minimum = Convert.ToDecimal(value); }
+        }
+
+        public object MaxValue
+        {
+            get { return FromDecimal(base.Maximum); }
+            set { base.Maximum = Convert.ToDecimal(value); }
+        }
+
+        private object FromDecimal(decimal value)
+        {
+            if (numericType == NumericType.Double) return (double)value;
+            return (int)value;
         }
     }
 }

@@ -12,6 +12,59 @@ namespace Infragistics.Win.Misc
     {
         private UIElement uiElement;
         private IUIElementDrawFilter drawFilter;
+        private Appearance appearance;
+        private Color imageTransparentColor = Color.Empty;
+
+        /// <summary>The button's colours and image; changes to it show at once.</summary>
+        public Appearance Appearance
+        {
+            get
+            {
+                if (appearance == null)
+                {
+                    appearance = new Appearance();
+                    appearance.Changed += Appearance_Changed;
+                }
+                return appearance;
+            }
+            set
+            {
+                if (appearance != null) appearance.Changed -= Appearance_Changed;
+                appearance = value ?? new Appearance();
+                appearance.Changed += Appearance_Changed;
+                Appearance_Changed(appearance, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>The colour of the appearance image that shows as transparent.</summary>
+        public Color ImageTransparentColor
+        {
+            get { return imageTransparentColor; }
+            set
+            {
+                imageTransparentColor = value;
+                if (appearance != null) Appearance_Changed(appearance, EventArgs.Empty);
+            }
+        }
+
+        private void Appearance_Changed(object sender, EventArgs e)
+        {
+            if (!appearance.BackColor.IsEmpty) BackColor = appearance.BackColor;
+            if (!appearance.ForeColor.IsEmpty) ForeColor = appearance.ForeColor;
+            Bitmap bitmap = appearance.Image as Bitmap;
+            if (bitmap != null && !imageTransparentColor.IsEmpty)
+            {
+                bitmap = new Bitmap(bitmap);
+                bitmap.MakeTransparent(imageTransparentColor);
+            }
+            Image = bitmap ?? appearance.Image as Image;
+            if (appearance.ImageHAlign != HAlign.Default)
+            {
+                ImageAlign = appearance.ImageHAlign == HAlign.Left ? ContentAlignment.MiddleLeft
+                    : appearance.ImageHAlign == HAlign.Right ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter;
+            }
+            AutoEllipsis = appearance.TextTrimming != TextTrimming.None;
+        }
 
         public IUIElementDrawFilter DrawFilter
         {
@@ -220,6 +273,53 @@ namespace Infragistics.Win.Misc
         public TextRenderingMode TextRenderingMode { get; set; }
 
         public IUIElementDrawFilter DrawFilter { get; set; }
+
+        /// <summary>Milliseconds after which a shown alert closes by itself.</summary>
+        public int AutoCloseDelay { get; set; }
+
+        public DefaultableBoolean TreatCaptionAsLink { get; set; }
+        public DefaultableBoolean TreatFooterTextAsLink { get; set; }
+        public DefaultableBoolean TreatTextAsLink { get; set; }
+
+        /// <summary>Shows the caption and text in a small window at the bottom right of the screen, closed after AutoCloseDelay.</summary>
+        public void Show(string caption, string text)
+        {
+            var form = new System.Windows.Forms.Form
+            {
+                Text = caption,
+                FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow,
+                ShowInTaskbar = false,
+                TopMost = true,
+                StartPosition = System.Windows.Forms.FormStartPosition.Manual,
+                Size = new System.Drawing.Size(300, 120)
+            };
+            form.Controls.Add(new System.Windows.Forms.Label { Text = text, Dock = System.Windows.Forms.DockStyle.Fill });
+            System.Drawing.Rectangle area = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
+            form.Location = new System.Drawing.Point(area.Right - form.Width, area.Bottom - form.Height);
+            if (AutoCloseDelay > 0)
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = AutoCloseDelay };
+                timer.Tick += (s, e) => { timer.Dispose(); form.Close(); };
+                timer.Start();
+            }
+            form.Show();
+        }
+    }
+
+    /// <summary>Texts the controls show by resource name; customised texts replace the built-in ones.</summary>
+    public static class Resources
+    {
+        public static readonly ResourceCustomizer Customizer = new ResourceCustomizer();
+    }
+
+    public class ResourceCustomizer
+    {
+        private readonly System.Collections.Generic.Dictionary<string, string> customized = new System.Collections.Generic.Dictionary<string, string>();
+
+        public void SetCustomizedString(string resourceName, string value)
+        {
+            customized[resourceName] = value;
+        }
     }
 }
 

@@ -14,6 +14,39 @@ namespace Infragistics.Win.UltraWinTree
         {
             get { return TreeView as UltraTree; }
         }
+
+        /// <summary>True for the tree's selected node; setting it selects the node in its tree.</summary>
+        public bool Selected
+        {
+            get { return TreeView != null && TreeView.SelectedNode == this; }
+            set
+            {
+                if (TreeView == null) return;
+                if (value) TreeView.SelectedNode = this;
+                else if (TreeView.SelectedNode == this) TreeView.SelectedNode = null;
+            }
+        }
+    }
+
+    /// <summary>The selected nodes of a tree, which selects one node at a time.</summary>
+    public class SelectedNodesCollection
+    {
+        private readonly TreeView tree;
+
+        internal SelectedNodesCollection(TreeView tree)
+        {
+            this.tree = tree;
+        }
+
+        public int Count
+        {
+            get { return tree.SelectedNode == null ? 0 : 1; }
+        }
+
+        public void Clear()
+        {
+            tree.SelectedNode = null;
+        }
     }
 
     public class NodeEventArgs : EventArgs
@@ -58,6 +91,24 @@ namespace Infragistics.Win.UltraWinTree
         public UIElement UIElement
         {
             get { return uiElement ?? (uiElement = new ControlUIElement(this)); }
+        }
+
+        public SelectedNodesCollection SelectedNodes
+        {
+            get { return new SelectedNodesCollection(this); }
+        }
+
+        /// <summary>The node the tree's keyboard actions go to, its selected node.</summary>
+        public UltraTreeNode ActiveNode
+        {
+            get { return SelectedNode as UltraTreeNode; }
+            set { SelectedNode = value; }
+        }
+
+        /// <summary>The node shown at the point, or null over empty space.</summary>
+        public UltraTreeNode GetNodeFromPoint(Point point)
+        {
+            return GetNodeAt(point) as UltraTreeNode;
         }
 
         protected override void OnAfterCollapse(TreeViewEventArgs e)

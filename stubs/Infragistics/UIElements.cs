@@ -109,6 +109,18 @@ namespace Infragistics.Win
             }
         }
 
+        /// <summary>The first element of the type among the children and theirs, depth first, or null.</summary>
+        public UIElement GetDescendant(Type type)
+        {
+            foreach (UIElement child in ChildElements)
+            {
+                if (type.IsInstanceOfType(child)) return child;
+                UIElement found = child.GetDescendant(type);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
         /// <summary>The deepest element under the point, or null when it is outside this one.</summary>
         internal UIElement ElementFromPoint(Point point)
         {
@@ -133,7 +145,10 @@ namespace Infragistics.Win
         /// Offers the draw filter this element's phases, its children coming in between. An element
         /// that the filter draws itself after the control has drawn it (returning true) is shown as
         /// the filter drew it alone: the filter draws it apart, and only then does it replace what
-        /// the control drew there.
+        /// the control drew there. The control has painted before any filtering, so a filter that
+        /// asks to draw an element, or a text element's text, in its stead (BeforeDrawElement,
+        /// BeforeDrawText) is treated the same way. Focus cues are WinForms' own, so BeforeDrawFocus
+        /// is not offered.
         /// </summary>
         internal void Draw(Graphics graphics, IUIElementDrawFilter filter)
         {
@@ -148,10 +163,13 @@ namespace Infragistics.Win
                 {
                     child.Draw(graphics, filter);
                 }
-                if ((phases & DrawPhase.AfterDrawElement) == 0) return;
+                DrawPhase replacing = (phases & DrawPhase.BeforeDrawElement) != 0 ? DrawPhase.BeforeDrawElement
+                    : (phases & DrawPhase.BeforeDrawText) != 0 && this is TextUIElementBase ? DrawPhase.BeforeDrawText
+                    : phases & DrawPhase.AfterDrawElement;
+                if (replacing == DrawPhase.None) return;
                 if (Rect.Width <= 0 || Rect.Height <= 0)
                 {
-                    filter.DrawElement(DrawPhase.AfterDrawElement, ref drawParams);
+                    filter.DrawElement(replacing, ref drawParams);
                     return;
                 }
                 using (Bitmap bitmap = new Bitmap(Rect.Width, Rect.Height))
@@ -159,7 +177,7 @@ namespace Infragistics.Win
                 {
                     apart.TranslateTransform(-Rect.X, -Rect.Y);
                     UIElementDrawParams apartParams = new UIElementDrawParams(this, apart, appearance, Control.Font, textBrush);
-                    if (!filter.DrawElement(DrawPhase.AfterDrawElement, ref apartParams)) return;
+                    if (!filter.DrawElement(replacing, ref apartParams)) return;
                     using (SolidBrush backBrush = new SolidBrush(appearance.BackColor))
                     {
                         graphics.FillRectangle(backBrush, Rect);
@@ -229,7 +247,11 @@ namespace Infragistics.Win
         internal EditorWithTextUIElement(Control control)
             : base(control)
         {
+            Editor = new EditorWithText(control);
         }
+
+        /// <summary>The editor working this area's text, or null for an area of a control without one.</summary>
+        public object Editor { get; private set; }
 
         internal EditorWithTextUIElement(UIElement parent, Rectangle rect)
             : base(parent, rect, null)

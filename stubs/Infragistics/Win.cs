@@ -64,7 +64,43 @@ namespace Infragistics.Win
     {
         None = 0,
         AfterDrawBorders = 1,
-        AfterDrawElement = 2
+        AfterDrawElement = 2,
+        BeforeDrawElement = 4,
+        BeforeDrawText = 8,
+        BeforeDrawFocus = 16
+    }
+
+    /// <summary>The order a value list keeps its items in: as added, or by display text.</summary>
+    public enum ValueListSortStyle
+    {
+        None,
+        Ascending
+    }
+
+    /// <summary>How a background blends from BackColor to BackColor2.</summary>
+    public enum GradientStyle
+    {
+        None,
+        Vertical
+    }
+
+    /// <summary>How opaque a colour is drawn.</summary>
+    public enum Alpha
+    {
+        Default,
+        Transparent
+    }
+
+    public enum UIElementBorderStyle
+    {
+        None,
+        Dotted
+    }
+
+    /// <summary>When an editor shows its buttons, such as a numeric editor's spin buttons.</summary>
+    public enum ButtonDisplayStyle
+    {
+        Always
     }
 
     /// <summary>
@@ -89,6 +125,13 @@ namespace Infragistics.Win
         private Color foreColor = Color.Empty;
         private HAlign textHAlign = HAlign.Default;
         private VAlign textVAlign = VAlign.Default;
+        private HAlign imageHAlign = HAlign.Default;
+        private TextTrimming textTrimming = TextTrimming.None;
+        private object image;
+        private Color backColor2 = Color.Empty;
+        private Color backColorDisabled = Color.Empty;
+        private GradientStyle backGradientStyle = GradientStyle.None;
+        private Alpha borderAlpha = Alpha.Default;
 
         internal event EventHandler Changed;
 
@@ -129,6 +172,51 @@ namespace Infragistics.Win
         {
             get { return textVAlign; }
             set { textVAlign = value; OnChanged(); }
+        }
+
+        /// <summary>The colour a gradient background blends to.</summary>
+        public Color BackColor2
+        {
+            get { return backColor2; }
+            set { backColor2 = value; OnChanged(); }
+        }
+
+        public Color BackColorDisabled
+        {
+            get { return backColorDisabled; }
+            set { backColorDisabled = value; OnChanged(); }
+        }
+
+        public GradientStyle BackGradientStyle
+        {
+            get { return backGradientStyle; }
+            set { backGradientStyle = value; OnChanged(); }
+        }
+
+        public Alpha BorderAlpha
+        {
+            get { return borderAlpha; }
+            set { borderAlpha = value; OnChanged(); }
+        }
+
+        /// <summary>The image shown with the text, as a form's resources give it (an Image).</summary>
+        public object Image
+        {
+            get { return image; }
+            set { image = value; OnChanged(); }
+        }
+
+        public HAlign ImageHAlign
+        {
+            get { return imageHAlign; }
+            set { imageHAlign = value; OnChanged(); }
+        }
+
+        /// <summary>How text too long for its space is cut.</summary>
+        public TextTrimming TextTrimming
+        {
+            get { return textTrimming; }
+            set { textTrimming = value; OnChanged(); }
         }
 
         /// <summary>TextHAlign by name, as the designer and resource files write it.</summary>
@@ -221,6 +309,7 @@ namespace Infragistics.Win
     {
         private readonly List<ValueListItem> items = new List<ValueListItem>();
         private readonly IList mirror;
+        private ValueListSortStyle sortStyle = ValueListSortStyle.None;
 
         internal event EventHandler Changed;
 
@@ -242,6 +331,12 @@ namespace Infragistics.Win
         public ValueListItem Add(object dataValue, string displayText)
         {
             return Insert(items.Count, dataValue, displayText);
+        }
+
+        /// <summary>Adds an item for the value, shown by the value's text.</summary>
+        public ValueListItem Add(object dataValue)
+        {
+            return Insert(items.Count, new ValueListItem(dataValue, null));
         }
 
         public ValueListItem Add(ValueListItem item)
@@ -274,9 +369,35 @@ namespace Infragistics.Win
             return items.IndexOf(item);
         }
 
+        /// <summary>
+        /// With Ascending the items are put in display text order now, and each added item goes to
+        /// its place in that order whatever index it is given.
+        /// </summary>
+        internal ValueListSortStyle SortStyle
+        {
+            get { return sortStyle; }
+            set
+            {
+                sortStyle = value;
+                if (value != ValueListSortStyle.Ascending) return;
+                items.Sort((a, b) => string.Compare(a.DisplayText, b.DisplayText, StringComparison.CurrentCulture));
+                if (mirror != null)
+                {
+                    mirror.Clear();
+                    foreach (ValueListItem item in items) mirror.Add(item);
+                }
+                OnChanged();
+            }
+        }
+
         private ValueListItem Insert(int index, ValueListItem item)
         {
             if (item == null) throw new ArgumentNullException("item");
+            if (sortStyle == ValueListSortStyle.Ascending)
+            {
+                index = 0;
+                while (index < items.Count && string.Compare(items[index].DisplayText, item.DisplayText, StringComparison.CurrentCulture) <= 0) index++;
+            }
             items.Insert(index, item);
             if (mirror != null) mirror.Insert(index, item);
             OnChanged();

@@ -82,6 +82,8 @@ namespace DorsaTro.FileHeaders
         public LanguageFileHeader(BinaryReader rdr)
             : base(rdr)
         {
+            // The generic header's constructor leaves the reader where it found it.
+            rdr.ReadBytes(HEADER_LENGTH);
             this.moduleClass = rdr.ReadUInt16();
             byte flags = rdr.ReadByte();
             this.isRTL = (flags & 0x01) != 0;

@@ -236,7 +236,7 @@ namespace DorsaTro.CommonGui
 
                 if (checkCompile.Checked)
                 {
-                    string DatSubfolder = DorsaTro.Common.Utils.ProjectRoot.FindFolderUnderRoot(@"XSl\Build\");
+                    string DatSubfolder = DorsaTro.Common.Utils.ProjectRoot.FindUnderRoot(@"XSl\Build\");
                     ProjectRoot = new Uri(@"c:\" + DatSubfolder + @"\");
                 }
 

@@ -2,6 +2,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using DorsaTro.PELRETOThreading;
+using DorsaTro.Extensions;
 
 namespace DorsaTro.CommonGui
 {

@@ -39,7 +39,7 @@ public class StringComboAttribute : AttributeBase<PELRETOUltraComboEditor> {
     }
 
     protected StringComboAttribute(string caption, string longCaption, bool editable)
-      : this(caption, longCaption, null, string.Empty, editable) {
+      : this(caption, longCaption, (IList<Infragistics.Win.ValueListItem>)null, string.Empty, editable) {
     }
 
     public StringComboAttribute(string caption, string longCaption, IEnumerable<string> selectableStrings,

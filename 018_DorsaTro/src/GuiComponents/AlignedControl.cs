@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DorsaTro.Common.Persistence;
 using DorsaTro.DesignEngine;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DesignEngine.NodeNetwork.Core.FormalDependency;
 
 namespace DorsaTro.GuiComponents
 {

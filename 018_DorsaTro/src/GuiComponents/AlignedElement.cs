@@ -3,40 +3,11 @@ namespace DorsaTro.GuiComponents
   #region Includes
 
   using DorsaTro.CommonGui;
-  using DorsaTro.Common.Geometric;
-  using DorsaTro.Common.Imaging;
   using DorsaTro.Common.Persistence;
-  using DorsaTro.Common.Report;
-  using DorsaTro.CommonGui.AttributeEditing;
-  using DorsaTro.CommonGui.GenericForm;
-  using DorsaTro.CommonGui.Grid.PropertyGrid;
-  using DorsaTro.CommonGui.Label;
-  using DorsaTro.CommonGui.TabbedContainers;
-  using DorsaTro.CommonGui.Types;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.Coils.ComboCoil;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.GUI.CoilHeight;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.GUI.InstructionMatchCoil;
-  using DorsaTro.HyperLinking;
-  using DorsaTro.IO.Resources;
-  using DorsaTro.Logging.CrashEmail;
-  using DorsaTro.Threading;
-  using DorsaTro.UndoRedo;
-  using DorsaTro.UndoRedo.Implementation;
-  using DorsaTro.UndoRedo.Utilities;
-  using DorsaTro.Date;
   using DorsaTro.Common;
   using DorsaTro.DesignEngine.LayoutManager;
-  using DorsaTro.DesignEngine.NodeNetwork.IIntermediateNode;
-  using DorsaTro.DesignEngine.NodeNetwork.LayoutManager;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.Assessment.Device;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.GUI;
   using DorsaTro.DesignEngine.NodeNetwork.Utils;
-  using DorsaTro.DesignEngine.NodeNetwork.Views.Panes;
-  using DorsaTro.DesignEngine.SolutionManager;
   using DorsaTro.Exceptions;
-  using DorsaTro.Exceptions.UI;
-  using DorsaTro.Logging;
   using Infragistics.Win;
   using Infragistics.Win.UltraWinEditors;
   using Infragistics.Win.UltraWinGrid;
@@ -45,20 +16,11 @@ namespace DorsaTro.GuiComponents
   using Infragistics.Win.UltraWinToolbars;
   using Infragistics.Win.UltraWinStatusBar;
 
-  using Infragistics.Win.UltraWinGrid.Render;
-  using Infragistics.Win.Layout;
-  using Infragistics.Win.UltraWinGrid.ColumnChooser;
 
   using System.ComponentModel;
   using System.Drawing;
   using System.Drawing.Design;
   using System.Windows.Forms;
-  using DorsaTro.DesignEngine.NodeNetwork.GUI.StudyView;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.Coils.MultiCoil;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.Coils;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes.Sutra;
-  using DorsaTro.DesignEngine.NodeNetwork.IIntermediateNode.Soul;
-  using Infragistics.Win.UltraWinEditors.DateTimePickerListControls;
 
   #endregion
 

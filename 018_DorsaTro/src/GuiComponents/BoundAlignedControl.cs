@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using DorsaTro.DesignEngine;
-using DorsaTro.DesignEngine.DevCommon;
 using DorsaTro.Common;
 using DorsaTro.Common.Persistence;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DesignEngine.NodeNetwork.Core.NodeProcessing.NameMarkup;
 
 namespace DorsaTro.GuiComponents
 {

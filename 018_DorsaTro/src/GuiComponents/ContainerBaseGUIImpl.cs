@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DorsaTro.DesignEngine;
-using DorsaTro.DesignEngine.DevCommon;
 using DorsaTro.Common;
 using DorsaTro.CommonGui;
 using System.Xml.Linq;
 using DorsaTro.Common.Persistence;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DesignEngine.NodeNetwork.Core.NodeProcessing.NameMarkup;
 using DorsaTro.DesignEngine.LayoutManager.Utils;
-using DorsaTro.DesignEngine.LayoutManager.GuiPersistence.Network;
-using DorsaTro.DesignEngine.LayoutManager.BlobIo.Conversion;
-using DorsaTro.DesignEngine.LayoutManager.GuiPersistence;
-using DorsaTro.DesignEngine.LayoutManager.GuiPersistence.GuiList;
 
 namespace DorsaTro.GuiComponents
 {

@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using DorsaTro.DesignEngine;
-using DorsaTro.DesignEngine.DevCommon;
 using DorsaTro.CommonGui;
-using DorsaTro.DesignEngine.LayoutManager.GuiPersistence.GuiList;
-using DorsaTro.DesignEngine.LayoutManager.GuiPersistence.Network;
-using DorsaTro.DesignEngine.LayoutManager.GuiPersistence;
 using DorsaTro.DesignEngine.LayoutManager.Utils;
 using DorsaTro.Common.Persistence;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DesignEngine.NodeNetwork.Core.NodeProcessing.NameMarkup;
-using DorsaTro.DesignEngine.LayoutManager.GuiPersistence.BlobIo.Conversion;
 using DorsaTro.Common;
 
 namespace DorsaTro.GuiComponents

@@ -10,7 +10,6 @@ using DorsaTro.DesignEngine.NodeNetwork;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 
 using Infragistics.Win;
-using Infragistics.Win.AppStyling;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Infragistics.Win.UltraWinGrid;

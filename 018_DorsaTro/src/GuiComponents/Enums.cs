@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Infragistics.Win;
 
-using DorsaTro.ObjectLinkingModel;
 
 namespace DorsaTro.GuiComponents
 {

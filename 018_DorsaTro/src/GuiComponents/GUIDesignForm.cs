@@ -3,18 +3,11 @@ namespace DorsaTro.GuiComponents
   #region Includes
 
   using System.Windows.Forms;
-  using DorsaTro.DesignEngine.NodeNetwork.LayoutManager;
   using System.ComponentModel;
-  using DorsaTro.DesignEngine.SolutionManager;
   using DorsaTro.DesignEngine.NodeNetwork.Utils;
   using DorsaTro.DesignEngine.LayoutManager;
 
-  using DorsaTro.UndoRedo.Utilities;
-  using DorsaTro.UndoRedo;
-  using DorsaTro.Threading;
   using DorsaTro.Exceptions;
-  using DorsaTro.Exceptions.UI;
-  using DorsaTro.Logging;
 
   #endregion
 

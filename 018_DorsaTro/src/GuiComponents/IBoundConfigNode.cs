@@ -1,4 +1,3 @@
-using DorsaTro.DesignEngine.DataTypes.Units;
 using DorsaTro.DesignEngine.DataValues;
 
 namespace DorsaTro.GuiComponents

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
-using DorsaTro.Common.Dictionaries;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;
 using LayoutManager.PageStructure.ConfigFile;
 

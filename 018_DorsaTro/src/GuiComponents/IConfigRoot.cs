@@ -1,7 +1,6 @@
 using System;
 
 using Infragistics.Win;
-using Infragistics.Win.UltraWinDataSource;
 
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using Cog=DorsaTro.GuiComponents.Cog;

@@ -4,16 +4,9 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using DorsaTro.CommonGui;
 using DorsaTro.DesignEngine;
-using DorsaTro.DesignEngine.Communication;
-using DorsaTro.DesignEngine.Description;
-using DorsaTro.DesignEngine.LayoutGui;
 using DorsaTro.DesignEngine.NodeNetwork;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DesignEngine.ParametersAndCadds;
 using DorsaTro.DesignEngine.Units;
-using DorsaTro.SimpleInternationalization;
-using DorsaTro.Utilities.EditLists;
-using DorsaTro.Math;
 
 namespace DorsaTro.GuiComponents
 {

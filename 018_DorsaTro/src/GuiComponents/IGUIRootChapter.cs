@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DorsaTro.CommonGui;
-using DorsaTro.CommonIniFile;
 
 namespace DorsaTro.GuiComponents
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using DorsaTro.GuiComponents.Printing;
 
 namespace DorsaTro.GuiComponents
 {

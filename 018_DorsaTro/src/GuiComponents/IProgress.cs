@@ -2,10 +2,8 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 
 using DorsaTro.CommonGui;
-using DorsaTro.Common.Diagnostics;
 using DorsaTro.DesignEngine;
 using System.Windows.Forms;
-using DorsaTro.CommonIniFile;
 using DorsaTro.DesignEngine.NodeNetwork;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.NodeNetwork.Node;

@@ -12,8 +12,6 @@ using DorsaTro.DesignEngine.NodeNetwork.Utils;
 using DorsaTro.Common.Persistence;
 using DorsaTro.Common.Utils;
 using DorsaTro.Exceptions;
-using DorsaTro.Exceptions.ExceptionUtils;
-using DorsaTro.Exceptions.ExceptionUtils.ExceptionCheckers;
 using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.GuiComponents

@@ -7,9 +7,6 @@ namespace DorsaTro.GuiComponents
   using DorsaTro.DesignEngine.NodeNetwork;
   using DorsaTro.DesignEngine.NodeNetwork.Core;
   using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;
-  using DorsaTro.DesignEngine.NodeNetwork.IIntermediateNode;
-  using DorsaTro.DesignEngine.NodeNetwork.LayoutManager;
-  using DorsaTro.DesignEngine.NodeNetwork.SimpleNodes;
   using DorsaTro.DesignEngine.NodeNetwork.Utils;
   using DorsaTro.Exceptions;
   using DorsaTro.PELRETOThreading;

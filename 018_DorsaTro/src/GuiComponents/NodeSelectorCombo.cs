@@ -6,7 +6,6 @@ using DorsaTro.DesignEngine.NodeNetwork;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 
 using DorsaTro.PELRETOInfragisticsControls;
-using Infragistics.Shared;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.Misc;

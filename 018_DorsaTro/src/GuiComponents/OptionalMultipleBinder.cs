@@ -7,7 +7,6 @@ namespace DorsaTro.GuiComponents
   using DorsaTro.DesignEngine.NodeNetwork;
   using DorsaTro.DesignEngine.NodeNetwork.Core;
   using DorsaTro.CommonGui;
-  using DorsaTro.DesignEngine.NodeNetwork.IIntermediateNode;
 
   /// <summary>
   /// Identical to a <see cref="MultipleBinder"/>, but providing a separate editable

@@ -2,11 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DorsaTro.DesignEngine;
-using DorsaTro.DesignEngine.DevCommon;
 using DorsaTro.Common;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.Common.Persistence;
-using DorsaTro.DesignEngine.NodeNetwork.Core.NodeProcessing.NameMarkup;
 
 namespace DorsaTro.GuiComponents
 {

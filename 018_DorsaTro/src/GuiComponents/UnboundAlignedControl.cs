@@ -1,7 +1,6 @@
 using DorsaTro.DesignEngine;
 using DorsaTro.Common;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DesignEngine.NodeNetwork.Core.NodeProcessing.NameMarkup;
 
 namespace DorsaTro.GuiComponents
 {

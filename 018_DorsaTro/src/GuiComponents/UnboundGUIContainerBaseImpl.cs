@@ -1,9 +1,7 @@
 using DorsaTro.DesignEngine;
-using DorsaTro.DesignEngine.DevCommon;
 using DorsaTro.Common;
 using DorsaTro.CommonGui;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DesignEngine.NodeNetwork.Core.NodeProcessing.NameMarkup;
 
 namespace DorsaTro.GuiComponents
 {

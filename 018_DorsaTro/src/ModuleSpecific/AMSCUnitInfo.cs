@@ -1,5 +1,4 @@
 using DorsaTro.Internationalization.Resources;
-using DorsaTro.MessageExchanges;
 
 namespace DorsaTro.ModuleSpecific {
     /// <summary>

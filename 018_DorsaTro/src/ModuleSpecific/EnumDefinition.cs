@@ -2,13 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using DorsaTro.CommonGui;
 using System.Windows.Forms;
-using DorsaTro.Utilities.EditLists;
-using DorsaTro.Common.Logging;
 using DorsaTro.ModuleSpecific.Dictionaries;
-using DorsaTro.System.Miscellaneous;
-using DorsaTro.SimpleInternationalization;
-using DorsaTro.ModuleSpecific.Resources;
-using DorsaTro.ModuleSpecific.Resources.Images.Misc;
 using DorsaTro.DesignEngine.Units;
 
 namespace DorsaTro.ModuleSpecific

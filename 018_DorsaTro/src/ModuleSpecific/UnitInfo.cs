@@ -50,6 +50,7 @@ namespace DorsaTro.ModuleSpecific
         private int m_index;
         private int m_canonical;
         private string m_features;
+        private string m_replaces;
         private string m_description;
         private string m_category;
 
@@ -100,6 +101,15 @@ namespace DorsaTro.ModuleSpecific
         {
             get { return this.m_features; }
             set { this.m_features = value; }
+        }
+
+        /// <summary>
+        /// Gets the values this unit replaces, in the form "value,multiple;value,multiple".
+        /// </summary>
+        public string Replaces
+        {
+            get { return this.m_replaces; }
+            set { this.m_replaces = value; }
         }
 
         /// <summary>

@@ -102,8 +102,7 @@ namespace DorsaTro.NetworkUtils
                             break;
                         // On error the version info stays null and FetchCompleted is not called
                         // from here, so FetchComplete is only raised if a later ID read completes.
-                        case ModuleInfoFetcher.State.Timeout:
-                        case ModuleInfoFetcher.State.CommsError:
+                        case ModuleInfoFetcher.State.Stopped:
                             DebugFlag.WriteLine("ModuleIdInfoFetcher Fetch Complete with Error");
                             m_doingVersionInfo = false;
                             break;

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DorsaTro.NetworkUtils.Resources;
 using DorsaTro.GuiComponents;
 using DorsaTro.DesignEngine.DataTypes;
+using DorsaTro.NetworkUtils.Resources;
 
 namespace DorsaTro.NetworkUtils
 {

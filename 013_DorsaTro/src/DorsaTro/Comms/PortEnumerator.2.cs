@@ -59,6 +59,28 @@ namespace DorsaTro.Comms
             return pEnumerator.PortList;
         }
 
+        /// <summary>
+        /// The serial ports the runtime lists, then the paths named in FLASHTOOL_SERIAL_PORTS
+        /// (separated by the path separator) that exist, such as a simulated module's terminal,
+        /// which the runtime does not list.
+        /// </summary>
+        public static List<string> SerialPortNames()
+        {
+            List<string> names = new List<string>(System.IO.Ports.SerialPort.GetPortNames());
+            string setting = Environment.GetEnvironmentVariable("FLASHTOOL_SERIAL_PORTS");
+            if (!string.IsNullOrEmpty(setting))
+            {
+                foreach (string name in setting.Split(System.IO.Path.PathSeparator))
+                {
+                    if (System.IO.File.Exists(name) && !names.Contains(name))
+                    {
+                        names.Add(name);
+                    }
+                }
+            }
+            return names;
+        }
+
         protected IList<PortInfo> PortList
         {
             get
@@ -87,8 +109,9 @@ namespace DorsaTro.Comms
             catch (DllNotFoundException)
             {
                 // Without the Windows device setup library (under Mono elsewhere) the serial
-                // ports the runtime lists are used, each named by its device name.
-                foreach (string name in System.IO.Ports.SerialPort.GetPortNames())
+                // ports the runtime lists, and those the setting names, are used, each named by
+                // its device name.
+                foreach (string name in SerialPortNames())
                 {
                     PortInfo port = new PortInfo(name, name);
                     if (Filter(port))

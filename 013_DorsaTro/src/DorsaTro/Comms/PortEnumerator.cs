@@ -19,7 +19,7 @@ namespace DorsaTro.Comms
  
     public class COMPortEnumerator : PortEnumerator
     {
-        private List<string> _filter = new List<string>(SerialPort.GetPortNames());
+        private List<string> _filter = SerialPortNames();
         public COMPortEnumerator() { }
 
         protected override bool Filter(PortInfo port)

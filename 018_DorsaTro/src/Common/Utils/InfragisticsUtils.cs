@@ -2,7 +2,6 @@ using Infragistics.Win;
 using Infragistics.Win.Misc;
 using System.Drawing;
 using DorsaTro.Common.Persistence;
-using Infragistics.Win.AppStyling;
 
 namespace DorsaTro.Common.Utils {
 	/// <summary>

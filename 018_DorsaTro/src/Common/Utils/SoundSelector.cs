@@ -6,7 +6,6 @@ using System.IO;
 using System.Media;
 using System.ComponentModel;
 using Infragistics.Win.Misc;
-using Infragistics.Win.AppStyling;
 using Infragistics.Win;
 using DorsaTro.Internationalization.Resources;
 using DorsaTro.PELRETOInfragisticsControls;
@@ -31,7 +30,7 @@ namespace DorsaTro.Common.Utils {
 			((Control)ultraButtonPlay).Visible = true;
 			((Control)ultraButtonPlay).Enabled = false;
 			((Control)ultraButtonStop).Visible = false;
-			string _ = Network_CommonGUI_Resources.FileFilter_Wav + "" + Network_CommonGUI_Resources.FileFilter_All + "";
+			string _ = Network_CommonGUI_Resources.FileFilter_Wav + "|*.wav|" + Network_CommonGUI_Resources.FileFilter_All + "|*.*";
 			((FileDialog)openWavFileDialog).Filter = _;
 			// Static event subscription keeps this control reachable until Dispose removes the
 			// handler.
@@ -76,7 +75,7 @@ namespace DorsaTro.Common.Utils {
 					playSoundStream = new SoundPlayerEx(((Control)ultraTextEditorFileName).Text);
 					// Play and Stop share the same position, so only one of them is visible at a
 					// time.
-					playSoundStream.Play(true);
+					playSoundStream.PlayWith();
 					((Control)ultraButtonPlay).Visible = false;
 					((Control)ultraButtonStop).Visible = true;
 				}

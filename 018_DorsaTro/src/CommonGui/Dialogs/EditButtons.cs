@@ -4,8 +4,8 @@ using System.Windows.Forms;
 using DorsaTro.CommonGui.Properties;
 using DorsaTro.PELRETOInfragisticsControls;
 using DorsaTro.Internationalization.Resources;
-using Infragistics.Win.Layout;
 using Infragistics.Win.Misc;
+using Infragistics.Win.Layout;
 
 namespace DorsaTro.CommonGui.Dialogs
 {

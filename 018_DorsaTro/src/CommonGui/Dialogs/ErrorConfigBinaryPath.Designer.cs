@@ -2,8 +2,6 @@ namespace DorsaTro.CommonGui.Dialogs {
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
-    using DorsaTro.DataTools.Management;
-    using DorsaTro.Settings;
     using Infragistics.Win;
     using Infragistics.Win.Misc;
 

@@ -6,19 +6,13 @@ using System.Windows.Forms;
 using DorsaTro.CommonGui;
 using DorsaTro.CommonGui.Properties;
 using DorsaTro.Internationalization.Resources;
-using Infragistics.Documents.Excel;
 using Infragistics.Win;
 using Infragistics.Win.Misc;
-using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGrid;
-using Infragistics.Win.UltraWinGrid.ExcelExport;
-using Infragistics.Win.UltraWinGrid.DocumentExport;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinStatusBar;
-using Infragistics.Win.Printing;
-using Infragistics.Win.Layout;
 using DorsaTro.PELRETOInfragisticsControls;
-using EditButton=DorsaTro.CommonGui.Dialogs.EditButtons.EditButton;
+using EditButton=DorsaTro.CommonGui.Dialogs.EditButton;
 
 namespace DorsaTro.CommonGui.Dialogs
 {

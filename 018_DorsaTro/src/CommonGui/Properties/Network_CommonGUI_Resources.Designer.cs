@@ -72,6 +72,24 @@ public class Network_CommonGUI_Resources
 	}
 	
 	/// <summary>
+	///   Looks up a localized string similar to XSL files (*.xsl)|*.xsl.
+	/// </summary>
+	public static string FileFilter_Xsl {
+		get {
+			return ResourceManager.GetString("FileFilter_Xsl", resourceCulture);
+		}
+	}
+	
+	/// <summary>
+	///   Looks up a localized string similar to Please send the file to your supplier..
+	/// </summary>
+	public static string PleaseSendFile {
+		get {
+			return ResourceManager.GetString("PleaseSendFile", resourceCulture);
+		}
+	}
+	
+	/// <summary>
 	///   Looks up a localized string similar to Abort.
 	/// </summary>
 	public static string Abort {

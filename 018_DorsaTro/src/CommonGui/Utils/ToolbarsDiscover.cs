@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using DorsaTro.PELRETOInfragisticsControls;
 using DorsaTro.PELRETOThreading;
+using DorsaTro.Extensions;
 
 namespace DorsaTro.CommonGui.Utils
 {

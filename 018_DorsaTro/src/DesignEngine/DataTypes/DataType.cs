@@ -2,7 +2,6 @@ using System;
 using DorsaTro.CommonGui;
 using DorsaTro.Common.Persistence;
 using DorsaTro.Common.Factories;
-using DorsaTro.Common.Strings;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.PELRETOThreading;
 using DorsaTro.Exceptions;

@@ -165,6 +165,11 @@ namespace DorsaTro.DesignEngine.DataValues
         public abstract IDataValue BaseClone();
 
         /// <summary>
+        /// Sets the value from its text form.
+        /// </summary>
+        public abstract void SetFromString(string value);
+
+        /// <summary>
         /// Indicates whether the current object is equal to another object.
         /// </summary>
         /// <param name="value">

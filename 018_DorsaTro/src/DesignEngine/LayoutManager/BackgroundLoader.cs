@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DorsaTro.Common.Persistence;
-using DorsaTro.DesignEngine.Collections;
-using DorsaTro.DesignEngine.Common;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;
 using DorsaTro.PELRETOThreading;

@@ -51,7 +51,7 @@ namespace DorsaTro.DesignEngine.LayoutManager
 					try {
 						if (_resourceManager == null)
 #pragma warning disable 436
-							_resourceManager = PELRETOResources.Resources(typeof(Network_LayoutManager_Resources)).Manager;
+							_resourceManager = PELRETOResources.Resources(typeof(Network_LayoutManager_Resources), "DorsaTro.DesignEngine.LayoutManager.Network_LayoutManager_Resources").Manager;
 #pragma warning restore 436
 						}
 					finally {

@@ -39,7 +39,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
   public class AnalogueOutputNamer : IDisposable
   {
     private GencommCache cache;
-    private OutputNamerEventHandler eventHandler;
+    private OutputNamerForModule eventHandler;
     EventHandler<AnalogueOutputNameUpdateArgs> updatedHandler;
     public event EventHandler<AnalogueOutputNameUpdateArgs> Updated
     {
@@ -101,14 +101,14 @@ namespace DorsaTro.DesignEngine.NodeNetwork
     private AnalogueOutputNamer(Network nw)
     {
       ScadaModule module = GenCommManager.NetworkModule(nw);
-      eventHandler = new OutputNamerEventHandler(nw);
+      eventHandler = new OutputNamerForModule(nw);
 
       // The dictionary may be missing. In that case existingDictionary stays null and every name
       // falls back to the default description.
       nw.TryFindDictionary(GeneralConfiguration.C.OUTPUT_SOURCE_ID, out existingDictionary);
       resolver = DataType<Enumeration>.FindExisting(nw, GeneralConfiguration.C.OUTPUT_SOURCE_ID);
 
-      eventHandler.Changed(RegistryUpdated);
+      eventHandler.Updated += RegistryUpdated;
       // Obtain the back-end cache
       cache = GencommCache.Instance(module);
 
@@ -244,7 +244,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
       {
         TriggerRegisterForNameUpdate(data.register, data.page);
       }
-      eventHandler.ClearCache();
+      eventHandler.Clear_Cache();
       analogueOutputs.Clear();
     }
 

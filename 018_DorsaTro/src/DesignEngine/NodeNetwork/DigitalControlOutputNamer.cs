@@ -11,7 +11,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 	/// <summary>
 	/// An output namer class that outputs digital source names, ie, the digital alarm names.
 	/// </summary>
-	internal class DigitalControlOutputNamer : OutputNamerBase
+	internal class DigitalControlOutputNamer : OutputNamer
 	{
 		#region Fields
 		private DigitalInputNamer m_DigitalInputNamer;
@@ -64,7 +64,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 				if (alarmAnalogID.Value == e.AlarmID)
 				{
 					int analogCode = alarmAnalogID.Key;
-					FireOutputUpdated( analogCode );
+					Updated_Trigger( analogCode );
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
     public class DigitalOutputNamer : IDisposable
     {
         private GencommCache m_Cache;
-        private OutputSourceNamer m_Namer;
+        private OutputNamerForModule m_Namer;
         private LookupDictionary<OutputSourceLookup> m_OutputSourceNameDictionary;
         private Dictionary<int, RateUpdateCacheEntry> m_RateValues;
         private static NetworkDictionary<DigitalOutputNamer> Instances = new NetworkDictionary<DigitalOutputNamer>();
@@ -33,9 +33,9 @@ namespace DorsaTro.DesignEngine.NodeNetwork
         {
             this.m_RateValues = new Dictionary<int, RateUpdateCacheEntry>();
             ScadaModule module = GenCommManager.NetworkModule(n);
-            this.m_Namer = new OutputSourceNamer(n);
+            this.m_Namer = new OutputNamerForModule(n);
             n.TryFindDictionary<OutputSourceLookup>("OutputSourceNameLookup", out this.m_OutputSourceNameDictionary);
-            this.m_Namer.Updated(new EventHandler<OutputNamerUpdateArgs>(this.NamerUpdated));
+            this.m_Namer.Updated += new EventHandler<OutputNamerUpdateArgs>(this.NamerUpdated);
             this.m_Cache = GencommCache.Instance(module);
             this.m_Cache.Cleared += EventSurrogate<EventArgs>.For(new EventHandler<EventArgs>(this.ClearedCache));
             this.m_Cache.Obtained += EventSurrogate<GenCommReadResult>.For(new EventHandler<GenCommReadResult>(this.ObtainedGencommData));
@@ -91,7 +91,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             }
             // Listeners are told before the entries are removed, so they are told which outputs
             // changed.
-            this.m_Namer.ClearCache();
+            this.m_Namer.Clear_Cache();
             this.m_RateValues.Clear();
         }
 
@@ -156,7 +156,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             else
             {
                 int index = result.Values[0];
-                str = this.m_Namer.DigitalOutputString(index);
+                str = this.m_Namer.OutputName(index);
             }
             if (string.IsNullOrEmpty(str))
             {

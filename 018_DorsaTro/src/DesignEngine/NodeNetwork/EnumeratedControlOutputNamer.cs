@@ -6,7 +6,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 	/// <summary>
 	/// An output namer class that translates control source numbers, into names using an enumeration.
 	/// </summary>
-	internal class EnumeratedControlOutputNamer : OutputNamerBase
+	internal class EnumeratedControlOutputNamer : OutputNamer
 	{
 		#region Fields
 		private Enumeration m_Enumeration;

@@ -110,22 +110,22 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 		}
 
 		/// <summary>
-		/// Going from Disabled to Enabled re-sends the outstanding reads. Any transition into
-		/// Disabled drops everything cached. Other states are ignored.
+		/// Going from Dead to Alive re-sends the outstanding reads. Any transition into Dead drops
+		/// everything cached. Other states are ignored.
 		/// </summary>
 		private void OnModuleCommsStateChanged( object sender, ModuleCommsStateArgs e )
 		{
 			m_ThreadChecker.Check();
 			switch (e.NewState)
 			{
-				case ModuleCommsState.Enabled:
-					if (e.OldState == ModuleCommsState.Disabled)
+				case ModuleCommsState.Alive:
+					if (e.OldState == ModuleCommsState.Dead)
 					{
 						ReenableRequestedReads();
 					}
 					break;
 
-				case ModuleCommsState.Disabled:
+				case ModuleCommsState.Dead:
 					InformCacheOfModuleConnection();
 					break;
 			}
@@ -216,7 +216,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 		{
 			m_ThreadChecker.Check();
 			//  Keep hammering away at a failed read request until we succeed or are turned off.
-			if (m_Module.CommsState != ModuleCommsState.Disabled && m_Module.IsConnected)
+			if (m_Module.CommsState != ModuleCommsState.Dead && m_Module.IsConnected)
 			{
 				m_Module.AddReadRequestToNextPoll( request, m_Proxy );
 			}

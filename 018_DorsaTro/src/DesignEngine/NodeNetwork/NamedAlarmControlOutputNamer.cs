@@ -15,7 +15,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 	/// <summary>
 	/// An output namer class that outputs named alarm source names, ie, the named alarm names.
 	/// </summary>
-	internal class NamedAlarmControlOutputNamer : OutputNamerBase
+	internal class NamedAlarmControlOutputNamer : OutputNamer
 	{
 		#region Fields
 		private Network m_Network;
@@ -51,7 +51,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 			{
 				if (alarmAnalogID.Value == namedAlarmID)
 				{
-					FireOutputUpdated( alarmAnalogID.Key );
+					Updated_Trigger( alarmAnalogID.Key );
 				}
 			}
 		}

@@ -5,7 +5,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 	/// <summary>
 	/// Represents an IOutputNamer that returns an empty string for any and all inputs.
 	/// </summary>
-	internal sealed class NoOutputControlOutputNamer : OutputNamerBase
+	internal sealed class NoOutputControlOutputNamer : OutputNamer
 	{
 		#region Overrides
 		/// <summary>

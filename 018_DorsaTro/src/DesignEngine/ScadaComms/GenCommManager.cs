@@ -1,5 +1,4 @@
 using DorsaTro.Comms;
-using DorsaTro.Comms.Devices;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.ScadaComms;
 using DorsaTro.Exceptions;

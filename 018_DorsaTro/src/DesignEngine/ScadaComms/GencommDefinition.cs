@@ -3,14 +3,8 @@ using System.Linq;
 using DorsaTro.Comms;
 using DorsaTro.Utilities;
 using DorsaTro.Exceptions;
-using DorsaTro.ModuleSupport;
-using DorsaTro.Common.Enumerations.Rosetta;
-using DorsaTro.Exceptions.Rosetta;
-using DorsaTro.SettingInterface;
 using DorsaTro.DesignEngine.Units;
-using DorsaTro.Communications.Bluetooth;
 using DorsaTro.PELRETOThreading;
-using DorsaTro.DesignEngine.Definitions;
 using DorsaTro.Common.Utils;
 
 namespace DorsaTro.DesignEngine.ScadaComms

@@ -1,5 +1,4 @@
 using System;
-using DorsaTro.Common.Enumerations;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 
 using DorsaTro.DesignEngine.NodeNetwork;

@@ -89,7 +89,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
       // FileStream is null.
       switch(fileStatusArgs.Status)
       {
-        case Status.Successful:
+        case Status.Completed:
           this.DESLabel_status.Text = Resources.DownloadComplete;
           // With this flag set the dialog closes at once on success; otherwise it stays open with
           // OK shown for the user.
@@ -104,7 +104,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
 
           switch(fileStatusArgs.AbortStatus)
           {
-            case AbortStatus.UserAbort:
+            case AbortStatus.UserCancelled:
               ConfirmDialogue.Show(Resources.DownloadAborted, Resources.FileTransfer,
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Warning);
@@ -172,7 +172,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
       this.DESLabel_status.Text = Resources.AbortingDownload;            // Inform user
       // The abort is only requested here; the dialog closes later, when the reader reports a
       // failed status with UserAbort.
-      this._fileReader.UserAbort(AbortStatus.UserAbort);      // Request to download file aborted
+      this._fileReader.UserAbort(AbortStatus.UserCancelled);      // Request to download file aborted
     }
 
     private void Form_DownloadProgress_Shown(object sender, EventArgs e)
@@ -201,7 +201,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
 
       // The interval depends on the module's comms type and hybrid setting, so it is read per
       // download rather than fixed in the designer.
-      this.timerRxTimeout.Interval = CommsSettings.GetTimeout( this._genCommModule.CommsType, CommsSettings.TimerType.Receive, this._genCommModule.PELRETONetHybridComms ); // Internal Rx Timeout for 1st char
+      this.timerRxTimeout.Interval = CommsSettings.GetTimeout( this._genCommModule.CommsType, CommsSettings.TimerType.FileTransferBlock, this._genCommModule.PELRETONetHybridComms ); // Internal Rx Timeout for 1st char
       this.timerRxTimeout.Enabled  = true;   // Start timer
     }
 
@@ -210,7 +210,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
       // A tick can still be queued after completion has disabled the timer; this check stops such
       // a tick from aborting a finished transfer.
       if(this.timerRxTimeout.Enabled)
-        _fileReader.UserAbort(AbortStatus.ExternalAbort);    // Abort the file download
+        _fileReader.UserAbort(AbortStatus.Timeout);    // Abort the file download
     }
 
     #region Windows Form Designer generated code

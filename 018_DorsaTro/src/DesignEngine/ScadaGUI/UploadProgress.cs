@@ -149,7 +149,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
             m_btn.Visible = true;
             m_fileWriter.Start();
             // Start com watchdog timer
-            m_comsTimer.Interval = CommsSettings.GetTimeout(m_module.CommsType, CommsSettings.TimerType.FileTransfer, m_module.PELRETONetHybridComms);
+            m_comsTimer.Interval = CommsSettings.GetTimeout(m_module.CommsType, CommsSettings.TimerType.FileTransferBlock, m_module.PELRETONetHybridComms);
             m_comsTimer.Enabled = true;
         }
 
@@ -174,7 +174,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
 
                 case Status.Aborted:
                     // Decide content based on what the user asked us to do(abort or cancel)
-                    if (e.AbortStatus == AbortStatus.UserAborted)
+                    if (e.AbortStatus == AbortStatus.UserCancelled)
                     {
                         ConfirmDialogue.Show(Properties.Network_ScadaGUI_Resources.LanguageUploadAborted, Properties.Network_ScadaGUI_Resources.LanguageFileTransfer,
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -222,7 +222,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
             // pending.
             m_btn.Enabled = false;
             m_label.Text = Properties.Network_ScadaGUI_Resources.AbortingUpload;
-            m_fileWriter.UserAbort(AbortStatus.UserAborted);
+            m_fileWriter.UserAbort(AbortStatus.UserCancelled);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace DorsaTro.DesignEngine.ScadaGUI
             // upload.
             if (m_comsTimer.Enabled)
             {
-                m_fileWriter.UserAbort(AbortStatus.CommsFailure);
+                m_fileWriter.UserAbort(AbortStatus.Timeout);
             }
         }
 

@@ -1,10 +1,6 @@
 using System;
 
 using DorsaTro.Common.Utils;
-using DorsaTro.Common.Exceptions;
-using DorsaTro.Common.NetworkStrings;
-using DorsaTro.DesignEngine.DataTypes.Units;
-using DorsaTro.ObjectLinkingModel;
 
 namespace DorsaTro.DesignEngine.Units
 {

@@ -1,6 +1,5 @@
 namespace DorsaTro.ModuleSpecific.Dictionaries {
     using System;
-    using DorsaTro.Communications.DataStore;
     using System.Xml.Linq;
     using System.Linq;
     using DorsaTro.Internationalization.Resources;

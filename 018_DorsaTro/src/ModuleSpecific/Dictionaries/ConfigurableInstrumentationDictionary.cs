@@ -1,9 +1,6 @@
 namespace DorsaTro.ModuleSpecific.Dictionaries {
-    using DorsaTro.Communications.DataStore;
     using DorsaTro.Exceptions;
     using DorsaTro.Internationalization.Resources;
-    using DorsaTro.Network;
-    using DorsaTro.Settings;
     using System;
     using System.Linq;
     using System.Xml.Linq;

@@ -22,6 +22,22 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
 
     #region " -- declarations -- "
 
+    /// <summary>
+    /// Element and attribute names of the dictionary items in the module specific files.
+    /// </summary>
+    protected const string ITEM_ELEMENT_NAME = "item";
+    protected const string KEY_ATTRIBUTE = "key";
+    protected const string CANONICALVALUE_ATTRIBUTE = "canonicalValue";
+    protected const string DESCRIPTIONKEY_ATTRIBUTE = "descriptionKey";
+    protected const string CATEGORYKEY_ATTRIBUTE = "categoryKey";
+    protected const string FEATURES_ATTRIBUTE = "features";
+    protected const string HIDDEN_ATTRIBUTE = "hidden";
+    protected const string DISPLAYORDER_ATTRIBUTE = "displayOrder";
+    protected const string ADDITIONAL_ID_ATTRIBUTE = "additionalID";
+    protected const string ADDITIONAL_DATA_ATTRIBUTE = "additionalData";
+    protected const string LOOKUPTYPE_ATTRIBUTE = "lookupType";
+    protected const string ALIASGROUP_ATTRIBUTE = "aliasGroup";
+
     private Dictionary<int, T> m_Dictionary;
 
     /// <summary>

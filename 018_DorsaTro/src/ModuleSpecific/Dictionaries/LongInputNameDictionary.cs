@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Xml.Linq;
-using DorsaTro.Abstractions.Packaging;
 using DorsaTro.Internationalization.Resources;
 
 namespace DorsaTro.ModuleSpecific.Dictionaries

@@ -1,5 +1,4 @@
 namespace DorsaTro.ModuleSpecific.Dictionaries {
-    using DorsaTro.Communications.DataStore;
     using DorsaTro.Internationalization.Resources;
     using System.Xml.Linq;
 

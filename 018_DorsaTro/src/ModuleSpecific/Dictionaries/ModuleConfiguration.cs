@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using DorsaTro.Abstractions.Packaging;
 using DorsaTro.DesignEngine.Units;
 
 namespace DorsaTro.ModuleSpecific.Dictionaries

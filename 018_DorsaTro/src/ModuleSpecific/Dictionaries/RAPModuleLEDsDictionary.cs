@@ -1,6 +1,4 @@
 using DorsaTro.Internationalization.Resources;
-using DorsaTro.Network;
-using DorsaTro.Settings;
 using System.Linq;
 using System.Xml.Linq;
 

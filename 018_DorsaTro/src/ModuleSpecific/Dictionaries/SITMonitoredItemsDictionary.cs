@@ -1,10 +1,7 @@
 namespace DorsaTro.ModuleSpecific.Dictionaries {
-    using DorsaTro.Communications.DataStore;
     using DorsaTro.DesignEngine.Units;
     using DorsaTro.Exceptions;
     using DorsaTro.Internationalization.Resources;
-    using DorsaTro.Network;
-    using DorsaTro.Settings;
     using System;
     using System.Linq;
     using System.Xml.Linq;

@@ -26,6 +26,7 @@ namespace DorsaTro.ModuleSpecific.Dictionaries
                 unitInfo.CategoryKey = (string)documentDescription.Attribute("CategoryKey");
                 unitInfo.UnitName = (string)documentDescription.Attribute("UnitName");
                 unitInfo.Features = (string)documentDescription.Attribute("Features");
+                unitInfo.Replaces = (string)documentDescription.Attribute("Replaces");
 
                 AddToDictionary(unitInfo.Index, unitInfo);
 

@@ -12,7 +12,6 @@ using System.Threading;
 
 using ProtoBuf;
 
-using DorsaTro.CommunicationLibrary;
 using DorsaTro.DesignEngine.ScadaComms;
 using DorsaTro.Exceptions;
 using DorsaTro.Internationalization;

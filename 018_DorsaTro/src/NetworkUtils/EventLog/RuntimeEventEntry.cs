@@ -950,7 +950,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 
                 // Sentinel timestamps mean the device has no time for this event, so no date is
                 // derived from them.
-                if (!ScadaSentinals.IsSentinalValue(ScadaUnitType.EventTimeStamp, (int)eventEntry.TimeStamp))
+                if (!ScadaSentinals.IsSentinalValue(ScadaUnitType.Unsigned32Bit, (int)eventEntry.TimeStamp))
                 {
                     // The raw timestamp counts seconds from 1 January 1970, split into whole days
                     // and seconds into the day. For example, 90061 gives day 1 and 3661 seconds,
@@ -995,7 +995,7 @@ namespace DorsaTro.NetworkUtils.EventLog
             {
                 string time;
 
-                if (!ScadaSentinals.IsSentinalValue(ScadaUnitType.EventTimeStamp, (int)eventEntry.TimeStamp))
+                if (!ScadaSentinals.IsSentinalValue(ScadaUnitType.Unsigned32Bit, (int)eventEntry.TimeStamp))
                 {
                     uint seconds = eventEntry.TimeStamp % SecondsPerDay;
                     uint days = eventEntry.TimeStamp / SecondsPerDay;
@@ -1046,7 +1046,7 @@ namespace DorsaTro.NetworkUtils.EventLog
             {
                 string displayTime;
 
-                if (!ScadaSentinals.IsSentinalValue(ScadaUnitType.EventTimeStamp, (int)eventEntry.TimeStamp))
+                if (!ScadaSentinals.IsSentinalValue(ScadaUnitType.Unsigned32Bit, (int)eventEntry.TimeStamp))
                 {
                     uint seconds = eventEntry.TimeStamp % SecondsPerDay;
                     uint days = eventEntry.TimeStamp / SecondsPerDay;

@@ -122,7 +122,7 @@ namespace DorsaTro.NetworkUtils.EventLog
         /// </param>
         public void Fetch(Network node)
         {
-            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG,
+            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug,
                 typeof(RuntimeEventLog).Name + " Fetch() entry " + (!IsFetching).ToString());
 
             // A call made while a fetch is still running is ignored, so it neither starts a second
@@ -162,7 +162,7 @@ namespace DorsaTro.NetworkUtils.EventLog
                 // Arm the timeout before Start so a reader that never reports progress still
                 // reaches Abort; each Progress event pushes the deadline back.
                 this.timeoutCheck.EnableTimeout(
-                    CommsSettings.GetTimeout(this.module.TheModule.CommsType, CommsSettings.TimerType.FILE_READ, this.module.TheModule.PELRETONetHybridComms));
+                    CommsSettings.GetTimeout(this.module.TheModule.CommsType, CommsSettings.TimerType.FileTransferBlock, this.module.TheModule.PELRETONetHybridComms));
 
                 this.fileReader.Start();
 
@@ -208,7 +208,7 @@ namespace DorsaTro.NetworkUtils.EventLog
             {
                 // The reader stays assigned after the abort; its handlers are removed just below,
                 // so any ABORTED status it raises afterwards does not reach fileReader_Completed.
-                this.fileReader.UserAbort(AbortStatus.ABORT);
+                this.fileReader.UserAbort(AbortStatus.UserCancelled);
 
                 this.fileReader.Completed -= EventSurrogate<FileStatusArgs>.For(new EventHandler<FileStatusArgs>(fileReader_Completed));
                 this.fileReader.Progress -= EventSurrogate<FileProgressArgs>.For(new EventHandler<FileProgressArgs>(fileReader_Progress));
@@ -242,7 +242,7 @@ namespace DorsaTro.NetworkUtils.EventLog
         private void ModuleIdInfoFetcher_FetchComplete(object sender,
             ModuleIdInfoFetchCompleteEventArgs e)
         {
-            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG,
+            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug,
                 typeof(RuntimeEventLog).Name + " ModuleIdInfoFetcher_FetchComplete() entry " + e.IsComplete);
             // The flag is cleared even when the ID fetch did not complete, but EndFetchIfReady is
             // only called on success, so a failed ID fetch leaves the log result waiting on the
@@ -267,13 +267,13 @@ namespace DorsaTro.NetworkUtils.EventLog
         private void fileReader_Completed(object sender,
             FileStatusArgs e)
         {
-            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG,
+            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug,
                 typeof(RuntimeEventLog).Name + " fileReader_Completed() entry " + e.Status);
             // Any final status stops the timer so Abort cannot fire after the transfer has ended.
             this.timeoutCheck.DisableTimeout();
             switch (e.Status)
             {
-                case Status.COMPLETED_OK:
+                case Status.Completed:
                     {
                         #region "Remove events"
 
@@ -294,8 +294,8 @@ namespace DorsaTro.NetworkUtils.EventLog
 
                         break;
                     }
-                case Status.COMPLETED_WITH_ERROR:
-                case Status.ABORTED:
+                case Status.Failed:
+                case Status.Aborted:
                     {
                         #region "Remove events"
                         this.fileReader.Completed -= EventSurrogate<FileStatusArgs>.For(new EventHandler<FileStatusArgs>(fileReader_Completed));
@@ -340,7 +340,7 @@ namespace DorsaTro.NetworkUtils.EventLog
             // because each handler clears its own flag before calling here.
             if (!this.IsFetching)
             {
-                DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG,
+                DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug,
                     typeof(RuntimeEventLog).Name + " EndFetchIfReady() creating events");
                 #region "Store events?"
 
@@ -358,7 +358,7 @@ namespace DorsaTro.NetworkUtils.EventLog
                     // result is replaced rather than added to.
                     this.eventEntries.Clear();
 
-                    DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG, typeof(RuntimeEventLog).Name
+                    DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug, typeof(RuntimeEventLog).Name
                         + " EndFetchIfReady() Convert to event count ");
 
                     // The event type text dictionary is required, and a network without it throws
@@ -400,7 +400,7 @@ namespace DorsaTro.NetworkUtils.EventLog
                             }
                         }
                     }
-                    DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG, string.Format(typeof(RuntimeEventLog).Name
+                    DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug, string.Format(typeof(RuntimeEventLog).Name
                         + " EndFetchIfReady() Got {0} entries. ", this.eventEntries.Count));
                 }
 
@@ -546,7 +546,7 @@ namespace DorsaTro.NetworkUtils.EventLog
         private void digitalInputNamer_Updated(object sender,
             DigitalInputNameUpdateArgs e)
         {
-            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG,
+            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug,
                 typeof(RuntimeEventLog).Name + " digitalInputNamer_Updated() entry ");
 
             if (this.DetailsHaveBeenUpdated != null)
@@ -569,7 +569,7 @@ namespace DorsaTro.NetworkUtils.EventLog
         private void namedAlarmNamer_Updated(object sender,
             EventArgs e)
         {
-            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.DEBUG,
+            DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug,
                 typeof(RuntimeEventLog).Name + " namedAlarmNamer_Updated() entry ");
 
             if (this.DetailsHaveBeenUpdated != null)

@@ -68,6 +68,294 @@ namespace DorsaTro.NetworkUtils.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to AVR error: Alarm Received From An Unknown AVRType.
+        /// </summary>
+        public static string AVRDecodeError_AlarmReceivedFromAnUnknownAVRType {
+            get {
+                return ResourceManager.GetString("AVRDecodeError_AlarmReceivedFromAnUnknownAVRType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Loss Of Sensing.
+        /// </summary>
+        public static string AVRDecodeError_LossOfSensing {
+            get {
+                return ResourceManager.GetString("AVRDecodeError_LossOfSensing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Over Excite Trip.
+        /// </summary>
+        public static string AVRDecodeError_OverExciteTrip {
+            get {
+                return ResourceManager.GetString("AVRDecodeError_OverExciteTrip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Potentiometer Fault.
+        /// </summary>
+        public static string AVRDecodeError_PotentiometerFault {
+            get {
+                return ResourceManager.GetString("AVRDecodeError_PotentiometerFault", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Startup Failed Trip.
+        /// </summary>
+        public static string AVRDecodeError_StartupFailedTrip {
+            get {
+                return ResourceManager.GetString("AVRDecodeError_StartupFailedTrip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Unit Not Configured.
+        /// </summary>
+        public static string AVRDecodeError_UnitNotConfigured {
+            get {
+                return ResourceManager.GetString("AVRDecodeError_UnitNotConfigured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Unknown Alarm Received From The AVR.
+        /// </summary>
+        public static string AVRDecodeError_UnknownAlarmReceivedFromTheAVR {
+            get {
+                return ResourceManager.GetString("AVRDecodeError_UnknownAlarmReceivedFromTheAVR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Calibration Error.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Calibration_Error {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Calibration_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: DPE Over Voltage.
+        /// </summary>
+        public static string AVRElbebexDecodeError_DPE_OverVoltage {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_DPE_OverVoltage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Field Open.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Field_Open {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Field_Open", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Field Short.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Field_Short {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Field_Short", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: HW ID Fault.
+        /// </summary>
+        public static string AVRElbebexDecodeError_HW_ID_Fault {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_HW_ID_Fault", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Hall Effect Sensor.
+        /// </summary>
+        public static string AVRElbebexDecodeError_HallEffect_Sensor {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_HallEffect_Sensor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Miss Vital Comm.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Miss_Vital_Comm {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Miss_Vital_Comm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Missing Firing Pulses.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Missing_Firing_Pulses {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Missing_Firing_Pulses", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Missing Zero Crossings.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Missing_Zero_Crossings {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Missing_Zero_Crossings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: No Feedback.
+        /// </summary>
+        public static string AVRElbebexDecodeError_No_Feedback {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_No_Feedback", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: No PWM.
+        /// </summary>
+        public static string AVRElbebexDecodeError_No_PWM {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_No_PWM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Not Calibrated.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Not_Calibrated {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Not_Calibrated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Over Excitation Current.
+        /// </summary>
+        public static string AVRElbebexDecodeError_OverExcitation_Current {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_OverExcitation_Current", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Over Excitation Voltage.
+        /// </summary>
+        public static string AVRElbebexDecodeError_OverExcitation_Voltage {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_OverExcitation_Voltage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Over Temp.
+        /// </summary>
+        public static string AVRElbebexDecodeError_OverTemp {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_OverTemp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Over 300 % Current.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Over_300_Perc_Current {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Over_300_Perc_Current", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: PWM Missing.
+        /// </summary>
+        public static string AVRElbebexDecodeError_PWM_Missing {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_PWM_Missing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Pot Supply Out Of TOL.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Pot_Supply_Out_Of_TOL {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Pot_Supply_Out_Of_TOL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Requesting Variables.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Requesting_Variables {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Requesting_Variables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: SCR Open.
+        /// </summary>
+        public static string AVRElbebexDecodeError_SCR_Open {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_SCR_Open", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: SCR Shorted.
+        /// </summary>
+        public static string AVRElbebexDecodeError_SCR_Shorted {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_SCR_Shorted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Stuck Button.
+        /// </summary>
+        public static string AVRElbebexDecodeError_Stuck_Button {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_Stuck_Button", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AVR error: Temp Sense Fault.
+        /// </summary>
+        public static string AVRElbebexDecodeError_TempSense_Fault {
+            get {
+                return ResourceManager.GetString("AVRElbebexDecodeError_TempSense_Fault", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0:D}.
+        /// </summary>
+        public static string Format_DecimalInteger {
+            get {
+                return ResourceManager.GetString("Format_DecimalInteger", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Undefined event type.
+        /// </summary>
+        public static string RuntimeEventEntry_UndefinedEventType {
+            get {
+                return ResourceManager.GetString("RuntimeEventEntry_UndefinedEventType", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Reset.
         /// </summary>
         public static string AlarmReset {

@@ -50,6 +50,10 @@ namespace DorsaTro.Comms.Serial
                 if(string.IsNullOrEmpty(retVal))
                 {
                     PortStateChange.Trigger(this, new PortStateEventArgs(true));
+                    if (Type.GetType("Mono.Runtime") != null)
+                    {
+                        StartReceivePolling();
+                    }
                 }
             }
 
@@ -68,6 +72,34 @@ namespace DorsaTro.Comms.Serial
 
             // Close always returns an empty string.
             return string.Empty;
+        }
+
+        /// <summary>
+        /// Mono's SerialPort never raises DataReceived, so under Mono a thread stands in for it:
+        /// while the port is open it calls the handler whenever bytes are waiting.
+        /// </summary>
+        void StartReceivePolling()
+        {
+            SerialPort port = m_port;
+            System.Threading.Thread poller = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (port.IsOpen)
+                    {
+                        if (port.BytesToRead > 0)
+                            port_DataReceived(port, null);
+                        else
+                            System.Threading.Thread.Sleep(2);
+                    }
+                }
+                catch (Exception)
+                {
+                    // The port was closed or went away meanwhile.
+                }
+            });
+            poller.IsBackground = true;
+            poller.Start();
         }
 
         void port_DataReceived(object sender, SerialDataReceivedEventArgs e)

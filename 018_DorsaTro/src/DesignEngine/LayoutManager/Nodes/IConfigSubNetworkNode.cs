@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Infragistics.Win;
-using Infragistics.Shared.Serialization;
 
 using Cog = DorsaTro.GuiComponents.Cog;
 using DorsaTro.DesignEngine.NodeNetwork.Core;

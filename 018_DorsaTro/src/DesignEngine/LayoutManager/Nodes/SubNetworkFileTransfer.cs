@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using DorsaTro.Controls.PELRETOControls;
 using DorsaTro.DesignEngine.LayoutManager.Nodes;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Xml;
 using DorsaTro.Attributes;
 using DorsaTro.CommonGui.Dialogs;
-using DorsaTro.Controls;
 using DorsaTro.DesignEngine.NodeNetwork;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;

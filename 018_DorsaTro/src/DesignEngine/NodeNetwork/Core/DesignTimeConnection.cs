@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 
 using DorsaTro.Exceptions;
-using DorsaTro.Common.Runtime;
 using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core

@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using DorsaTro.Exceptions;
 using DorsaTro.Common.Utils;
-using DorsaTro.Common.Runtime;
 using DorsaTro.DesignEngine.DataValues;
 using System.IO;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
@@ -213,7 +212,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 				throw new DSEException(string.Format(StringDecoder.Decode("ᒷᓘᓗᒖᓌᓘᓗᓌᓛᓎᓝᓎᒉᓝᓢᓙᓎᒉᓜᓙᓎᓌᒉᓘᓗᒉᓙᓘᓛᓝᒉᓤᒙᓦᒉᓘᓏᒉᓗᓘᓍᓎᒉᓤᒚᓦ"),
 				                       Name, Owner.FullyQualifiedName));
 			}
-			Logger.Instance.Log(Logger.Level.VERBOSE, StringDecoder.Decode("ᓤᒙᓦᒗᓤᒚᓦᒉᓌᓘᓗᓗᓎᓌᓝᓒᓟᓒᓝᓢᒉᓜᓎᓕᓎᓌᓝᓎᓍᒉᓊᓜᒉᓤᒛᓦ"), Owner.FullyQualifiedName, Name, connectivity);
+			Logger.Instance.Log(Logger.Level.Debug, StringDecoder.Decode("ᓤᒙᓦᒗᓤᒚᓦᒉᓌᓘᓗᓗᓎᓌᓝᓒᓟᓒᓝᓢᒉᓜᓎᓕᓎᓌᓝᓎᓍᒉᓊᓜᒉᓤᒛᓦ"), Owner.FullyQualifiedName, Name, connectivity);
 			// The state moves before the runtime port is built, so a failure in creation still
 			// leaves CreatedPorts.
 			_state = PortState.CreatedPorts;

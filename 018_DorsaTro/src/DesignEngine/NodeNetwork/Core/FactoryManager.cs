@@ -9,17 +9,13 @@ using DorsaTro.Common.Factories;
 using DorsaTro.Common.Persistence;
 using DorsaTro.DesignEngine.DataTypes;
 using DorsaTro.DesignEngine.Units;
-using DorsaTro.Persistence;
-using DorsaTro.DesignEngine.Units.Units;
 using System.Reflection;
 using DorsaTro.Attributes;
-using DorsaTro.DesignEngine.Diagrams;
 using DorsaTro.ModuleSpecific.Dictionaries;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using DorsaTro.Internationalization.Resources;
-using DorsaTro.DesignEngine.Units.Types;
 using DorsaTro.Exceptions;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core {
@@ -52,7 +48,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
             // Each factory is chained to its counterpart in the parent, or gets null when this is
             // the root manager.
             unitFactory = new UnitFactory( network, parent == null ? null : parent.unitFactory );
-            dataTypeFactory = new DataTypeFactory( network, parent == null ? null : parent.dataTypeFactory );
+            dataTypeFactory = new NetworkDataTypeFactory( network, parent == null ? null : parent.dataTypeFactory );
             typeSpecificationFactory = new TypeSpecificationFactory( network, parent == null ? null : parent.typeSpecificationFactory );
             nodeFactory = new NodeFactory( network, parent == null ? null : parent.nodeFactory );
             // A child manager shares the parent's flags, string flags and parameter table by
@@ -115,7 +111,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
             // Read all derived Datatype definitions
             XmlNode datatypes = doc[DNConstants.Instance.XMLTAGLiteral.DataTypes[DNConstants.Instance.CurrentLanguage]];
             if ( datatypes != null ) {
-                foreach ( DataTypeFactory.ConstructionInfo element in dataTypeFactory.Load( datatypes ) ) {
+                foreach ( NetworkDataTypeFactory.ConstructionInfo element in dataTypeFactory.Load( datatypes ) ) {
                     element.Constructor( network, element.AliasName, element.Attributes, main );
                 }
             }
@@ -534,7 +530,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
         private FactoryManager parent;
 
         private NodeFactory nodeFactory;
-        private DataTypeFactory dataTypeFactory;
+        private NetworkDataTypeFactory dataTypeFactory;
         private TypeSpecificationFactory typeSpecificationFactory;
         private UnitFactory unitFactory;
         private Dictionary<String, Object> dictionaries;

@@ -1,5 +1,4 @@
 using System;
-using DorsaTro.DesignEngine.NodeNetwork.Serialization;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core
 {

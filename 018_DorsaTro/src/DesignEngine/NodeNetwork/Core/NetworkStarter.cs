@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using DorsaTro.Common.Utils;
-using DorsaTro.DesignEngine.Graphics;
 using DorsaTro.Exceptions;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using System.Xml;
-using DorsaTro.IO;
 using System.IO;
 using System.Text.RegularExpressions;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;

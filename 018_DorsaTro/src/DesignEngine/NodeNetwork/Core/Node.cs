@@ -11,8 +11,6 @@ using System.Linq;
 using DorsaTro.DesignEngine.DataTypes;
 using DorsaTro.DesignEngine.DataValues;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;
-using DorsaTro.DesignEngine.NetworkToRuntimeLink;
-using DorsaTro.DesignEngine.RuntimeBase;
 using DorsaTro.Exceptions;
 using DorsaTro.Common.Persistence;
 using DorsaTro.Common.Utils;
@@ -611,7 +609,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
                 foundTypeSpecification = thePossiblePorts.CalculateLCD(Owner);
                 foundTypeSpecification = foundTypeSpecification.MakeConcrete(Owner);
-                Logger.Instance.Log(Logger.Level.FINE, "Node: {0} Port: {1} Found Type Specification: {2} Is it Concrete: {3}", Name, oneport.Name, foundTypeSpecification.GetType().Name, foundTypeSpecification.IsConcrete);
+                Logger.Instance.Log(Logger.Level.Debug, "Node: {0} Port: {1} Found Type Specification: {2} Is it Concrete: {3}", Name, oneport.Name, foundTypeSpecification.GetType().Name, foundTypeSpecification.IsConcrete);
             }
             
             return foundTypeSpecification;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorsaTro.DesignEngine.DataValues;
-using DorsaTro.DesignEngine.Dependency;
 using DorsaTro.DesignEngine.LayoutManager;
 using DorsaTro.DesignEngine.NodeNetwork.Core.Utils;
 using DorsaTro.PELRETOThreading;

@@ -4,9 +4,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Linq;
 using DorsaTro.CommonGui;
-using DorsaTro.CommonGui.Editors;
 using DorsaTro.CommonGui.Util;
-using DorsaTro.DesignEngine.Dependency;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.Units;
 using DorsaTro.PELRETOThreading;
@@ -14,7 +12,6 @@ using DorsaTro.Common.Persistence;
 using DorsaTro.Common.Utils;
 using DorsaTro.Exceptions;
 using System.Linq;
-using DorsaTro.Common.Unique;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core
 {

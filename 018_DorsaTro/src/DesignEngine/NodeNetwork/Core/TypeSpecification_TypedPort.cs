@@ -18,7 +18,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 	where VT : DataValue<VT>
 	{
 		/* Data members */
-		private Connection<DT, VT> connection = null;
+		private TypedConnection<DT, VT> connection = null;
 		/// <summary>
 		/// Set for the duration of a SetValueFromNode or ForceInPortChange call, so that a nested
 		/// change to the same port can be caught as a possible loop.
@@ -279,7 +279,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			}
 		}
 
-		internal void ConnectionAlreadyMadeBy(Connection<DT, VT> connection)
+		internal void ConnectionAlreadyMadeBy(TypedConnection<DT, VT> connection)
 		{
 			if (UsingStub)
 			{
@@ -313,7 +313,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			}
 			// The Connection constructor registers itself on both ports through
 			// ConnectionAlreadyMadeBy, so the new object is not kept here.
-			new Connection<DT, VT>(this, otherPort);
+			new TypedConnection<DT, VT>(this, otherPort);
 		}
 
 		/// <summary>

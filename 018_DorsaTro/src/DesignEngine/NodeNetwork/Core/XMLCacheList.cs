@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DorsaTro.Common.Utils;
+using DorsaTro.Common.IO;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core
 {

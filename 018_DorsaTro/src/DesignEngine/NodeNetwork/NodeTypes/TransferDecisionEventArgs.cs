@@ -1,13 +1,6 @@
 using DorsaTro.DesignEngine.ScadaComms.FileTransfer;
-using DorsaTro.DesignEngine.ScadaComms.FileTransferConversions;
-using DorsaTro.DesignEngine.ScadaComms.FileTransferConversions.FileTransferInterface;
-using DorsaTro.DesignEngine.ScadaComms.FileTransferConversions.FileTransferInterface.IndividualTransferController;
-using DorsaTro.DesignEngine.ScadaComms.FileTransferConversions.FileTransferInterface.SingleTransferController;
-using DorsaTro.InstalledApp;
-using DorsaTro.ModuleSpecific.NetworkCommsMonitors;
 using System;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
-using DorsaTro.DeviceSpecific.Networks;
 
 
 namespace DorsaTro.DesignEngine.NodeNetwork.NodeTypes

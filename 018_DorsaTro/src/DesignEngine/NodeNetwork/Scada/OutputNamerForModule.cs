@@ -44,7 +44,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Scada
   {
     private LookupDictionary<OutputSourceLookup> _outputSourceLookupDictionary;
     private Dictionary<OutputSourceLookupType, IOutputNamer> _outputNamersPerOutputSourceLookupType;
-    OutputNamerFromDummy _outputNamerFromDummy;
+    NoOutputControlOutputNamer _outputNamerFromDummy;
     public event EventHandler<OutputNamerUpdateArgs> Updated;
 
     public OutputNamerForModule(Network network)
@@ -54,11 +54,11 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Scada
 
       // Used whenever an output has no lookup entry or a lookup type with no registered namer, so
       // OutputName always has a namer to call.
-      _outputNamerFromDummy = new OutputNamerFromDummy();
+      _outputNamerFromDummy = new NoOutputControlOutputNamer();
 
-      this.Add(OutputSourceLookupType.FixedString, new OutputNamerFromFixedString(network));
-      this.Add(OutputSourceLookupType.AlarmLookup, new OutputNamerFromAlarm(network));
-      this.Add(OutputSourceLookupType.CustomOutput, new OutputNamerFromCustomOutput(network));
+      this.Add(OutputSourceLookupType.FixedString, new EnumeratedControlOutputNamer(network));
+      this.Add(OutputSourceLookupType.AlarmLookup, new DigitalControlOutputNamer(network));
+      this.Add(OutputSourceLookupType.CustomOutput, new NamedAlarmControlOutputNamer(network));
     }
 
     public void Dispose()

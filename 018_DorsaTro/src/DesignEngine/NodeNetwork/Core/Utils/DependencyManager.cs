@@ -5,9 +5,6 @@ using System.IO;
 using DorsaTro.Exceptions;
 using System.Xml;
 using System.Collections.Generic;
-using DorsaTro.Nodes.Interfaces;
-using DorsaTro.Nodes.Errors.Execution;
-using DorsaTro.Nodes.Errors;
 
 namespace DorsaTro.DesignEngine.NodeNetwork.Core.Utils
 {

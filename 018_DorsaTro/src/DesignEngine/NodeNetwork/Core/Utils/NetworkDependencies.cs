@@ -1,7 +1,5 @@
 using DorsaTro.Common.Utils;
 using DorsaTro.Exceptions;
-using DorsaTro.Nodes.Interfaces;
-using DorsaTro.Nodes.Interfaces.Attributes;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;

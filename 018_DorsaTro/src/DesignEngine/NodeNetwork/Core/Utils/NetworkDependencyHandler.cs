@@ -1,6 +1,5 @@
 using DorsaTro.Common.Utils;
 using DorsaTro.Exceptions;
-using DorsaTro.Nodes;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;

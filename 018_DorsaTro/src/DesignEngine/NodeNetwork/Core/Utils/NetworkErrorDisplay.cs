@@ -1,6 +1,5 @@
 using DorsaTro.Common.Utils;
 using DorsaTro.CommonGui.Dialogs;
-using DorsaTro.Nodes.Errors;
 using System;
 using System.Collections.Generic;
 using System.Linq;
