@@ -62,17 +62,12 @@ public class ConfigurationTests
     public void SavedConfigurationOpensAgain()
     {
         byte[] file = Pcf(2, new ushort[] { Model, ConfigurationVersion, 0x0100, 0x0100, 0x0100, 0 }, Bytes(10, 7), Bytes(20, 8), new byte[0], Bytes(30, 9), Bytes(40, 10));
-        string path = Temp(file), saved = Path.Combine(Path.GetTempPath(), "saved.pcf");
+        string path = Temp(file), saved = Ui.Folder("saved.pcf");
         File.Delete(saved);
         try
         {
             Open(path);
-            Ui.Form.BeginInvoke((Action)(() =>
-            {
-                Ui.Field<SaveFileDialog>("SaveToPCFDialog").FileName = saved;
-                Button("saveConfigurationUltraButton").PerformClick();
-            }));
-            AcceptDialog();
+            Ui.ChooseFile("SaveToPCFDialog", "saveConfigurationUltraButton", saved);
             Assert.True(Ui.WaitFor(() => File.Exists(saved)));
             Clear(null, path);
             Open(saved);
@@ -156,7 +151,7 @@ public class ConfigurationTests
     private static string Temp(byte[] file)
     {
         // A short name: Mono's file dialog can hang scrolling a long one into view.
-        string path = Path.Combine(Path.GetTempPath(), "config.pcf");
+        string path = Ui.Folder("config.pcf");
         File.WriteAllBytes(path, file);
         return path;
     }
@@ -171,23 +166,7 @@ public class ConfigurationTests
     /// </summary>
     private static void Open(string path)
     {
-        Ui.Form.BeginInvoke((Action)(() =>
-        {
-            Ui.Field<OpenFileDialog>("OpenPCFDialog").FileName = path;
-            Button("openConfigurationUltraButton").PerformClick();
-        }));
-        AcceptDialog();
-    }
-
-    private static void AcceptDialog()
-    {
-        Form dialog = null;
-        Assert.True(Ui.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && f != Ui.Form)) != null));
-        Ui.Run(() =>
-        {
-            dialog.AcceptButton.PerformClick();
-            return 0;
-        });
+        Ui.ChooseFile("OpenPCFDialog", "openConfigurationUltraButton", path);
     }
 
     /// <summary>

@@ -51,6 +51,55 @@ internal static class Ui
         }
     }
 
+    /// <summary>
+    /// A folder of the tests' own for the files they open and save, kept apart from the system's
+    /// temporary folder: Mono's file dialog lists the folder it shows on a thread of its own.
+    /// </summary>
+    public static string Folder(string name)
+    {
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "flashtool-tests");
+        System.IO.Directory.CreateDirectory(folder);
+        return System.IO.Path.Combine(folder, name);
+    }
+
+    /// <summary>
+    /// Names a file in the window's file dialog (a field), clicks the button that shows it, and,
+    /// once the dialog has listed the file's folder, presses Open or Save.
+    /// </summary>
+    public static void ChooseFile(string dialogField, string button, string path)
+    {
+        Form.BeginInvoke((Action)(() =>
+        {
+            FileDialog fileDialog = Field<FileDialog>(dialogField);
+            fileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(path);
+            fileDialog.FileName = path;
+            Field<Button>(button).PerformClick();
+        }));
+        Form dialog = null;
+        // Closed before its listing thread is done, Mono's dialog has that thread fail.
+        if (!WaitFor(() => (dialog = OpenDialog()) != null && Listed(dialog)))
+            throw new TimeoutException("No file dialog listed " + path);
+        Run(() =>
+        {
+            dialog.AcceptButton.PerformClick();
+            return 0;
+        });
+        WaitFor(() => !dialog.Visible);
+    }
+
+    private static bool Listed(Control control)
+    {
+        ListView list = control as ListView;
+        if (list != null && list.Items.Count > 0)
+            return true;
+        foreach (Control child in control.Controls)
+        {
+            if (Listed(child))
+                return true;
+        }
+        return false;
+    }
+
     public static T Run<T>(Func<T> function)
     {
         return (T)Form.Invoke(function);

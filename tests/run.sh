@@ -9,8 +9,24 @@ runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 gcc -shared -fPIC -o tests/bin/PtyModemLines.so stubs/Devices/PtyModemLines.c -ldl
 preload="env LD_PRELOAD=$PWD/tests/bin/PtyModemLines.so"
 export MONO_IOMAP=all
-if [ -z "${DISPLAY:-}" ]; then
-  xvfb-run -a $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
-else
-  $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
-fi
+run_tests() {
+  if [ -z "${DISPLAY:-}" ]; then
+    xvfb-run -a $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
+  else
+    $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
+  fi
+}
+# Mono's WinForms now and then fails in its own X11 code while several of the program's threads
+# run message loops (a race on a window's invalid area, at times a native crash); the runner then
+# dies without its summary, and the tests run once more.
+for attempt in 1 2; do
+  set +e
+  run_tests 2>&1 | tee tests/bin/run.log
+  rc=${PIPESTATUS[0]}
+  set -e
+  if grep -q "=== TEST EXECUTION SUMMARY ===" tests/bin/run.log; then
+    exit $rc
+  fi
+  echo "The test runner died in Mono's own code (exit $rc); running the tests again."
+done
+exit $rc

@@ -104,7 +104,9 @@ public class ModuleContext
         {
             if (module == null && device != null)
             {
-                module = GenCommModule.FindOrCreateModule(device, UsbSlaveId);
+                // Made on the window's thread, as its device event handlers are bound to the
+                // thread that makes it and the write thread ends.
+                module = thread.Return<GenCommModule>(delegate() { return GenCommModule.FindOrCreateModule(device, UsbSlaveId); }, true);
             }
             return module;
         }

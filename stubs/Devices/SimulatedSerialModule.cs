@@ -1,10 +1,10 @@
 // A device stand-in, not an outside library: a plain simulated generator-controller module on a
 // serial link. It sits on a pseudo-terminal (Linux), whose other end the program opens as a serial
 // port, and answers Modbus RTU as slave 10 from the register map it holds (function 0x03 read
-// holding registers, 0x06 write one register, 0x10 write multiple registers; writes change the
-// map; the file transfer and PIN registers go to its ModuleFileStore). Once told to update (a
-// class 4 bootloader request arrives), it answers the class 4 bootloader protocol instead and
-// keeps what is written to its flash, until told to quit to its application.
+// holding registers, 0x10 write multiple registers; writes change the map; the file transfer and
+// PIN registers go to its ModuleFileStore). Once told to update (a class 4 bootloader request
+// arrives), it answers the class 4 bootloader protocol instead and keeps what is written to its
+// flash, until told to quit to its application.
 //
 // The program finds the port through FLASHTOOL_SERIAL_PORTS (see PortEnumerator): the paths named
 // there are listed as serial ports while they exist. Mono's SerialPort opens a pseudo-terminal
@@ -29,7 +29,7 @@ namespace Stubs.Devices
     /// </summary>
     public class SimulatedSerialModule : IDisposable
     {
-        public const byte DefaultSlaveAddress = 10;
+        public const byte SlaveAddress = 10;
         public const ushort DefaultModelCode = 0x1C98;
 
         /// <summary>
@@ -77,7 +77,6 @@ namespace Stubs.Devices
         /// </summary>
         public SimulatedSerialModule(ushort modelCode = DefaultModelCode, ushort major = 1, ushort minor = 2, ushort build = 3, ulong serialNumber = 987654321)
         {
-            SlaveAddress = DefaultSlaveAddress;
             ModelCode = modelCode;
             HardwareVariant = 1;
             ModelVariant = 0;
@@ -99,7 +98,6 @@ namespace Stubs.Devices
 
         #region Identity
 
-        public byte SlaveAddress { get; set; }
         public ushort ModelCode { get; private set; }
         public byte HardwareVariant { get; private set; }
         public byte ModelVariant { get; private set; }
@@ -328,7 +326,6 @@ namespace Stubs.Devices
             switch (received[1])
             {
                 case 0x03:
-                case 0x06:
                     length = 8;
                     break;
                 case 0x10:
@@ -376,9 +373,6 @@ namespace Stubs.Devices
                     }
                     return reply;
 
-                case 0x06:
-                    return Write(frame, start, new[] { (ushort)count });
-
                 case 0x10:
                     if (count < 1 || count > 123 || frame[6] != 2 * count || start + count > registers.Length)
                         return Exception(frame, 0x02);
@@ -394,7 +388,7 @@ namespace Stubs.Devices
 
         /// <summary>
         /// The file store takes or refuses the writes to its registers; the others change the map.
-        /// The reply echoes the request's address and its count (0x10) or value (0x06).
+        /// The reply echoes the request's address and count.
         /// </summary>
         private List<byte> Write(byte[] frame, int start, ushort[] words)
         {
@@ -461,13 +455,22 @@ namespace Stubs.Devices
                 return;
             payload.RemoveRange(payload.Count - 2, 2);
 
-            SendBootloader(AnswerBootloader(payload));
+            List<byte> reply = AnswerBootloader(payload);
+            if (reply != null)
+                SendBootloader(reply);
         }
 
+        /// <summary>
+        /// The reply to a request: 24 bytes of version, or 5 bytes led by the status. A request the
+        /// bootloader does not know gets none.
+        /// </summary>
         private List<byte> AnswerBootloader(List<byte> request)
         {
             switch (request[0])
             {
+                case FetchStatus:
+                    break;
+
                 case FetchVersion:
                     return VersionReply();
 
@@ -485,6 +488,9 @@ namespace Stubs.Devices
                     InBootloader = false;
                     bootStatus = StatusIdle;
                     return new List<byte> { StatusIdle, 0, 0, 0, 0 };
+
+                default:
+                    return null;
             }
             return new List<byte> { bootStatus, 0, 0, 0, 0 };
         }

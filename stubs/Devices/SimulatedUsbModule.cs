@@ -6,7 +6,8 @@
 // Writes change the map. The file transfer and PIN registers go to its ModuleFileStore.
 //
 // Plugged in or not: no module is plugged in by default. FLASHTOOL_SIM_USB=1 in the environment
-// plugs one in when the USB stand-ins are first used; SimulatedUsbModule.Plug()/Unplug() plug one
+// plugs one in when the USB stand-ins are first used; FLASHTOOL_SIM_USB=<file path> keeps one
+// plugged in while that file exists (create or delete it to plug or unplug); SimulatedUsbModule.Plug()/Unplug() plug one
 // in or out at any time, and each raises the device arrival/removal notification that the
 // Nefarius.Utilities.DeviceManagement stand-in's DeviceNotificationListener passes on.
 
@@ -73,12 +74,35 @@ namespace Stubs.Devices
         /// </summary>
         public ModuleFileStore Files { get; private set; }
 
+        private static Timer followTimer;
+
         static SimulatedUsbModule()
         {
-            if (Environment.GetEnvironmentVariable(EnvironmentVariable) == "1")
+            string setting = Environment.GetEnvironmentVariable(EnvironmentVariable);
+            if (setting == "1")
             {
                 Plug(new SimulatedUsbModule());
             }
+            else if (!string.IsNullOrEmpty(setting))
+            {
+                Follow(setting);
+            }
+        }
+
+        /// <summary>
+        /// Keeps one module plugged in while the file exists: creating it plugs the module in,
+        /// deleting it unplugs the module. Checked twice a second.
+        /// </summary>
+        private static void Follow(string path)
+        {
+            SimulatedUsbModule module = new SimulatedUsbModule();
+            followTimer = new Timer(delegate
+            {
+                if (System.IO.File.Exists(path))
+                    Plug(module);
+                else
+                    Unplug(module);
+            }, null, 0, 500);
         }
 
         /// <summary>

@@ -132,11 +132,17 @@ namespace Infragistics.Win.UltraWinStatusBar
         internal void UpdateItem()
         {
             if (item == null) return;
-            item.Width = width;
             item.Available = visible;
             ToolStripProgressBar bar = item as ToolStripProgressBar;
             if (bar != null) bar.Value = ProgressBarInfo.Value;
             else item.Text = text;
+            // A text panel widens to its text where this system's font draws it wider.
+            int newWidth = bar != null ? width : Math.Max(width, TextRenderer.MeasureText(text, item.Font).Width + 8);
+            if (item.Width != newWidth)
+            {
+                item.Width = newWidth;
+                if (Owner != null && Owner.Parent != null) Owner.Parent.Invalidate(true);
+            }
         }
     }
 
@@ -238,6 +244,16 @@ namespace Infragistics.Win.UltraWinStatusBar
                 Items.Add(panel.CreateItem());
             }
             ResumeLayout();
+        }
+
+        /// <summary>
+        /// Takes the font of the form it is put on, as other controls do (a strip otherwise keeps
+        /// the menu font, whose larger text clips the panels).
+        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            if (Parent != null) Font = Parent.Font;
         }
 
         protected override void OnPaint(PaintEventArgs e)
