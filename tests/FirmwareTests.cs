@@ -38,7 +38,7 @@ public class FirmwareTests
             Assert.Equal("Send Configuration", Ui.Run(() => Send.Text));
             Open(bad);
             Assert.Contains("CRC", Ui.AnswerDialog());
-            Assert.Equal("Fetch Configuration", Ui.Run(() => Send.Text));
+            Assert.True(Ui.WaitFor(() => Send.Text == "Fetch Configuration"));
         }
         finally
         {
