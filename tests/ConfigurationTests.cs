@@ -121,6 +121,27 @@ public class ConfigurationTests
         }
     }
 
+    [Fact]
+    public void FetchFromAModuleWhoseDeviceIdReadsZeroIsRefused()
+    {
+        SimulatedUsbModule module = new SimulatedUsbModule();
+        for (ushort address = 0x8D0D; address <= 0x8D10; address++)
+            module[address] = 0;
+        SimulatedUsbModule.Plug(module);
+        string path = Temp(Pcf(2, new ushort[] { Model, ConfigurationVersion, 0, 0, 0xFFFF, 0 }, new byte[0], new byte[0], new byte[0], new byte[0], new byte[] { 1 }));
+        try
+        {
+            Open(path);
+            Assert.True(Ui.WaitFor(() => Button("fetchConfigurationUltraButton").Enabled));
+            Ui.Form.BeginInvoke((Action)(() => Button("fetchConfigurationUltraButton").PerformClick()));
+            Assert.StartsWith("Module information error:", Ui.AnswerDialog());
+        }
+        finally
+        {
+            Clear(module, path);
+        }
+    }
+
     /// <summary>
     /// A configuration file (.pcf): the header (0xD005, 1.minor), the words, the segments (Int32
     /// length, bytes), zero filler and the CRC ending on a 128-byte boundary.
