@@ -7,7 +7,8 @@
 //
 // Plugged in or not: no module is plugged in by default. FLASHTOOL_SIM_USB=1 in the environment
 // plugs one in when the USB stand-ins are first used; FLASHTOOL_SIM_USB=<file path> keeps one
-// plugged in while that file exists (create or delete it to plug or unplug); SimulatedUsbModule.Plug()/Unplug() plug one
+// plugged in while that file exists (create or delete it to plug or unplug); either holds a
+// configuration (Configured). SimulatedUsbModule.Plug()/Unplug() plug one
 // in or out at any time, and each raises the device arrival/removal notification that the
 // Nefarius.Utilities.DeviceManagement stand-in's DeviceNotificationListener passes on.
 
@@ -81,7 +82,7 @@ namespace Stubs.Devices
             string setting = Environment.GetEnvironmentVariable(EnvironmentVariable);
             if (setting == "1")
             {
-                Plug(new SimulatedUsbModule());
+                Plug(Configured(new SimulatedUsbModule()));
             }
             else if (!string.IsNullOrEmpty(setting))
             {
@@ -90,12 +91,23 @@ namespace Stubs.Devices
         }
 
         /// <summary>
+        /// A module plugged in by the setting holds a configuration, as a module in use does, so
+        /// that a fetch reads one: each part 256 bytes, erased (zero).
+        /// </summary>
+        private static SimulatedUsbModule Configured(SimulatedUsbModule module)
+        {
+            foreach (byte part in new[] { ModuleFileStore.MainConfiguration, ModuleFileStore.ExpansionConfiguration, ModuleFileStore.DisplayDefinition, ModuleFileStore.Language, ModuleFileStore.EngineFile })
+                module.Files.PutPart(part, new byte[256]);
+            return module;
+        }
+
+        /// <summary>
         /// Keeps one module plugged in while the file exists: creating it plugs the module in,
         /// deleting it unplugs the module. Checked twice a second.
         /// </summary>
         private static void Follow(string path)
         {
-            SimulatedUsbModule module = new SimulatedUsbModule();
+            SimulatedUsbModule module = Configured(new SimulatedUsbModule());
             followTimer = new Timer(delegate
             {
                 if (System.IO.File.Exists(path))
