@@ -44,22 +44,29 @@ public class SerialTests
             Assert.True(Ui.WaitFor(() => Item(module) != null));
             Ui.Run(() => Combo.SelectedItem = Item(module));
             Open(package);
-            Ui.Form.BeginInvoke((Action)(() => Ui.Field<UltraButton>("fetchConfigurationUltraButton").PerformClick()));
-            Assert.StartsWith("Serial Configuration Update Warning:", Ui.AnswerDialog());
+            void Send()
+            {
+                Ui.Form.BeginInvoke((Action)(() => Ui.Field<UltraButton>("fetchConfigurationUltraButton").PerformClick()));
+                Assert.StartsWith("Serial Configuration Update Warning:", Ui.AnswerDialog());
 
-            // The firmware wizard opens on the write thread; Next starts the update once the
-            // module's bootloader has answered.
-            Form wizard = null;
-            Assert.True(Ui.WaitFor(() => (wizard = Application.OpenForms.OfType<DorsaTro.ConfigSuite.FirmwareUpdater>().FirstOrDefault()) != null));
-            Assert.True(Ui.WaitFor(() => (bool)wizard.Invoke((Func<bool>)(() => wizard.AcceptButton is Button next && next.Enabled && next.Visible))));
-            wizard.Invoke((Action)(() => ((Button)wizard.AcceptButton).PerformClick()));
-            Assert.True(Ui.WaitFor(() => !wizard.Visible, 60000));
+                // The firmware wizard opens on the write thread; Next starts the update once the
+                // module's bootloader has answered.
+                Form wizard = null;
+                Assert.True(Ui.WaitFor(() => (wizard = Application.OpenForms.OfType<DorsaTro.ConfigSuite.FirmwareUpdater>().FirstOrDefault()) != null));
+                Assert.True(Ui.WaitFor(() => (bool)wizard.Invoke((Func<bool>)(() => wizard.AcceptButton is Button next && next.Enabled && next.Visible))));
+                wizard.Invoke((Action)(() => ((Button)wizard.AcceptButton).PerformClick()));
+                Assert.True(Ui.WaitFor(() => !wizard.Visible, 60000));
 
-            Assert.StartsWith("Finished: Module has been configured successfully.", Ui.AnswerDialog(DialogResult.OK, 60000));
+                Assert.StartsWith("Finished: Module has been configured successfully.", Ui.AnswerDialog(DialogResult.OK, 60000));
+            }
+            Send();
             Assert.Equal(image, module.ReadFlash(FirmwareAddress, image.Length));
             Assert.False(module.InBootloader);
             Assert.Equal(discrete, module.Files.GetPart(0x11));
             Assert.Equal(application, module.Files.GetPart(0x13));
+
+            // The same package again, to the same module.
+            Send();
         }
         finally
         {

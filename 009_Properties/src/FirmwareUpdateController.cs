@@ -49,6 +49,8 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
 
     private bool writeStarted;
     private WorkerThread worker;
+    // The window's thread, on which the serial module is made (see GetModule).
+    private readonly ThreadBinder thread = new ThreadBinder();
 
     private ModuleVersionInfo versionInfo;
 
@@ -711,7 +713,9 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         }
         else
         {
-            module = GenCommModule.FindOrCreateModule(device, 10);
+            // Made on the window's thread, as its device event handlers are bound to the thread
+            // that makes it and the write thread ends; a later send reuses the module.
+            module = thread.Return<GenCommModule>(delegate() { return GenCommModule.FindOrCreateModule(device, 10); }, true);
         }
         return module;
     }
