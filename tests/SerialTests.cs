@@ -46,6 +46,7 @@ public class SerialTests
             Open(package);
             void Send()
             {
+                Assert.True(Ui.WaitFor(() => Ui.Field<UltraButton>("fetchConfigurationUltraButton").Enabled));
                 Ui.Form.BeginInvoke((Action)(() => Ui.Field<UltraButton>("fetchConfigurationUltraButton").PerformClick()));
                 Assert.StartsWith("Serial Configuration Update Warning:", Ui.AnswerDialog());
 
