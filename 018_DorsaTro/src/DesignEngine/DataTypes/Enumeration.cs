@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using DorsaTro.Attributes;
 using DorsaTro.Common.Persistence;
+using DorsaTro.CommonGui;
 using DorsaTro.DesignEngine.DataTypes.Dialog;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.Units;

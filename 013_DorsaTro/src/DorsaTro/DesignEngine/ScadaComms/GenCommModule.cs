@@ -31,6 +31,22 @@ namespace DorsaTro.DesignEngine.ScadaComms
         public event EventHandler<EventArgs> Disposed;
 
         /// <summary>
+        /// Raised when the module answers a request, whether with data or with an error code.
+        /// </summary>
+        public event EventHandler<EventArgs> ModuleCommsSuccess;
+
+        /// <summary>
+        /// Raised when a request to the module gets no answer in time.
+        /// </summary>
+        public event EventHandler<EventArgs> ModuleCommsTimeout;
+
+        /// <summary>
+        /// Tells listeners that values read from a module are out of date; the sender is that
+        /// module, or null when every module is meant.
+        /// </summary>
+        public static event EventHandler<EventArgs> RefreshRequired;
+
+        /// <summary>
         /// Gives the module for this device and slave address, making it on first use.
         /// </summary>
         public static GenCommModule FindOrCreateModule(IGencomDevice device, byte slaveId)
@@ -197,6 +213,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 
             ProtocolDataUnit pdu = e.EventParameter;
             SetCommsState(ModuleCommsState.Alive);
+            EventSource.Trigger(ModuleCommsSuccess, this, EventArgs.Empty);
             if ((pdu.FunctionCode & 0x80) != 0)
             {
                 Fail(operation, new GenCommError(pdu.Data.Count > 0 ? pdu.Data[0] : (byte)0));
@@ -218,6 +235,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
             ModuleTransaction operation;
             lock (operations) { operation = current; }
             SetCommsState(commsState == ModuleCommsState.Alive ? ModuleCommsState.Dying : ModuleCommsState.Dead);
+            EventSource.Trigger(ModuleCommsTimeout, this, EventArgs.Empty);
             if (operation == null)
                 return;
             Fail(operation, new GenCommError(true));
