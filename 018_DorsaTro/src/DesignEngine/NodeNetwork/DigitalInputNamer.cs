@@ -96,7 +96,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             if (key != -1)
             {
                 StringBuilder builder = new StringBuilder();
-                using (List<ushort>.Enumerator enumerator = result.Values.GetEnumerator())
+                using (IEnumerator<ushort> enumerator = result.Values.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {

@@ -1,4 +1,5 @@
 using DorsaTro.Comms;
+using DorsaTro.Comms.Devices;
 using DorsaTro.DesignEngine.NodeNetwork.Core;
 using DorsaTro.DesignEngine.ScadaComms;
 using DorsaTro.Exceptions;
