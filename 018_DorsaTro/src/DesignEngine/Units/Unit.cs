@@ -54,11 +54,6 @@ namespace DorsaTro.DesignEngine.Units
         {
             get { return string.IsNullOrEmpty(alias) ? FriendlyTypeName : FriendlyTypeName + "." + alias; }
         }
-
-        public Network Network
-        {
-            get { return network; }
-        }
     }
 
     /// <summary>
