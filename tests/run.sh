@@ -9,6 +9,9 @@ runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 gcc -shared -fPIC -o tests/bin/PtyModemLines.so stubs/Devices/PtyModemLines.c -ldl
 preload="env LD_PRELOAD=$PWD/tests/bin/PtyModemLines.so"
 export MONO_IOMAP=all
+# No input method runs under Xvfb; Mono's input-method contexts, made for windows of the program's
+# several message-loop threads at once, could crash it.
+export MONO_WINFORMS_XIM_STYLE=disabled
 run_tests() {
   if [ -z "${DISPLAY:-}" ]; then
     xvfb-run -a $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
@@ -17,8 +20,8 @@ run_tests() {
   fi
 }
 # Mono's WinForms now and then fails in its own X11 code while several of the program's threads
-# run message loops (a race on a window's invalid area, at times a native crash); the runner then
-# dies without its summary, and the tests run once more.
+# run message loops (a race on a window's invalid area); the runner then dies without its summary,
+# and the tests run once more.
 for attempt in 1 2; do
   set +e
   run_tests 2>&1 | tee tests/bin/run.log
