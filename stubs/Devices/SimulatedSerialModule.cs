@@ -12,7 +12,7 @@
 //
 // Tests start one in their own process (new SimulatedSerialModule(), Start(path), Stop()). To run
 // one beside the program, build it on its own and give it the path to make:
-//   mcs -out:bin/SerialModule.exe stubs/Devices/SimulatedSerialModule.cs stubs/Devices/ModuleFileStore.cs
+//   mcs -out:bin/SerialModule.exe stubs/Devices/SimulatedSerialModule.cs stubs/Devices/ModuleFileStore.cs stubs/Devices/ModuleRegisters.cs
 //   mono bin/SerialModule.exe /tmp/flashtool-serial0      (Ctrl+C stops it)
 
 using System;
@@ -226,42 +226,9 @@ namespace Stubs.Devices
             set { lock (syncRoot) registers[address] = value; }
         }
 
-        /// <summary>
-        /// Identity and version registers as the module info fetcher reads them, as in the simulated
-        /// USB module. Versions are packed major in the high byte, minor in the low byte; registers
-        /// not set here read 0.
-        /// </summary>
         private void SeedRegisters()
         {
-            ushort firmware = (ushort)(((SoftwareMajorVersion & 0xFF) << 8) | (SoftwareMinorVersion & 0xFF));
-
-            registers[0x0300] = 0x0001;                     // manufacturer code
-            registers[0x0301] = ModelCode;                  // model number
-
-            registers[0x8C00] = firmware;                   // required configuration
-            registers[0x8C01] = firmware;                   // required SCADA
-            registers[0x8C02] = 0x0100;                     // required engine interface
-            registers[0x8C03] = 0x0100;                     // required language
-            registers[0x8C04] = 0x0100;                     // required expansion configuration
-            registers[0x8C05] = 0x0001;                     // required language file type
-            registers[0x8C06] = 0x0001;                     // required language module class
-            registers[0x8C07] = firmware;                   // required SCADA suite
-            registers[0x8C08] = 0x0100;                     // minimum configuration
-            registers[0x8C09] = 0x0100;                     // minimum SCADA
-            registers[0x8C0A] = 0x0100;                     // minimum SCADA suite
-            registers[0x8C0D] = 0x0100;                     // required flash tool version
-
-            registers[0x8D00] = firmware;                   // current software
-            registers[0x8D01] = firmware;                   // current configuration
-            registers[0x8D02] = 0x0100;                     // current engine interface
-            registers[0x8D07] = 0x0409;                     // 1st language code
-            registers[0x8D08] = 0x0100;                     // 1st language version
-            registers[0x8D0B] = firmware;                   // current SCADA
-            registers[0x8D0D] = (ushort)(SerialNumber >> 48); // device ID, highest word first
-            registers[0x8D0E] = (ushort)(SerialNumber >> 32);
-            registers[0x8D0F] = (ushort)(SerialNumber >> 16);
-            registers[0x8D10] = (ushort)SerialNumber;
-            registers[0x8D11] = 0x0100;                     // current expansion configuration
+            ModuleRegisters.Seed(registers, ModelCode, SoftwareMajorVersion, SoftwareMinorVersion, SerialNumber);
         }
 
         #endregion

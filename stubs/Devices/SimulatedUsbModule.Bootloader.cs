@@ -177,7 +177,7 @@ namespace Stubs.Devices
                         SoftwareMajorVersion = BitConverter.ToUInt16(FirmwareImage, 0);
                         SoftwareMinorVersion = BitConverter.ToUInt16(FirmwareImage, 2);
                         SoftwareBuild = BitConverter.ToUInt16(FirmwareImage, 4);
-                        registers[0x8D00] = Packed(SoftwareMajorVersion, SoftwareMinorVersion);
+                        registers[0x8D00] = ModuleRegisters.Packed(SoftwareMajorVersion, SoftwareMinorVersion);
                     }
                     Mode = mode;
                 }

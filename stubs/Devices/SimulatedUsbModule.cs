@@ -346,42 +346,9 @@ namespace Stubs.Devices
         /// </summary>
         private void SeedRegisters()
         {
-            ushort firmware = Packed(SoftwareMajorVersion, SoftwareMinorVersion);
-
-            registers[0x0300] = 0x0001;                     // manufacturer code
-            registers[0x0301] = ModelCode;                  // model number
+            ModuleRegisters.Seed(registers, ModelCode, SoftwareMajorVersion, SoftwareMinorVersion, UsbIdentifier);
             registers[0x1002] = 0x0200;                     // control function flags 2: the reset key at 4104 is taken
-
-            registers[0x8C00] = firmware;                   // required configuration
-            registers[0x8C01] = firmware;                   // required SCADA
-            registers[0x8C02] = 0x0100;                     // required engine interface
-            registers[0x8C03] = 0x0100;                     // required language
-            registers[0x8C04] = 0x0100;                     // required expansion configuration
-            registers[0x8C05] = 0x0001;                     // required language file type
-            registers[0x8C06] = 0x0001;                     // required language module class
-            registers[0x8C07] = firmware;                   // required SCADA suite
-            registers[0x8C08] = 0x0100;                     // minimum configuration
-            registers[0x8C09] = 0x0100;                     // minimum SCADA
-            registers[0x8C0A] = 0x0100;                     // minimum SCADA suite
-            registers[0x8C0D] = 0x0100;                     // required flash tool version
-
-            registers[0x8D00] = firmware;                   // current software
-            registers[0x8D01] = firmware;                   // current configuration
-            registers[0x8D02] = 0x0100;                     // current engine interface
-            registers[0x8D07] = 0x0409;                     // 1st language code
-            registers[0x8D08] = 0x0100;                     // 1st language version
-            registers[0x8D0B] = firmware;                   // current SCADA
-            registers[0x8D0C] = Packed(BootloaderMajorVersion, BootloaderMinorVersion); // current bootloader
-            registers[0x8D0D] = (ushort)(UsbIdentifier >> 48); // device ID, highest word first
-            registers[0x8D0E] = (ushort)(UsbIdentifier >> 32);
-            registers[0x8D0F] = (ushort)(UsbIdentifier >> 16);
-            registers[0x8D10] = (ushort)UsbIdentifier;
-            registers[0x8D11] = 0x0100;                     // current expansion configuration
-        }
-
-        private static ushort Packed(ushort major, ushort minor)
-        {
-            return (ushort)(((major & 0xFF) << 8) | (minor & 0xFF));
+            registers[0x8D0C] = ModuleRegisters.Packed(BootloaderMajorVersion, BootloaderMinorVersion); // current bootloader
         }
 
         #endregion
