@@ -18,19 +18,27 @@ public class SerialTests
     private static string portsBefore;
 
     [Fact]
-    public void SerialModuleIsListedWhileItRuns()
+    public void SerialModuleIsListedWhileItRunsAndStaysSelected()
     {
         SimulatedSerialModule module = Start();
         try
         {
             Assert.True(Ui.WaitFor(() => Item(module) != null));
             Assert.Equal("USB", Ui.Run(() => Combo.Items[0].DisplayText));
+
+            // The selection is kept while a USB module comes and goes.
+            Ui.Run(() => Combo.SelectedItem = Item(module));
+            SimulatedUsbModule usb = SimulatedUsbModule.Plug();
+            Assert.True(Ui.WaitFor(() => Ui.Status.StartsWith("USB module connected")));
+            SimulatedUsbModule.Unplug(usb);
+            Assert.True(Ui.WaitFor(() => Ui.Status == "USB module not connected"));
+            Assert.Same(Item(module), Ui.Run(() => Combo.SelectedItem));
         }
         finally
         {
             Stop(module);
         }
-        Assert.True(Ui.WaitFor(() => Item(module) == null));
+        Assert.True(Ui.WaitFor(() => Item(module) == null && Ui.Form.USBIsSelected));
     }
 
     [Fact]
