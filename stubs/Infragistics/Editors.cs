@@ -195,35 +195,20 @@ namespace Infragistics.Win.UltraWinEditors
         }
     }
 
-    /// <summary>A text box whose Value is its text.</summary>
     /// <summary>
     /// What the text editors share: a text box whose Value is its text, with an appearance.
     /// </summary>
     public abstract class TextEditorControlBase : TextBox
     {
-        private Appearance appearance;
+        private readonly AppearanceSlot appearance = new AppearanceSlot();
 
         public event EventHandler ValueChanged;
 
         /// <summary>The editor's colours and alignment; changes to it show at once.</summary>
         public Appearance Appearance
         {
-            get
-            {
-                if (appearance == null)
-                {
-                    appearance = new Appearance();
-                    appearance.Changed += Appearance_Changed;
-                }
-                return appearance;
-            }
-            set
-            {
-                if (appearance != null) appearance.Changed -= Appearance_Changed;
-                appearance = value ?? new Appearance();
-                appearance.Changed += Appearance_Changed;
-                Appearance_Changed(appearance, EventArgs.Empty);
-            }
+            get { return appearance.Get(Appearance_Changed); }
+            set { appearance.Set(value, Appearance_Changed); }
         }
 
         /// <summary>True while the editor has the input focus, the time its text is edited.</summary>
@@ -234,12 +219,12 @@ namespace Infragistics.Win.UltraWinEditors
 
         private void Appearance_Changed(object sender, EventArgs e)
         {
-            if (!appearance.BackColor.IsEmpty) BackColor = appearance.BackColor;
-            if (!appearance.ForeColor.IsEmpty) ForeColor = appearance.ForeColor;
-            if (appearance.TextHAlign != HAlign.Default)
+            if (!Appearance.BackColor.IsEmpty) BackColor = Appearance.BackColor;
+            if (!Appearance.ForeColor.IsEmpty) ForeColor = Appearance.ForeColor;
+            if (Appearance.TextHAlign != HAlign.Default)
             {
-                TextAlign = appearance.TextHAlign == HAlign.Center ? HorizontalAlignment.Center
-                    : appearance.TextHAlign == HAlign.Right ? HorizontalAlignment.Right : HorizontalAlignment.Left;
+                TextAlign = Appearance.TextHAlign == HAlign.Center ? HorizontalAlignment.Center
+                    : Appearance.TextHAlign == HAlign.Right ? HorizontalAlignment.Right : HorizontalAlignment.Left;
             }
         }
 

@@ -75,7 +75,7 @@ namespace Infragistics.Win.UltraWinGrid
         private UIElement uiElement;
         private IUIElementDrawFilter drawFilter;
         private IUIElementCreationFilter creationFilter;
-        private Appearance appearance;
+        private readonly AppearanceSlot appearance = new AppearanceSlot();
 
         public event CancelEventHandler BeforeDropDown;
 
@@ -88,15 +88,7 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>The combo's colours; changes to it show at once.</summary>
         public Appearance Appearance
         {
-            get
-            {
-                if (appearance == null)
-                {
-                    appearance = new Appearance();
-                    appearance.Changed += Appearance_Changed;
-                }
-                return appearance;
-            }
+            get { return appearance.Get(Appearance_Changed); }
         }
 
         public IUIElementDrawFilter DrawFilter
@@ -118,8 +110,8 @@ namespace Infragistics.Win.UltraWinGrid
 
         private void Appearance_Changed(object sender, EventArgs e)
         {
-            BackColor = appearance.BackColor;
-            ForeColor = appearance.ForeColor;
+            BackColor = Appearance.BackColor;
+            ForeColor = Appearance.ForeColor;
         }
 
         protected override void OnDropDown(EventArgs e)

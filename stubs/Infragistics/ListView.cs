@@ -333,7 +333,7 @@ namespace Infragistics.Win.UltraWinListView
         private readonly ColumnHeader mainHeader = new ColumnHeader();
         private readonly UltraListViewItemsCollection items;
         private readonly UltraListViewGroupsCollection groups;
-        private Appearance appearance;
+        private readonly AppearanceSlot appearance = new AppearanceSlot();
         private UIElement uiElement;
         private IUIElementDrawFilter drawFilter;
 
@@ -386,14 +386,8 @@ namespace Infragistics.Win.UltraWinListView
         /// <summary>The list's background colour; changes to it show at once.</summary>
         public Appearance Appearance
         {
-            get { return appearance ?? (Appearance = new Appearance()); }
-            set
-            {
-                if (appearance != null) appearance.Changed -= Appearance_Changed;
-                appearance = value ?? new Appearance();
-                appearance.Changed += Appearance_Changed;
-                Appearance_Changed(appearance, EventArgs.Empty);
-            }
+            get { return appearance.Current ?? (Appearance = new Appearance()); }
+            set { appearance.Set(value, Appearance_Changed); }
         }
 
         /// <summary>The appearance of group headings, which WinForms draws in its own colours.</summary>
@@ -431,8 +425,8 @@ namespace Infragistics.Win.UltraWinListView
 
         private void Appearance_Changed(object sender, EventArgs e)
         {
-            if (!appearance.BackColor.IsEmpty && appearance.BackColor.A == 255) BackColor = appearance.BackColor;
-            if (!appearance.ForeColor.IsEmpty) ForeColor = appearance.ForeColor;
+            if (!Appearance.BackColor.IsEmpty && Appearance.BackColor.A == 255) BackColor = Appearance.BackColor;
+            if (!Appearance.ForeColor.IsEmpty) ForeColor = Appearance.ForeColor;
         }
 
         protected override void OnResize(EventArgs e)

@@ -12,28 +12,14 @@ namespace Infragistics.Win.Misc
     {
         private UIElement uiElement;
         private IUIElementDrawFilter drawFilter;
-        private Appearance appearance;
+        private readonly AppearanceSlot appearance = new AppearanceSlot();
         private Color imageTransparentColor = Color.Empty;
 
         /// <summary>The button's colours and image; changes to it show at once.</summary>
         public Appearance Appearance
         {
-            get
-            {
-                if (appearance == null)
-                {
-                    appearance = new Appearance();
-                    appearance.Changed += Appearance_Changed;
-                }
-                return appearance;
-            }
-            set
-            {
-                if (appearance != null) appearance.Changed -= Appearance_Changed;
-                appearance = value ?? new Appearance();
-                appearance.Changed += Appearance_Changed;
-                Appearance_Changed(appearance, EventArgs.Empty);
-            }
+            get { return appearance.Get(Appearance_Changed); }
+            set { appearance.Set(value, Appearance_Changed); }
         }
 
         /// <summary>The colour of the appearance image that shows as transparent.</summary>
@@ -43,27 +29,27 @@ namespace Infragistics.Win.Misc
             set
             {
                 imageTransparentColor = value;
-                if (appearance != null) Appearance_Changed(appearance, EventArgs.Empty);
+                if (appearance.Current != null) Appearance_Changed(appearance.Current, EventArgs.Empty);
             }
         }
 
         private void Appearance_Changed(object sender, EventArgs e)
         {
-            if (!appearance.BackColor.IsEmpty) BackColor = appearance.BackColor;
-            if (!appearance.ForeColor.IsEmpty) ForeColor = appearance.ForeColor;
-            Bitmap bitmap = appearance.Image as Bitmap;
+            if (!Appearance.BackColor.IsEmpty) BackColor = Appearance.BackColor;
+            if (!Appearance.ForeColor.IsEmpty) ForeColor = Appearance.ForeColor;
+            Bitmap bitmap = Appearance.Image as Bitmap;
             if (bitmap != null && !imageTransparentColor.IsEmpty)
             {
                 bitmap = new Bitmap(bitmap);
                 bitmap.MakeTransparent(imageTransparentColor);
             }
-            Image = bitmap ?? appearance.Image as Image;
-            if (appearance.ImageHAlign != HAlign.Default)
+            Image = bitmap ?? Appearance.Image as Image;
+            if (Appearance.ImageHAlign != HAlign.Default)
             {
-                ImageAlign = appearance.ImageHAlign == HAlign.Left ? ContentAlignment.MiddleLeft
-                    : appearance.ImageHAlign == HAlign.Right ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter;
+                ImageAlign = Appearance.ImageHAlign == HAlign.Left ? ContentAlignment.MiddleLeft
+                    : Appearance.ImageHAlign == HAlign.Right ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter;
             }
-            AutoEllipsis = appearance.TextTrimming != TextTrimming.None;
+            AutoEllipsis = Appearance.TextTrimming != TextTrimming.None;
         }
 
         public IUIElementDrawFilter DrawFilter
@@ -110,7 +96,7 @@ namespace Infragistics.Win.Misc
     {
         private UIElement uiElement;
         private IUIElementDrawFilter drawFilter;
-        private Appearance appearance;
+        private readonly AppearanceSlot appearance = new AppearanceSlot();
 
         public IUIElementDrawFilter DrawFilter
         {
@@ -121,23 +107,9 @@ namespace Infragistics.Win.Misc
         /// <summary>The label's colours and text alignment; changes to it show at once.</summary>
         public Appearance Appearance
         {
-            get
-            {
-                // A first read leaves the label as it is, until the appearance is changed.
-                if (appearance == null)
-                {
-                    appearance = new Appearance();
-                    appearance.Changed += Appearance_Changed;
-                }
-                return appearance;
-            }
-            set
-            {
-                if (appearance != null) appearance.Changed -= Appearance_Changed;
-                appearance = value ?? new Appearance();
-                appearance.Changed += Appearance_Changed;
-                Appearance_Changed(appearance, EventArgs.Empty);
-            }
+            // A first read leaves the label as it is, until the appearance is changed.
+            get { return appearance.Get(Appearance_Changed); }
+            set { appearance.Set(value, Appearance_Changed); }
         }
 
         public UIElement UIElement
@@ -147,11 +119,11 @@ namespace Infragistics.Win.Misc
 
         private void Appearance_Changed(object sender, EventArgs e)
         {
-            ForeColor = appearance.ForeColor;
-            BackColor = appearance.BackColor;
-            if (appearance.TextHAlign != HAlign.Default || appearance.TextVAlign != VAlign.Default)
+            ForeColor = Appearance.ForeColor;
+            BackColor = Appearance.BackColor;
+            if (Appearance.TextHAlign != HAlign.Default || Appearance.TextVAlign != VAlign.Default)
             {
-                TextAlign = appearance.ToContentAlignment();
+                TextAlign = Appearance.ToContentAlignment();
             }
         }
 

@@ -240,6 +240,39 @@ namespace Infragistics.Win
         }
     }
 
+    /// <summary>
+    /// The appearance a control keeps: made and followed when first read, and a new one put in
+    /// its place followed and shown at once. The control's handler takes each change.
+    /// </summary>
+    internal sealed class AppearanceSlot
+    {
+        private Appearance appearance;
+
+        /// <summary>The appearance, or null while none has been read or set.</summary>
+        internal Appearance Current
+        {
+            get { return appearance; }
+        }
+
+        internal Appearance Get(EventHandler changed)
+        {
+            if (appearance == null)
+            {
+                appearance = new Appearance();
+                appearance.Changed += changed;
+            }
+            return appearance;
+        }
+
+        internal void Set(Appearance value, EventHandler changed)
+        {
+            if (appearance != null) appearance.Changed -= changed;
+            appearance = value ?? new Appearance();
+            appearance.Changed += changed;
+            changed(appearance, EventArgs.Empty);
+        }
+    }
+
     /// <summary>The resolved appearance an element is drawn with.</summary>
     public struct AppearanceData
     {
