@@ -122,6 +122,31 @@ public class ConfigurationTests
     }
 
     [Fact]
+    public void ModulePulledOutDuringAFetchGivesTheUnplugWarningAlone()
+    {
+        SimulatedUsbModule module = SimulatedUsbModule.Plug();
+        module.Files.PutPart(ModuleFileStore.MainConfiguration, Bytes(4000, 13));
+        module.Files.PutPart(ModuleFileStore.EngineFile, Bytes(4000, 14));
+        byte[] file = Pcf(2, new ushort[] { Model, ConfigurationVersion, 0, 0, 0xFFFF, 0 }, new byte[] { 1 }, new byte[0], new byte[0], new byte[0], new byte[] { 1 });
+        string path = Temp(file);
+        try
+        {
+            Open(path);
+            Fetch();
+            Assert.True(Ui.WaitFor(() => Ui.Status.StartsWith("Reading")));
+            SimulatedUsbModule.Unplug(module);
+            Assert.StartsWith("Module disconnected while transferring:", Ui.AnswerDialog());
+            Assert.Null(Ui.AnswerDialog(DialogResult.OK, 3000));
+            Assert.Equal(file, Loaded());
+            Assert.True(Ui.WaitFor(() => !Ui.Field<Infragistics.Win.UltraWinStatusBar.UltraStatusBar>("statusBar").Panels["progress"].Visible));
+        }
+        finally
+        {
+            Clear(module, path);
+        }
+    }
+
+    [Fact]
     public void FetchFromAModuleWhoseDeviceIdReadsZeroIsRefused()
     {
         SimulatedUsbModule module = new SimulatedUsbModule();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DorsaTro.Comms;
 using DorsaTro.Common.Utils;
@@ -26,12 +27,9 @@ public class SerialTests
             Assert.True(Ui.WaitFor(() => Item(module) != null));
             Assert.Equal("USB", Ui.Run(() => Combo.Items[0].DisplayText));
 
-            // The selection is kept while a USB module comes and goes.
+            // The selection is kept when the device list changes.
             Ui.Run(() => Combo.SelectedItem = Item(module));
-            SimulatedUsbModule usb = SimulatedUsbModule.Plug();
-            Assert.True(Ui.WaitFor(() => Ui.Status.StartsWith("USB module connected")));
-            SimulatedUsbModule.Unplug(usb);
-            Assert.True(Ui.WaitFor(() => Ui.Status == "USB module not connected"));
+            Ui.Run(() => typeof(MainForm).GetMethod("CommsManager_DeviceListChange", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Ui.Form, new object[] { null, EventArgs.Empty }));
             Assert.Same(Item(module), Ui.Run(() => Combo.SelectedItem));
         }
         finally

@@ -105,8 +105,8 @@ public class ModuleContext
             if (module == null && device != null)
             {
                 // Made on the window's thread, as its device event handlers are bound to the
-                // thread that makes it and the write thread ends.
-                module = thread.Return<GenCommModule>(delegate() { return GenCommModule.FindOrCreateModule(device, UsbSlaveId); }, true);
+                // thread that makes it and the write thread ends; the device may have gone by then.
+                module = thread.Return<GenCommModule>(delegate() { return device == null ? null : GenCommModule.FindOrCreateModule(device, UsbSlaveId); }, true);
             }
             return module;
         }

@@ -176,11 +176,20 @@ internal partial class UsbController
 
         try
         {
+            GenCommModule module = moduleContext.Module;
+            if (module == null)
+            {
+                // The module was pulled out between parts; the device-list change that follows
+                // aborts the fetch and gives the one warning.
+                mainView.SetProgressVisible(false);
+                StopReading();
+                return;
+            }
             readingSegment = pendingSegments.Dequeue();
             mainView.SetStatusText(ReadingText(segmentParts[readingSegment]));
             mainView.ResetProgressBarValue();
             readBuffer = new MemoryStream();
-            FileReader reader = new FileReader(moduleContext.Module, readBuffer, segmentParts[readingSegment], readVersionInfo);
+            FileReader reader = new FileReader(module, readBuffer, segmentParts[readingSegment], readVersionInfo);
             reader.Completed += EventSurrogate<FileStatusArgs>.For(new EventHandler<FileStatusArgs>(ReaderTransferCompleted));
             reader.Progress += EventSurrogate<FileProgressArgs>.For(new EventHandler<FileProgressArgs>(OnReadProgress));
             reader.Start();
@@ -230,8 +239,10 @@ internal partial class UsbController
             readSegments[readingSegment] = readBuffer.ToArray();
             ReadNextPart();
         }
-        else if (e.Status == Status.Aborted)
+        else if (e.Status == Status.Aborted || !transferInProgress)
         {
+            // A part that ends after the fetch was aborted, as by the module being pulled out,
+            // ends it quietly.
             EndReading();
         }
         else if (e.AbortStatus == AbortStatus.Timeout)

@@ -93,9 +93,6 @@ internal class TcpIpClientChannel : ChannelBase, ITcpIpChannel
                     shift   -= 8;
                 }
             }
-            catch
-            {
-            }
             finally
             {
                 id  |= (ulong)m_tcpIpPort.Port;

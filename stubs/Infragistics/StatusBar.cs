@@ -132,8 +132,15 @@ namespace Infragistics.Win.UltraWinStatusBar
         internal void UpdateItem()
         {
             if (item == null) return;
-            item.Available = visible;
             ToolStripProgressBar bar = item as ToolStripProgressBar;
+            if (item.Available != visible)
+            {
+                item.Available = visible;
+                // The strip neither places an item that shows after it was laid out nor hides the
+                // progress bar control of one that hides.
+                if (bar != null) bar.Control.Visible = visible;
+                if (Owner != null) Owner.PerformLayout();
+            }
             if (bar != null) bar.Value = ProgressBarInfo.Value;
             else item.Text = text;
             // A text panel widens to its text where this system's font draws it wider.

@@ -52,6 +52,22 @@ namespace Flash_Tool.Properties
             }
         }
 
+        internal static string Communications_UnhandledGencommRead
+        {
+            get
+            {
+                return ResourceManager.GetString("Communications_UnhandledGencommRead", resourceCulture);
+            }
+        }
+
+        internal static string Communications_UnhandledGencommWrite
+        {
+            get
+            {
+                return ResourceManager.GetString("Communications_UnhandledGencommWrite", resourceCulture);
+            }
+        }
+
         internal static string MainForm_CommsManagerDeviceListChange_An_exception_occured_while_discovering_USB_Module_device__
         {
             get

@@ -7,7 +7,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 {
     /// <summary>
     /// One Gencom slave on a device. Register reads and writes are queued as transactions and
-    /// carried out one at a time; replies come back on the thread that created the module.
+    /// carried out one at a time on the thread that created the module, which gets the replies too.
     /// </summary>
     public class GenCommModule : IDisposable
     {
@@ -20,6 +20,8 @@ namespace DorsaTro.DesignEngine.ScadaComms
         private bool currentIsWrite;
         private OpenToken openToken;
         private ModuleCommsState commsState = ModuleCommsState.Alive;
+        private readonly ThreadChecker threadChecker = new ThreadChecker();
+        private readonly EventHandler<EventArgs> startNextOnModuleThread;
 
         public event EventHandler<ModuleCommsStateArgs> CommsStateChanged;
 
@@ -77,7 +79,13 @@ namespace DorsaTro.DesignEngine.ScadaComms
             device.PDURxd += EventSurrogate<PDUEventArgs>.For(Device_PDURxd);
             device.MessageTimeout += EventSurrogate<PDUEventArgs>.For(Device_MessageTimeout);
             device.Disposed += EventSurrogate<EventArgs>.For(Device_Disposed);
+            startNextOnModuleThread = EventSurrogate<EventArgs>.For(delegate { StartNext(); });
         }
+
+        /// <summary>
+        /// The thread on which the module runs its transactions.
+        /// </summary>
+        internal ThreadChecker ThreadChecker { get { return threadChecker; } }
 
         public IGencomDevice Device { get { return device; } }
 
@@ -126,7 +134,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
             {
                 operations.Add(operation);
             }
-            StartNext();
+            startNextOnModuleThread(this, EventArgs.Empty);
         }
 
         private void StartNext()

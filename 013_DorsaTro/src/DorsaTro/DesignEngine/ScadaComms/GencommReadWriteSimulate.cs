@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using DorsaTro.Exceptions;
+using Flash_Tool.Properties;
 
 namespace DorsaTro.DesignEngine.ScadaComms
 {

@@ -1,5 +1,6 @@
 using System.Threading;
 using DorsaTro.Comms;
+using DorsaTro.PELRETOThreading;
 
 namespace DorsaTro.DesignEngine.ScadaComms
 {
@@ -30,11 +31,12 @@ namespace DorsaTro.DesignEngine.ScadaComms
         }
 
         /// <summary>
-        /// Kept for the callers that check their thread; the module serialises its transactions
-        /// itself, so any thread may run them.
+        /// Checks that the transaction runs on the thread on which its module runs its transactions.
         /// </summary>
+        /// <exception cref="WrongThreadException">Thrown on any other thread.</exception>
         protected void CheckInDeviceThread()
         {
+            module.ThreadChecker.Check();
         }
 
         protected internal abstract void Start();
