@@ -14,14 +14,15 @@ export MONO_IOMAP=all
 export MONO_WINFORMS_XIM_STYLE=disabled
 run_tests() {
   if [ -z "${DISPLAY:-}" ]; then
-    xvfb-run -a $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
+    xvfb-run -a timeout 600 $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
   else
-    $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
+    timeout 600 $preload mono "$runner" tests/bin/FlashTool.Tests.dll -noshadow -parallel none
   fi
 }
 # Mono's WinForms now and then fails in its own X11 code while several of the program's threads
-# run message loops (a race on a window's invalid area); the runner then dies without its summary,
-# and the tests run once more.
+# run message loops (a race on a window's invalid area); the runner then dies, or hangs on the error
+# dialog of the thread that failed and is stopped after ten minutes, without its summary, and the
+# tests run once more.
 for attempt in 1 2; do
   set +e
   run_tests 2>&1 | tee tests/bin/run.log
@@ -30,6 +31,6 @@ for attempt in 1 2; do
   if grep -q "=== TEST EXECUTION SUMMARY ===" tests/bin/run.log; then
     exit $rc
   fi
-  echo "The test runner died in Mono's own code (exit $rc); running the tests again."
+  echo "The test runner died or hung in Mono's own code (exit $rc); running the tests again."
 done
 exit $rc

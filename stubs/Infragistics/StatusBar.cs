@@ -1,6 +1,6 @@
 // Stand-in for the Infragistics WinForms controls (a commercial library no registry serves):
 // Infragistics.Win.UltraWinStatusBar and UltraWinProgressBar - a status bar on a StatusStrip,
-// whose text panels are status labels and whose progress panels are ToolStripProgressBars, and
+// whose text panels are status labels and whose progress panels are bars the strip paints, and
 // a progress bar on ProgressBar.
 using System;
 using System.Collections.Generic;
@@ -109,9 +109,7 @@ namespace Infragistics.Win.UltraWinStatusBar
         {
             if (style == PanelStyle.Progress)
             {
-                ToolStripProgressBar bar = new ToolStripProgressBar();
-                bar.Style = System.Windows.Forms.ProgressBarStyle.Blocks;
-                item = bar;
+                item = new ProgressItem();
             }
             else
             {
@@ -132,13 +130,11 @@ namespace Infragistics.Win.UltraWinStatusBar
         internal void UpdateItem()
         {
             if (item == null) return;
-            ToolStripProgressBar bar = item as ToolStripProgressBar;
+            ProgressItem bar = item as ProgressItem;
             if (item.Available != visible)
             {
                 item.Available = visible;
-                // The strip neither places an item that shows after it was laid out nor hides the
-                // progress bar control of one that hides.
-                if (bar != null) bar.Control.Visible = visible;
+                // The strip does not place an item that shows after it was laid out.
                 if (Owner != null) Owner.PerformLayout();
             }
             if (bar != null) bar.Value = ProgressBarInfo.Value;
@@ -150,6 +146,35 @@ namespace Infragistics.Win.UltraWinStatusBar
                 item.Width = newWidth;
                 if (Owner != null && Owner.Parent != null) Owner.Parent.Invalidate(true);
             }
+        }
+    }
+
+    /// <summary>
+    /// A progress panel's item: a bar the strip paints itself. A hosted ProgressBar would be a
+    /// window of its own, which Mono shows and repaints from whichever thread's message loop reads
+    /// the display, racing the window's own thread.
+    /// </summary>
+    internal class ProgressItem : ToolStripStatusLabel
+    {
+        private int value;
+
+        public int Value
+        {
+            get { return value; }
+            set
+            {
+                if (this.value == value) return;
+                this.value = value;
+                Invalidate();
+            }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Rectangle frame = new Rectangle(2, 3, Width - 5, Height - 7);
+            e.Graphics.FillRectangle(SystemBrushes.Window, frame);
+            e.Graphics.FillRectangle(SystemBrushes.Highlight, frame.X, frame.Y, frame.Width * value / 100, frame.Height);
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, frame);
         }
     }
 
