@@ -217,6 +217,14 @@ public class MainForm : Form, IMainView
 
     public void ResetStatusText()
     {
+        // The connection state is read on the window's thread, after any device-list change
+        // already queued there, so a worker's call cannot put back the text of a module since
+        // pulled out.
+        if (statusBar.InvokeRequired)
+        {
+            Invoke(new System.Windows.Forms.MethodInvoker(ResetStatusText));
+            return;
+        }
         // While either controller is transferring, the status text is left alone so progress
         // messages are not overwritten by a device-list change.
         if (!firmwareUpdateController.FileTransferInProgress && !usbController.FileTransferInProgress)

@@ -20,6 +20,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
         private bool currentIsWrite;
         private OpenToken openToken;
         private ModuleCommsState commsState = ModuleCommsState.Alive;
+        private bool disposed;
         private readonly ThreadChecker threadChecker = new ThreadChecker();
         private readonly EventHandler<EventArgs> startNextOnModuleThread;
 
@@ -142,7 +143,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
             ModuleTransaction next;
             lock (operations)
             {
-                if (current != null || operations.Count == 0)
+                if (disposed || current != null || operations.Count == 0)
                     return;
                 next = operations[0];
                 current = next;
@@ -293,8 +294,17 @@ namespace DorsaTro.DesignEngine.ScadaComms
 
         #endregion
 
+        /// <summary>
+        /// Drops the transactions still queued; the one on the link gets its reply or timeout, and
+        /// no other is started, so the device is not opened again.
+        /// </summary>
         public void Dispose()
         {
+            lock (operations)
+            {
+                disposed = true;
+                operations.Clear();
+            }
             lock (modules)
             {
                 Dictionary<byte, GenCommModule> slaves;
