@@ -32,6 +32,7 @@ namespace DorsaTro.Exceptions
 		/// Holds the UI culture to put back; null means the thread was not switched and nothing is
 		/// restored.
 		/// </summary>
+		[ThreadStatic]
 		private static CultureInfo m_originalCulture;
 
 		/// <summary>
@@ -174,8 +175,7 @@ namespace DorsaTro.Exceptions
 		/// </summary>
 		private static void SetExceptionCulture()
 		{
-			// Static state shared by all threads: overlapping calls can overwrite the saved
-			// culture, and nested set calls lose the first saved value.
+			// Per-thread state: nested set calls on the same thread lose the first saved value.
 			m_originalCulture = null;
 			if (Thread.CurrentThread.CurrentUICulture.Name != m_exceptionCulture.Name)
 			{
