@@ -114,13 +114,12 @@ namespace DorsaTro.PELRETOInfragisticsControls
 
         public static void DrawText(UIElementDrawParams drawParams, string text, Boolean pOffset)
         {
-            DrawText(drawParams, text, RightToLeft.No, pOffset, false);
+            DrawText(drawParams, text, RightToLeft.No, false, pOffset);
         }
 
         public static void DrawText(UIElementDrawParams drawParams, string text, Boolean pOffset, RightToLeft pRightToLeft)
         {
-            // Argument order differs from the other overloads: this one passes pOffset through and
-            // keeps ClearType off.
+            // This one passes pOffset through and keeps ClearType off.
             DrawText(drawParams, text, pRightToLeft, false, pOffset); // Some controls have right to left property
         }
 
