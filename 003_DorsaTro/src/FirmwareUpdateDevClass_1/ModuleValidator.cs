@@ -35,8 +35,8 @@ namespace DorsaTro.FirmwareUpdateDevClass_1
                 // holds the module's version in the target half.
                 validationMessage = string.Format(FirmwareUpdate_Class1_Resources.IncompatibleHardwareDetails
                                       , Environment.NewLine
-                                      , targetModelDescription, module.Modelvarient, module.HardwareVarient
-                                      , selectedModelDescription, string.Empty, device.ModelVarient, device.HardwareVarient);
+                                      , targetModelDescription, string.Empty, module.Modelvarient, module.HardwareVarient
+                                      , selectedModelDescription, device.ModelVarient, device.HardwareVarient);
             }
             else
             {
