@@ -329,7 +329,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             {
                 temp = temp.ToLower();
                 if (temp.StartsWith("$") || temp.StartsWith("0x"))
-                    return Convert.ToUInt32(temp, 16);
+                    return Convert.ToUInt32(temp.StartsWith("$") ? temp.Substring(1) : temp, 16);
                 else if (temp.Contains(","))
                 {
                     uint page = uint.Parse(temp.Split(new char[] {','})[0]);
