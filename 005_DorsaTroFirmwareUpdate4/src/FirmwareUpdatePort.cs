@@ -112,7 +112,7 @@ namespace DorsaTro.FirmwareUpdate_4 {
                     var l = _serialPort.BytesToRead;
                     var buffer = new byte[l];
 
-                    _serialPort.Read(buffer, 0, l);
+                    Array.Resize(ref buffer, _serialPort.Read(buffer, 0, l));
 
                     foreach (var b in buffer) {
                         _decoder.AddByte(b);
