@@ -219,6 +219,8 @@ namespace DorsaTro.FirmwareUpdate_4
                 }
                 else
                 {
+                    _descriptor = null;
+
                     OnLinkDown();
                 }
             }
@@ -503,7 +505,8 @@ namespace DorsaTro.FirmwareUpdate_4
 
 				// Up to three ClearStatus attempts are made, and the short-circuit stops at the
 				// first one that returns Idle.
-				if (SetModuleStatus() || SetModuleStatus() || SetModuleStatus()) {
+				success = SetModuleStatus() || SetModuleStatus() || SetModuleStatus();
+				if (success) {
                     foreach (var chunk in chunks) {
                         var retry = true;
                         var chunkSendSuccess = false;
