@@ -100,9 +100,10 @@ namespace DorsaTro.Common.Dictionary {
 				// A single save can raise several Changed events; clears within one second of the
 				// last one are skipped.
 				if((DateTime.Now - _lastLoaded).TotalMilliseconds > 1000) {
-					// Clearing only the culture cache leaves the key indexes in _resourceHistory,
-					// so rebuilt dictionaries are resolved against the earlier indexes.
+					// The key indexes in _resourceHistory are cleared with the culture cache,
+					// so rebuilt dictionaries are resolved against fresh indexes.
 					_cultureDictionaries.Clear();
+					_resourceHistory.Clear();
 					_lastLoaded = DateTime.Now;
 				}
 			}
@@ -195,8 +196,11 @@ namespace DorsaTro.Common.Dictionary {
 			}
 
 			// Check relative paths
-			foreach(string directory in Directory.EnumerateDirectories(Path.Combine(bStoreSharedRelPath,"DorsaTro_Internationalization"))) {
-				maxKey = Math.Max(maxKey, GetMaxKeyInPath(directory));
+			string internationalizationPath = Path.Combine(bStoreSharedRelPath,"DorsaTro_Internationalization");
+			if(Directory.Exists(internationalizationPath)) {
+				foreach(string directory in Directory.EnumerateDirectories(internationalizationPath)) {
+					maxKey = Math.Max(maxKey, GetMaxKeyInPath(directory));
+				}
 			}
 
 			return maxKey;
@@ -362,9 +366,9 @@ namespace DorsaTro.Common.Dictionary {
 
 		private static string AddRightToLeftMarks(string value) {
 			string result = value;
-			if(!string.IsNullOrEmpty(value)) {
+			if(!string.IsNullOrEmpty(value) && !(value[0] == '\u202B' && value[value.Length - 1] == '\u202C')) {
 				// U+202B opens a right-to-left embedding and U+202C closes it. Empty or null
-				// values are left as they are.
+				// values, and values already wrapped, are left as they are.
 				result = "\u202B" + value + "\u202C";
 			}
 			return result;
@@ -468,8 +472,7 @@ namespace DorsaTro.Common.Dictionary {
 				}
 			}
 
-			// A translated but empty value leaves the result null and the method returns the
-			// current valid flag.
+			// A translated but empty value leaves the result null and the method returns false.
 			if(!string.IsNullOrEmpty(translatedEntryToCopyValueFrom.Value)) {
 				resultEntry = DSEDictionaryEntry.Clone(invariantKeyLookup);
 				resultEntry.Value = translatedEntryToCopyValueFrom.Value;
@@ -485,7 +488,7 @@ namespace DorsaTro.Common.Dictionary {
 				valid |= translationUsedInResult;
 			}
 
-			return valid;
+			return valid && resultEntry != null;
 		}
 
 		static DSEDictionaryEntry RecLookupKey(CultureInfo cultureInfo, int key) {
@@ -649,8 +652,9 @@ namespace DorsaTro.Common.Dictionary {
 				}
 			}
 
-			// Only the string document is written here.
+			// The string and image documents are written to their own files.
 			doc.Save(DictionaryFilename(cultureName));
+			docImage.Save(ImageDictionaryFilename(cultureName));
 		}
 
 		static XDocument CombineXDocuments(string cultureName) {
