@@ -127,8 +127,9 @@ namespace DorsaTro.Internationalization.Resources
                 // through the current site and would otherwise return the new site's service.
                 RemoveService();
                 base.Site = value;
-                // Only stores the service; handlers are attached separately in HookService.
+                // Stores the service and attaches the handlers through HookService.
                 _changeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
+                HookService();
             }
         }
 
