@@ -77,7 +77,6 @@ namespace DorsaTro.Internationalization.Resources
 
         public override void ReleaseAllResources()
         {
-            System.Windows.Forms.MessageBox.Show("InternationalizationManager.ReleaseAllResources - Release of ResExcelWriter resources ......");
             base.ReleaseAllResources();
         }
 
