@@ -195,7 +195,7 @@ namespace DorsaTro.Internationalization.Resources
             // converter the result stays null, unless the value is a bitmap.
             TypeConverter tc = TypeDescriptor.GetConverter(value.GetType());
 
-            if (tc.CanConvertTo(typeof(string)) && tc.CanConvertFrom(value.GetType()))
+            if (tc.CanConvertTo(typeof(string)) && tc.CanConvertFrom(typeof(string)))
             {
                 resourceString = tc.ConvertToInvariantString(value);
             }
