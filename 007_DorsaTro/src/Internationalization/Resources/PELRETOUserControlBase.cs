@@ -102,8 +102,9 @@ namespace DorsaTro.Internationalization.Resources
                 // through the current site.
                 RemoveService();
                 base.Site = value;
-                // Only stores the service; handlers are attached separately in HookService.
+                // Stores the service and attaches the handlers through HookService.
                 _changeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
+                HookService();
             }
         }
 
