@@ -82,6 +82,9 @@ namespace DorsaTro.Internationalization.Resources
             // Re-evaluates the OK button whenever the message queue goes idle, so no handler has
             // to update it itself.
             Application.Idle += new EventHandler( this.SetButtonsEnabled );
+            // Callers show the dialog modally and do not dispose it, so closing it also unhooks.
+            this.VisibleChanged += delegate { Application.Idle -= new EventHandler( this.SetButtonsEnabled ); if( this.Visible ) Application.Idle += new EventHandler( this.SetButtonsEnabled ); };
+            this.Disposed += delegate { Application.Idle -= new EventHandler( this.SetButtonsEnabled ); };
         }
 
         #endregion // Initialization Methods
@@ -245,7 +248,7 @@ namespace DorsaTro.Internationalization.Resources
         /// <returns>A field name suitable for a C# class.</returns>
         private static string StringToFieldName( string dataItem )
         {
-            // Example: "12 apples, please" gives "_ApplesPlease". The leading "12 " is skipped,
+            // Example: "12 apples, please" gives "ApplesPlease". The leading "12 " is skipped,
             // and each non-alphanumeric run starts a new capitalised word.
             StringBuilder builder = new StringBuilder( dataItem.Length );
 
@@ -255,7 +258,6 @@ namespace DorsaTro.Internationalization.Resources
             // The name must always start with a letter. This switch is used 
             // to skip any leading characters that are not letters.
             bool fieldName = true;
-            builder.Append( Char.ToUpper( '_' ) );
             foreach( char nextChar in dataItem )
             {
                 // Leading digits and symbols are skipped until the first letter.
