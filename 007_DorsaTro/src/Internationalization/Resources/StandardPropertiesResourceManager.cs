@@ -76,7 +76,7 @@ namespace DorsaTro.Internationalization.Resources
 
             return
                 substituteValue != null &&
-                originalValue.GetType().IsSubclassOf(substituteValue.GetType());
+                substituteValue.GetType().IsAssignableFrom(originalValue.GetType());
         }
 
         /// <summary>
@@ -99,10 +99,10 @@ namespace DorsaTro.Internationalization.Resources
             if (SubstituteValue(entryName, culture, o, font, "Font"))
                 return font;
 
-            if (SubstituteValue(entryName, culture, (int)o, (int)imeMode, "ImeMode"))
+            if (SubstituteValue(entryName, culture, o is System.Windows.Forms.ImeMode ? (int)o : -1, (int)imeMode, "ImeMode"))
                 return imeMode;
 
-            if (SubstituteValue(entryName, culture, (int)o, (int)rightToLeft, "RightToLeft"))
+            if (SubstituteValue(entryName, culture, o is System.Windows.Forms.RightToLeft ? (int)o : -1, (int)rightToLeft, "RightToLeft"))
                 return rightToLeft;
 
             return o;
