@@ -41,9 +41,10 @@ namespace DorsaTro.Internationalization.Resources
             Initialize(baseName, assembly);
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public SurrogateResourceManager(string baseName)
         {
-            Initialize(baseName, null);
+            Initialize(baseName, Assembly.GetCallingAssembly());
         }
 
         public SurrogateResourceManager(System.Type resourceSource)
