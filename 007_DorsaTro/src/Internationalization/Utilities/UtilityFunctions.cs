@@ -60,7 +60,7 @@ namespace DorsaTro.Internationalization.Utilities {
 
 		public static bool IsValidIdentifier(string varibleName) {
 
-			Regex validNamePattern = new Regex(string.Format(@" ^\w+$|(([a-zA-Z_]|{0})({1}|{0})*)", @"[\p{Lu}\p{Ll}\p{Lt}\p{Lm}\p{Lo}\p{Nl}]", @"[\p{Mn}\p{Mc}\p{Nd}\p{Pc}\p{Cf}]+"));
+			Regex validNamePattern = new Regex(string.Format(@"^(?!\d)\w+$|^(([a-zA-Z_]|{0})({1}|{0})*)$", @"[\p{Lu}\p{Ll}\p{Lt}\p{Lm}\p{Lo}\p{Nl}]", @"[\p{Mn}\p{Mc}\p{Nd}\p{Pc}\p{Cf}]+"));
 			// Normalized to form C before matching, so composed and decomposed spellings are
 			// treated alike.
 			varibleName = varibleName.Normalize();
@@ -72,7 +72,7 @@ namespace DorsaTro.Internationalization.Utilities {
 
 				I.Save(ms, ImageFormat.Png);
 				// Line breaks are inserted every 76 characters.
-				return Convert.ToBase64String(ms.GetBuffer(), Base64FormattingOptions.InsertLineBreaks);
+				return Convert.ToBase64String(ms.ToArray(), Base64FormattingOptions.InsertLineBreaks);
 			}
 		}
 
