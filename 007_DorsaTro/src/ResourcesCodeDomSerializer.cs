@@ -30,6 +30,10 @@ internal class ResourcesCodeDomSerializer : TypeCodeDomSerializer
         // Remove the generated declaration before inserting the replacement, so the method never
         // declares the same local twice; the type name it used is kept for the new declaration.
         string resourceTypeName = RemoveResourcesDeclaration(initializeMethod);
+        if (resourceTypeName.Length == 0)
+        {
+            return declaration;
+        }
         CodeStatement resourcesDeclaration = CreateResourcesDeclaration(root, resourceTypeName);
         // Indices 0 to 4 put the comment block and the declaration at the very top, ahead of every
         // statement that reads resources.
