@@ -135,9 +135,12 @@ namespace DorsaTro.Common.Factories
             {
                foreach (KeyValuePair<string, AttributeClass> pair in _baseFactory.RegisteredItemAttributes())
                {
-                  // Unlike RegisteredItems, a name present both here and in the base makes Add
-                  // throw ArgumentException.
-                  combined.Add(pair.Key, pair.Value);
+                  // As in RegisteredItems, local entries win. A name that exists both here and
+                  // in the base keeps the local attribute.
+                  if (!combined.ContainsKey(pair.Key))
+                  {
+                     combined.Add(pair.Key, pair.Value);
+                  }
                }
             }
             return combined;
