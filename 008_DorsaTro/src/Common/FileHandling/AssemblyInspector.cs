@@ -242,7 +242,8 @@ namespace DorsaTro.Common.FileHandling
                 {
                     EngineAssemblyInformation newInfo = AssemblyInspector<EngineFileAttribute, EngineAssemblyInformation, CANAssemblyValidator>.FindAssemblyAttribute(newLoc,true);
                     newInfo.CustomAttribute.IsCustom = true;
-                    AddFoundEngineToCache(m_AssemblyList,newInfo,true);
+                    AddFoundEngineToCache(AssemblyList,newInfo,true);
+                    info = newInfo;
                 }
             }
             else
