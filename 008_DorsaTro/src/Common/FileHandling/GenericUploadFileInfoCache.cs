@@ -55,6 +55,8 @@ namespace DorsaTro.Common.FileHandling
         private static GenericUploadFile GetFileDetails(int fileCode, string fileName)
         {
             GenericUploadFile returnFile = null; // return back a null, meaning not inspected
+            try
+            {
             using (BinaryReader br = new BinaryReader(new FileStream(fileName, FileMode.Open, FileAccess.Read)))
             {
                 try
@@ -70,6 +72,10 @@ namespace DorsaTro.Common.FileHandling
 
                 }
             }
+            }
+            catch (Exception)
+            {
+            }
             return returnFile;
         }
 
@@ -79,10 +85,13 @@ namespace DorsaTro.Common.FileHandling
         /// </summary>
         public static GenericUploadFile GetLatestFileForMajorVersion(int fileCode, int majorVersion)
         {
-            return (from x in m_AllUploadFileCache[fileCode]
-                    where x.FileTypeCode == fileCode && x.MajorVersion == majorVersion
-                    orderby x.FullVersion
-                    select x).LastOrDefault();
+            lock (GenericUploadFileInfoCache.me)
+            {
+                return (from x in m_AllUploadFileCache[fileCode]
+                        where x.FileTypeCode == fileCode && x.MajorVersion == majorVersion
+                        orderby x.FullVersion
+                        select x).LastOrDefault();
+            }
         }
 
         public static byte[] GetFileBytes(GenericUploadFile file)
