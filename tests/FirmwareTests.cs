@@ -166,6 +166,30 @@ public class FirmwareTests
         }
     }
 
+    [Fact]
+    public void AWrappedFirmwareImageNamedWithACIsSavedOnceAndLoaded()
+    {
+        byte[] plain = { 1, 2, 3, 4 };
+        FirmwareFileInfo image = new FirmwareFileInfo("core.bin", 0x102000, FirmwareFileType.Application, 0);
+        image.LoadBytes(plain);
+        PELRETOFirmwareUpdateInformationAttribute info = new PELRETOFirmwareUpdateInformationAttribute(
+            SimulatedUsbModule.DefaultModelCode, "", "1", 0, 2, 0, 7, 2, 0, 7, "");
+        string path = Path.Combine(Path.GetTempPath(), "fw" + Guid.NewGuid().ToString("N") + ".dll");
+        try
+        {
+            new WrapAssemblyBuilder().Save(path, info, new List<FirmwareFileInfo> { image });
+            Assert.Equal(plain, image.Binary);
+
+            List<FirmwareFileInfo> loaded = new List<FirmwareFileInfo>();
+            new WrapAssemblyBuilder().LoadFrom(path, ref info, ref loaded);
+            Assert.Equal(plain, loaded.Single().Binary);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
     /// <summary>
     /// Asks the window to close as its close button does, and gives whether it would close (null
     /// until known). The window is left open. (Mono ignores a close of any window while a modal

@@ -34,19 +34,19 @@ namespace DorsaTro.Common.FileHandling
 
             foreach (string gatheredResourceNames in a.GetManifestResourceNames())
             {
-                if (!gatheredResourceNames.StartsWith("c"))
-                {
-                    ResourceReader reader = new ResourceReader(a.GetManifestResourceStream(gatheredResourceNames));
+                ResourceReader reader = new ResourceReader(a.GetManifestResourceStream(gatheredResourceNames));
 
-                    FirmwareFileInfo info = null;
-                    foreach (DictionaryEntry entry in reader)
-                    {
-                        info = (FirmwareFileInfo)(entry.Value);
-                        byte[] decrypted = Encryption.Decrypt(info.Binary, Encryption.EncryptionKey, true);
-                        info.LoadBytes(decrypted);
-                    }
-                    loadedFips.Add(info);
+                FirmwareFileInfo info = null;
+                foreach (DictionaryEntry entry in reader)
+                {
+                    if (!(entry.Value is FirmwareFileInfo))
+                        continue;
+                    info = (FirmwareFileInfo)(entry.Value);
+                    byte[] decrypted = Encryption.Decrypt(info.Binary, Encryption.EncryptionKey, true);
+                    info.LoadBytes(decrypted);
                 }
+                if (info != null)
+                    loadedFips.Add(info);
             }
         }
 
@@ -61,6 +61,8 @@ namespace DorsaTro.Common.FileHandling
 
                 foreach (DictionaryEntry entry in reader)
                 {
+                    if (!(entry.Value is string))
+                        continue;
                     XElement currentXElement = XElement.Parse((string)entry.Value);
                     loadedSafety.Add(currentXElement);
                 }
@@ -149,9 +151,11 @@ namespace DorsaTro.Common.FileHandling
 
             ModuleBuilder moduleBuilder = assemblyBuilder.DefineDynamicModule(name, justFileName);
 
+            List<byte[]> originalBinaries = new List<byte[]>();
             foreach (FirmwareFileInfo fi in fileList)
             {
                 IResourceWriter resourceWriter = moduleBuilder.DefineResource(fi.OriginalFilename, string.Empty, ResourceAttributes.Public);
+                originalBinaries.Add(fi.Binary);
                 fi.LoadBytes(Encryption.Encrypt(fi.Binary, Encryption.EncryptionKey, true));
 
                 resourceWriter.AddResource(fi.OriginalFilename, fi);
@@ -168,7 +172,17 @@ namespace DorsaTro.Common.FileHandling
                 }
             }
 
-            assemblyBuilder.Save(justFileName);
+            try
+            {
+                assemblyBuilder.Save(justFileName);
+            }
+            finally
+            {
+                for (int i = 0; i < originalBinaries.Count; i++)
+                {
+                    fileList[i].LoadBytes(originalBinaries[i]);
+                }
+            }
         }
 
         private string GetSafetyConfigName(int safetyConfigNo)
