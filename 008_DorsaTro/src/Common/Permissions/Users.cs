@@ -199,15 +199,25 @@ namespace DorsaTro.Common.Permissions
 
         /// <summary>
         /// The user is removed under its old key before renaming so it can be re-added under the
-        /// new one. If the new name is already taken, Add throws after the removal, leaving the
-        /// user out of the collection with the new name already set.
+        /// new one. If the new name is already taken, the old name is restored, the user is put
+        /// back under its old key, and the exception from Add is rethrown.
         /// </summary>
         public User RenameUser(User user, string newUserName)
             {
-            this.m_Users.Remove(user.UserName.ToLower());
+            string oldUserName = user.UserName;
+            this.m_Users.Remove(oldUserName.ToLower());
 
-            user.UserName = newUserName;
-            this.Add(user);
+            try
+                {
+                user.UserName = newUserName;
+                this.Add(user);
+                }
+            catch
+                {
+                user.UserName = oldUserName;
+                this.Add(user);
+                throw;
+                }
             return user;
             }
 
