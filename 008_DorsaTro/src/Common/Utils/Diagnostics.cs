@@ -396,6 +396,7 @@ namespace DorsaTro.Common.Utils
                 if (_fileLog != null)
                 {
                     _fileLog.Close();
+                    _fileLog = null;
                 }
                 _filePath = value;
                 if (!string.IsNullOrWhiteSpace(value))
