@@ -20,7 +20,7 @@ namespace DorsaTro.Common.Utils
         {
             OnStartPlaying();
             // SND_FILENAME | SND_NODEFAULT | SND_ASYNC
-            PlaySound(sound, new UIntPtr(0), 0x20011);
+            PlaySound(sound, new UIntPtr(0), 0x20003);
         }
         public void Stop()
         {
