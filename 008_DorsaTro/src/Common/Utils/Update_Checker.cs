@@ -79,12 +79,13 @@ namespace DorsaTro.Common.Utils
             T res = default(T);
             try
             {
-                // The relative path is resolved against the current working directory, not against
-                // the location of this assembly.
-                if (File.Exists(@".\DorsaTro_Test\DorsaTro.exe"))
+                // The path is resolved against the location of this assembly, not against
+                // the current working directory.
+                string exePath = Path.Combine(Path.GetDirectoryName(typeof(Update_Checker).Assembly.Location), @"DorsaTro_Test\DorsaTro.exe");
+                if (File.Exists(exePath))
                 {
                     // The assembly is loaded into this process and cannot be unloaded afterwards.
-                    Assembly asm = Assembly.LoadFrom(@".\DorsaTro_Test\DorsaTro.exe");
+                    Assembly asm = Assembly.LoadFrom(exePath);
                     if (asm != null)
                     {
                         Type type = asm.GetType("DorsaTro.DorsaTro.Update_Checker");
