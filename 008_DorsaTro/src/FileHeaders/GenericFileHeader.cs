@@ -38,8 +38,7 @@ namespace DorsaTro.FileHeaders
                 if (rdr.BaseStream.Length >= rdr.BaseStream.Position + HEADER_LENGTH)
                 {
                     magicNumber = new string(rdr.ReadChars(4));
-                    // BinaryReader reads this little-endian, whereas the byte[] constructor below
-                    // reads the same two bytes high byte first.
+                    // BinaryReader reads this little-endian, as does the byte[] constructor below.
                     fileTypeCode = rdr.ReadUInt16();
                     majorVersion = rdr.ReadByte();
                     minorVersion = rdr.ReadByte();
@@ -87,8 +86,8 @@ namespace DorsaTro.FileHeaders
             byte[] rawBytes = new byte[expectedMagicNumber.Length];
             System.Buffer.BlockCopy(data, 0, rawBytes, 0, expectedMagicNumber.Length);
             this.magicNumber = System.Text.Encoding.Default.GetString(rawBytes);
-            // High byte first: bytes 0x12, 0x34 at offsets 4 and 5 give 0x1234.
-            this.fileTypeCode = (UInt16)((data[fileTypeCodeStartOffset] << 8) + data[5]);
+            // Low byte first: bytes 0x34, 0x12 at offsets 4 and 5 give 0x1234.
+            this.fileTypeCode = (UInt16)(data[fileTypeCodeStartOffset] + (data[fileTypeCodeStartOffset + 1] << 8));
             this.majorVersion = data[majorVersionOffset];
             this.minorVersion = data[minorVersionOffset];
         }
