@@ -96,6 +96,8 @@ namespace DorsaTro.PELRETOThreading
          /// <returns></returns>
          public bool Cleanup()
          {
+            lock (_surrogates)
+            {
             // Look at all of the surrogates
             for (int i = _surrogates.Count - 1; i >= 0; i--)
             {
@@ -113,6 +115,7 @@ namespace DorsaTro.PELRETOThreading
 
             // Indicate if there are any remaining in the collection
             return _surrogates.Count == 0;
+            }
          }
 
          /// <summary>
@@ -123,6 +126,8 @@ namespace DorsaTro.PELRETOThreading
          /// <returns></returns>
          public T2 Surrogate(object target, T2 surrogate)
          {
+            lock (_surrogates)
+            {
             // Scan existing objects, looking for our target
             var handler = default(T2);
 
@@ -164,10 +169,11 @@ namespace DorsaTro.PELRETOThreading
 
             // Return the handler
             return handler;
+            }
          }
 
          /// <summary>
-         /// A plain List, not synchronized. Surrogate and Cleanup can run on different threads,
+         /// A plain List, guarded by locking on itself. Surrogate and Cleanup can run on different threads,
          /// because the timer runs Cleanup.
          /// </summary>
          private readonly List<SurrogateReference> _surrogates = new List<SurrogateReference>();
