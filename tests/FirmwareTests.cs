@@ -91,6 +91,28 @@ public class FirmwareTests
     }
 
     [Fact]
+    public void APackageWithoutFirmwareIsRefusedWhenTheFirmwareMustChange()
+    {
+        SimulatedUsbModule module = Connect(new SimulatedUsbModule(major: 1, minor: 2, build: 3));
+        string package = Package(2, 0, 7, null, Parts()[0]);
+        try
+        {
+            Open(package);
+            Ui.Form.BeginInvoke((Action)(() => Send.PerformClick()));
+            Assert.Contains("without the firmware included", Ui.AnswerDialog());
+            Assert.False(Ui.WaitFor(() => Modal() != null, 3000), "a dialog opened after the refusal");
+            Assert.Null(module.Files.GetPart(0x11));
+        }
+        finally
+        {
+            // The module was let go for the firmware updater before the refusal, and nothing
+            // takes it back after a failed send.
+            Ui.Field<ModuleContext>("moduleContext").b();
+            Disconnect(module, package);
+        }
+    }
+
+    [Fact]
     public void WrongPinAbortsTheSend()
     {
         SimulatedUsbModule module = Connect(new SimulatedUsbModule(major: 1, minor: 2, build: 3));

@@ -343,6 +343,8 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         mainView.SetStatusText("Updating firmware");
         updatingFirmware = true;
         UnpackFirmware();
+        if (tempFirmwarePath == null)
+            return;
         DorsaTro.ConfigSuite.FirmwareUpdater fw = DorsaTro.ConfigSuite.FirmwareUpdater.ForceP815Update(tempFirmwarePath, device);
         DialogResult firmwareResult = fw.UpdateFirmware();
         fw.Dispose();
@@ -400,6 +402,8 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         mainView.SetStatusText("Updating firmware");
         updatingFirmware = true;
         UnpackFirmware();
+        if (tempFirmwarePath == null)
+            return;
         DorsaTro.ConfigSuite.FirmwareUpdater fw = DorsaTro.ConfigSuite.FirmwareUpdater.ForceUSBUpdate(tempFirmwarePath, usbId, !canReset);
         DialogResult firmwareResult = fw.UpdateFirmware();
         fw.Dispose();
@@ -464,7 +468,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         }
         else
         {
-            // Fail runs, but the caller still goes on to build the updater with a null path.
+            // Fail runs and the path stays null, so the caller stops before building the updater.
             Fail("Cannot send this configuration file without the firmware included");
         }
     }
