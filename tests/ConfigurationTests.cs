@@ -25,6 +25,12 @@ public class ConfigurationTests
             Open(path);
             Assert.Equal(Pcf(2, new ushort[] { Model, ConfigurationVersion, 0x0100, 0x0100, 0xFFFF, 1 }, engine, new byte[0], language, new byte[0], main), Loaded());
             Assert.True(Ui.WaitFor(() => Button("saveConfigurationUltraButton").Enabled && Button("fetchConfigurationUltraButton").Enabled));
+
+            // A firmware package opened after it takes its place.
+            string package = FirmwareTests.Package(1, 0, 0, null, engine);
+            Open(package);
+            File.Delete(package);
+            Assert.Null(Loaded());
         }
         finally
         {
@@ -250,6 +256,8 @@ public class ConfigurationTests
         Ui.Run(() =>
         {
             Controller.GetType().GetMethod("ClearConfiguration").Invoke(Controller, null);
+            object firmware = Ui.Field<object>("firmwareUpdateController");
+            firmware.GetType().GetMethod("Reset").Invoke(firmware, null);
             Ui.Form.UpdateButtons();
             return 0;
         });

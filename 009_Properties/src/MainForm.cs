@@ -93,6 +93,7 @@ public class MainForm : Form, IMainView
             // Clear anything we have loaded
             usbController.AbortFileTransfer();
             firmwareUpdateController.Reset();
+            usbController.ClearConfiguration();
 
             // The file type is decided by its header, not its extension. Any file that fails the
             // FPC check, including an unreadable one, goes to the PCF loader.
