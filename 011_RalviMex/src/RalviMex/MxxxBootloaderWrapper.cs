@@ -162,7 +162,7 @@ namespace RalviMex
         {
             int Size=(int)stream.Length;
 
-            stream.Seek(0, SeekOrigin.End);
+            stream.Seek(0, SeekOrigin.Begin);
             ushort Crc16=stream.Crc16();
 
             // Layout, all big-endian: bytes 0-3 hold the address, bytes 4-7 the size, and bytes
