@@ -184,6 +184,9 @@ namespace DorsaTro.Comms
 
         public override void Dispose()
         {
+            Socket_Comms.RemoteCommsClient.Instance.DataRxd -= this.Instance_DataRxd;
+            Socket_Comms.RemoteCommsClient.Instance.CommsStartupFailed -= this.Instance_CommsStartupFailed;
+            Socket_Comms.RemoteCommsClient.Instance.PortStateChange -= this.Instance_PortStateChange;
             
         }
 
