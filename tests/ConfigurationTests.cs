@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DorsaTro.Comms;
 using DorsaTro.Common.Utils;
 using DorsaTro.FileHeaders;
 using Infragistics.Win.Misc;
@@ -171,6 +172,16 @@ public class ConfigurationTests
         {
             Clear(module, path);
         }
+    }
+
+    [Fact]
+    public void ACompressedPartKeepsTheBytesAfterItsLastRepeatedPhrase()
+    {
+        byte[] part = { 0x20, 0x00, 0x20 };
+        Stream shrunk, expanded;
+        Assert.NotEqual(0, FileCompression.ShrinkFile(new MemoryStream(part), 1, out shrunk));
+        Assert.NotEqual(0, FileCompression.ExpandFile(shrunk, 1, out expanded));
+        Assert.Equal(part, ((MemoryStream)expanded).ToArray());
     }
 
     /// <summary>

@@ -276,6 +276,12 @@ namespace DorsaTro.Comms
                 }
             }
 
+            if (si < src_len)
+            {
+                dst[op++] = (byte)(src_len - si - 1);
+                while (si < src_len)
+                    dst[op++] = src[si++];
+            }
             dst[op++] = 255;
             return op;
         }
