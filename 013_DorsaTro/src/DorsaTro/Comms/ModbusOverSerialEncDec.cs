@@ -92,7 +92,10 @@ namespace DorsaTro.Comms
     public ByteArray Encode(ProtocolDataUnit PDU)
     {
       var theGencom = PDU as GencomPDU;
-      encodedSlaveID = theGencom.SlaveID;
+      if (theGencom != null)
+      {
+        encodedSlaveID = theGencom.SlaveID;
+      }
       // The frame is slave ID, then PDU bytes, then CRC, and the CRC covers the slave ID too. For
       // example, a 3-byte PDU gives 1 + 3 + 2 = 6 bytes.
       var dataToBeCrc = new ByteArray { encodedSlaveID } + PDU.RawData();
