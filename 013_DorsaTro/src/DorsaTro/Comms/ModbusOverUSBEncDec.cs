@@ -42,7 +42,7 @@ namespace DorsaTro.Comms
             {
                 if (currentLengthOfReceivedData >= 1)
                 {
-                    if (currentLengthOfReceivedData < PDU.RawData()[1])
+                    if ((currentLengthOfReceivedData < 2) || (currentLengthOfReceivedData < PDU.RawData()[1]))
                     {
                         result = true;
                     }
