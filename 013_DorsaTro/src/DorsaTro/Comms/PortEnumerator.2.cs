@@ -129,11 +129,12 @@ namespace DorsaTro.Comms
                 PortInfo pInfo;
                 UInt32 index = 0;
 
-                // A null from GetNextPort ends the loop. This happens when the index passes the
-                // last device, and also when one device has no name or no port value.
-                while ((pInfo = GetNextPort(hDeviceInfoSet, index)) != null)
+                // The loop ends when the index passes the last device. A null from GetNextPort,
+                // when one device has no name or no port value, skips only that device.
+                while (HasDevice(hDeviceInfoSet, index))
                 {
-                    if(Filter(pInfo))
+                    pInfo = GetNextPort(hDeviceInfoSet, index);
+                    if(pInfo != null && Filter(pInfo))
                     {
                         m_PortList.Add(pInfo);
                     }
@@ -180,6 +181,13 @@ namespace DorsaTro.Comms
             return hDeviceInfoSet;
         }
 
+        private bool HasDevice(IntPtr hDeviceInfoSet, UInt32 index)
+        {
+            SP_DEVINFO_DATA deviceInfoData = new SP_DEVINFO_DATA();
+            deviceInfoData.cbSize = 28;
+            return SetupDiEnumDeviceInfo(hDeviceInfoSet, index, deviceInfoData);
+        }
+
         PortInfo GetNextPort(IntPtr hDeviceInfoSet, UInt32 index)
         {
             SP_DEVINFO_DATA deviceInfoData = new SP_DEVINFO_DATA();
@@ -204,7 +212,7 @@ namespace DorsaTro.Comms
             const uint SPDRP_DEVICEDESC = 0x00000000;
 
             // The friendly name is tried first and the device description is the fallback. If
-            // neither exists, the result is null, which ends enumeration.
+            // neither exists, the result is null, which skips this device.
             if (SetupDiGetDeviceRegistryPropertyA(hDeviceInfoSet, deviceInfoData, SPDRP_FRIENDLYNAME, 0, description, 1000, System.IntPtr.Zero) == false)
             {
                 if (SetupDiGetDeviceRegistryPropertyA(hDeviceInfoSet, deviceInfoData, SPDRP_DEVICEDESC, 0, description, 1000, System.IntPtr.Zero) == false)
