@@ -227,6 +227,8 @@ namespace DorsaTro.Comms.Socket_Comms
             }
             catch
             {
+                //the read failed, terminate the connection.
+                try { (result.AsyncState as ConnectionState)?.Close(); } catch { }
             }
         }
 
