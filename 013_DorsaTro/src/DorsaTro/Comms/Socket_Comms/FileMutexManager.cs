@@ -55,7 +55,7 @@ namespace DorsaTro.Comms.Socket_Comms
                 foreach (var pair in mutexTok.Keys.ToList())
                 {
                     var deviceValue = mutexTok[pair];
-                    if (deviceValue < DateTime.Now)
+                    if (deviceValue != DateTime.MinValue && deviceValue < DateTime.Now)
                     {
                         mutexTok.Remove(pair);
                     }
