@@ -407,9 +407,9 @@ namespace DorsaTro.Comms.Socket_Comms
                 EventSource.Trigger(AuthenticationChangedEvent, this, new AuthenticationEventArgs() { Result = m_AuthenticationResult, Authentication = this.Authentication });
             }
 
-            // The database-event subscription and the version query run only on the first
-            // successful login of a connection; Disconnected resets m_LoggedIn so they run again
-            // after a reconnect.
+            // The database-event subscription runs only on the first successful login of a
+            // connection and the version query on every successful login; Disconnected resets
+            // m_LoggedIn so the subscription runs again after a reconnect.
             if (loggedIn && (!m_LoggedIn))
             {
                 var myRequest = new ByteArray();
@@ -417,12 +417,15 @@ namespace DorsaTro.Comms.Socket_Comms
                 myRequest.Add((byte)'M');
 
                 base.Send(myRequest, new ClientMessageResponder(DatabaseEventResponder), null);
+                m_LoggedIn = true;
+            }
+            if (loggedIn)
+            {
                 var versionInfo = DBClient.GetVersionDetails(null);
                 if (versionInfo != null)
                 {
                     ServerCommsVersion = versionInfo.serverCommsVersion;
                 }
-                m_LoggedIn = true;
             }
 
             return result;
