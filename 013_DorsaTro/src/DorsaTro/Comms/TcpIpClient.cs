@@ -250,7 +250,7 @@ namespace DorsaTro.Comms
         #region ICommsInterface Implementation
 
         /// <summary>
-        /// Must be called on the owning thread. The data is appended to the queue and the first
+        /// Must be called on the owning thread. The data is appended to the queue and the last
         /// data.Count bytes of the queue are written. Returns false when the stream cannot write or
         /// BeginWrite throws.
         /// </summary>
@@ -258,14 +258,21 @@ namespace DorsaTro.Comms
         {
             m_threadChecker.Check();
 
-            Boolean transmitResult = m_tcpClient.GetStream().CanWrite;
+            Boolean transmitResult = false;
+            try
+            {
+                transmitResult = m_tcpClient.GetStream().CanWrite;
+            }
+            catch (Exception)
+            {
+            }
 
             if(transmitResult == true)
             {
                 try
                 {
                     m_writeQueue += data;
-                    m_tcpClient.GetStream().BeginWrite(m_writeQueue.ToArray(), 0, data.Count, EndWriteCallback, null);
+                    m_tcpClient.GetStream().BeginWrite(m_writeQueue.ToArray(), m_writeQueue.Count - data.Count, data.Count, EndWriteCallback, null);
                 }
 
                 catch (Exception)
@@ -359,7 +366,7 @@ namespace DorsaTro.Comms
             try
             {
                 m_tcpClient.GetStream().Dispose();
-                Dispose();
+                m_tcpClient.Close();
             }
             catch
             {
