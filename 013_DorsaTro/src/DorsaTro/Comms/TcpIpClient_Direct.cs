@@ -119,7 +119,11 @@ namespace DorsaTro.Comms
                 TcpClient client = ar.AsyncState as TcpClient;
                 // Client is null if the socket was closed before the callback ran; in that case
                 // nothing happens and no failure is reported.
-                if (client.Client != null)
+                if (client.Client != null && closing)
+                {
+                    client.Close();
+                }
+                else if (client.Client != null)
                 {
                     client.EndConnect(ar);
                     EventSource.Trigger(PortStateChange, this, new PortStateEventArgs(true));
@@ -381,10 +385,13 @@ namespace DorsaTro.Comms
 
                 checker.Check();
 
+                closing = true;
+                waitingForReconnectOnFail = false;
+                reconnectTimer.Enabled = false;
+
                 try
                 {
-                    client.GetStream().Dispose();
-                    Dispose();
+                    client.Close();
                 }
                 catch
                 {
