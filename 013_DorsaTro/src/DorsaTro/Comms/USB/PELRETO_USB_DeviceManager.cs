@@ -208,7 +208,8 @@ namespace DorsaTro.Comms.USB
 					// BeginInvoke runs handlers on thread-pool threads; the device is disposed
 					// straight after, so a handler may receive an already disposed device.
 					if(m_EV_DevDisConnect != null)
-						m_EV_DevDisConnect.BeginInvoke(this, new JungoDeviceConnectionEventArgs(dev), null, null);
+						foreach(EventHandler<JungoDeviceConnectionEventArgs> h in m_EV_DevDisConnect.GetInvocationList())
+							h.BeginInvoke(this, new JungoDeviceConnectionEventArgs(dev), null, null);
 
 					dev.Dispose();
 				}
@@ -276,7 +277,8 @@ namespace DorsaTro.Comms.USB
 							m_Devices.Add(dev);
 
 							if(m_EV_DevConnect != null)
-								m_EV_DevConnect.BeginInvoke(this, new JungoDeviceConnectionEventArgs(dev), null, null);
+								foreach(EventHandler<JungoDeviceConnectionEventArgs> h in m_EV_DevConnect.GetInvocationList())
+									h.BeginInvoke(this, new JungoDeviceConnectionEventArgs(dev), null, null);
 						}
 						catch
 						{
@@ -304,7 +306,8 @@ namespace DorsaTro.Comms.USB
 						dev.Dispose();
 
 						if(m_EV_DevDisConnect != null)
-							m_EV_DevDisConnect.BeginInvoke(this, new JungoDeviceConnectionEventArgs(dev), null, null);
+							foreach(EventHandler<JungoDeviceConnectionEventArgs> h in m_EV_DevDisConnect.GetInvocationList())
+								h.BeginInvoke(this, new JungoDeviceConnectionEventArgs(dev), null, null);
 					}
 				}
 			}
