@@ -405,22 +405,23 @@ namespace DorsaTro.Communications.DeviceUsage
 					// Combine the end of this with the hangover from the current combined request.
 					byte newMaxAddress = (byte)Math.Max(currentReadRequest.MaxReadableEndAddress, (request.MaxReadableEndAddress & 0xFF));
 
-					// This assumes request ends at or after the current range. The register count
-					// is measured from the current start to the end of request.
-					rv = new GenCommReadRequest(currentReadRequest.StartAddress, request.EndAddress - currentReadRequest.StartAddress + 1,
+					// The register count is measured from the current start to whichever ends
+					// later, the current range or request.
+					rv = new GenCommReadRequest(currentReadRequest.StartAddress, Math.Max(request.EndAddress, currentReadRequest.EndAddress) - currentReadRequest.StartAddress + 1,
 						newMaxAddress, false);
 				}
 				else
 				{
 					// Otherwise, we have to end the current one with a full read
-					addNextRequest(new GenCommReadRequest(currentReadRequest.StartAddress, 125, false));
+					ushort fullEnd = (ushort)Math.Min(currentReadRequest.StartAddress | 255, currentReadRequest.StartAddress + 125 - 1);
+					addNextRequest(new GenCommReadRequest(currentReadRequest.StartAddress, fullEnd - currentReadRequest.StartAddress + 1, false));
 					// Get our beginning again
 
-					ushort startAddress = (ushort)(currentReadRequest.StartAddress + 125);
-					// A full 125-register read has been issued for the current range, and the
-					// overflow starts directly after it.
-					rv = new GenCommReadRequest(startAddress, request.EndAddress - startAddress + 1,
-							(byte)(request.MaxReadableEndAddress & 0xFF), request.Splittable);
+					ushort startAddress = (ushort)(fullEnd + 1);
+					// A full read, up to the page end or 125 registers, has been issued for the
+					// current range, and the overflow starts directly after it.
+					rv = splitIfNecessary(new GenCommReadRequest(startAddress, request.EndAddress - startAddress + 1,
+							(byte)(request.MaxReadableEndAddress & 0xFF), request.Splittable));
 				}
 			}
 
@@ -684,20 +685,21 @@ namespace DorsaTro.Communications.DeviceUsage
 		/// </summary>
 		private void onCommsDied()
 		{
-			// Requests still waiting are dropped without a callback. Only the batch in progress is
-			// told that it failed.
+			// Requests still waiting and the batch in progress are told that they failed.
 			CheckInDeviceThread();
 
 			// Notify about all waiting requests.
 			_nextRequests.Clear();
 			_responses.Clear();
-			_requests.Clear();
+			List<ReadRequest> waiting = _requests;
+			_requests = new List<ReadRequest>();
 
 			if (_doingRequests.Count > 0)
 			{
-				// This balances the count taken in sortAndCombine, so that the other managers
-				// waiting on NotBusyTrigger are not held back.
-				checkEndOperation(Module);
+				// This balances the count taken for this batch, if one was taken, so that the
+				// other managers waiting on NotBusyTrigger are not held back.
+				if (!_doReadAfterCurrent) checkEndOperation(Module);
+				_doReadAfterCurrent = false;
 
 				foreach (ReadRequest request in _doingRequests)
 				{
@@ -710,6 +712,29 @@ namespace DorsaTro.Communications.DeviceUsage
 				}
 
 				_doingRequests.Clear();
+			}
+
+			foreach (ReadRequest request in waiting)
+			{
+				IGenCommReadFeedback feedback = request.Feedback.Target as IGenCommReadFeedback;
+
+				if (feedback != null && feedback.Active)
+				{
+					feedback.RequestFailed(Module, request.Request, GenCommError.Empty);
+				}
+			}
+
+			List<EventWaitHandle> todo;
+
+			lock (_doneEvents)
+			{
+				todo = new List<EventWaitHandle>(_doneEvents);
+				_doneEvents.Clear();
+			}
+
+			foreach (EventWaitHandle handle in todo)
+			{
+				handle.Set();
 			}
 		}
 
