@@ -108,7 +108,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
             curReadResponse = readResponses[request.StartAddress].Dequeue();
             BackgroundWorker readWorker = new BackgroundWorker();
             readWorker.DoWork += readWorker_DoWork;
-            readWorker.RunWorkerAsync();
+            readWorker.RunWorkerAsync(new object[] { request, feedback, curReadResponse });
         }
 
         public void WriteRegistersImmediate(GenCommWriteRequest request, IGenCommWriteFeedback feedback)
@@ -124,33 +124,41 @@ namespace DorsaTro.DesignEngine.ScadaComms
             curWriteResponse = writeResponses[request.StartAddress].Dequeue();
             BackgroundWorker writeWorker = new BackgroundWorker();
             writeWorker.DoWork += writeWorker_DoWork;
-            writeWorker.RunWorkerAsync();
+            writeWorker.RunWorkerAsync(new object[] { request, feedback, curWriteResponse });
         }
 
         private void writeWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            Thread.Sleep(curWriteResponse.ResponseTime);
-            if (!curWriteResponse.Fail)
+            object[] args = (object[])e.Argument;
+            GenCommWriteRequest request = (GenCommWriteRequest)args[0];
+            IGenCommWriteFeedback feedback = (IGenCommWriteFeedback)args[1];
+            WriteResponse response = (WriteResponse)args[2];
+            Thread.Sleep(response.ResponseTime);
+            if (!response.Fail)
             {
-                curWriteFeedback.RequestCompleted(this, curWriteRequest);
+                feedback.RequestCompleted(this, request);
             }
             else
             {
-                curWriteFeedback.RequestFailed(this, curWriteRequest, GenCommError.Empty);
+                feedback.RequestFailed(this, request, GenCommError.Empty);
             }
         }
 
         private void readWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            Thread.Sleep(curReadResponse.ResponseTime);
-            if (!curReadResponse.Fail)
+            object[] args = (object[])e.Argument;
+            GenCommReadRequest request = (GenCommReadRequest)args[0];
+            IGenCommReadFeedback feedback = (IGenCommReadFeedback)args[1];
+            ReadResponse response = (ReadResponse)args[2];
+            Thread.Sleep(response.ResponseTime);
+            if (!response.Fail)
             {
-                GenCommReadResult results = new GenCommReadResult(curReadRequest, curReadResponse.Values);
-                curReadFeedback.RequestCompleted(this, results);
+                GenCommReadResult results = new GenCommReadResult(request, response.Values);
+                feedback.RequestCompleted(this, results);
             }
             else
             {
-                curReadFeedback.RequestFailed(this, curReadRequest, GenCommError.Empty);
+                feedback.RequestFailed(this, request, GenCommError.Empty);
             }
         }
     }
