@@ -563,8 +563,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
         this.numberOfPendingRequests--;
         if (this.numberOfPendingRequests == 0)
         {
-          this.NotifyCompleted(State.Stopped);
-          this.currentState = State.Idle;
+          this.ProcessResults();
         }
         break;
 
