@@ -163,21 +163,22 @@ namespace DorsaTro.DesignEngine.ScadaComms
                 byte newMaxReadableEnd = (byte)Math.Max(combined.MaxReadableEndAddress,
                                                         nextRequest.MaxReadableEndAddress & 0xFF);
                 combined = new GenCommReadRequest(combined.StartAddress,
-                                                  nextRequest.EndAddress - combined.StartAddress + 1,
+                                                  Math.Max((int)combined.EndAddress, (int)nextRequest.EndAddress) - combined.StartAddress + 1,
                                                   newMaxReadableEnd,
                                                   false);
             }
             else //otherwise we need to split the request into two pages...
             {
-                //break off the combined request
-                addToPollList(new GenCommReadRequest(combined.StartAddress, Constants.ModbusMaximumReadRegisters, false), pollList);
-                ushort newStartAddress = (ushort)(combined.StartAddress + Constants.ModbusMaximumReadRegisters);
+                //break off the combined request, up to the page end or the read limit
+                ushort fullEnd = (ushort)Math.Min(combined.StartAddress | 0xFF, combined.StartAddress + Constants.ModbusMaximumReadRegisters - 1);
+                addToPollList(new GenCommReadRequest(combined.StartAddress, fullEnd - combined.StartAddress + 1, false), pollList);
+                ushort newStartAddress = (ushort)(fullEnd + 1);
 
                 //and start the Read over again at the boundary after this one.
-                combined = new GenCommReadRequest(newStartAddress,
+                combined = addPollToList(new GenCommReadRequest(newStartAddress,
                                                   nextRequest.EndAddress - newStartAddress + 1,
                                                   (byte)(nextRequest.MaxReadableEndAddress & 0xFF),
-                                                  nextRequest.Splittable);
+                                                  nextRequest.Splittable), pollList);
             }
             
             return combined;
@@ -379,6 +380,10 @@ namespace DorsaTro.DesignEngine.ScadaComms
                 {
                     response.result = PollResponse.PollResult.Missing;
                 }
+            }
+            else
+            {
+                response.values = new WordArray(data.ToArray());
             }
             return response;
         }
