@@ -172,19 +172,25 @@ namespace DorsaTro.DesignEngine.ScadaComms
             // stops waiting and never runs MainAlgorithm.
             while (Continue && !lockAcquired)
                 lockAcquired = LockingObject.WaitOne(WaitTime, false);
-            if (Continue)
+            try
             {
-                MainAlgorithm(); //Main algo
-                // If the transfer was aborted during MainAlgorithm, the status stays Aborted,
-                // because the setter ignores changes once the status has left Working.
-                Status = Status.Completed;
+                if (Continue)
+                {
+                    MainAlgorithm(); //Main algo
+                    // If the transfer was aborted during MainAlgorithm, the status stays Aborted,
+                    // because the setter ignores changes once the status has left Working.
+                    Status = Status.Completed;
+                }
             }
-            // Releases only a lock that was taken. This runs on the same worker thread that
-            // acquired the mutex.
-            if (lockAcquired)
-                LockingObject.ReleaseMutex();
-            OnCompleted(Status);
-            thread.Quit();
+            finally
+            {
+                // Releases only a lock that was taken. This runs on the same worker thread that
+                // acquired the mutex.
+                if (lockAcquired)
+                    LockingObject.ReleaseMutex();
+                OnCompleted(Status);
+                thread.Quit();
+            }
         }
 
         protected void OnCompleted(Status status)
