@@ -11,6 +11,8 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
     List<IGencomDevice> m_gencomDevices;
     List<IFirmwareUpdateDevice> m_firmwareDevices;
     readonly System.Timers.Timer m_tmrDetection;
+    readonly object m_lock = new object();
+    bool m_bDisposed;
 
     static ulong GetAddress(IGencomDevice p_device)
     {
@@ -27,6 +29,8 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
         // restarted only after the scan finishes.
         m_tmrDetection.Stop();
 
+        try
+        {
         IList<PortInfo> ports = COMPortEnumerator.Ports();
 
         foreach (PortInfo info in ports)
@@ -49,7 +53,8 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
                 WorkerThread th = new WorkerThread(info.FriendlyName, true);
 
                 // Each new port is opened on its own worker thread, so the device is added to the
-                // list from that thread.
+                // list from that thread. Call waits for ConnectToPort, which takes m_lock, so the
+                // lock is not held here.
                 th.Call(ConnectToPort, info);
             }
         }
@@ -74,7 +79,10 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
             {
                 // Walking the list backwards lets RemoveAt run without skipping the entries after
                 // it.
-                m_gencomDevices.RemoveAt(i);
+                lock (m_lock)
+                {
+                    m_gencomDevices.RemoveAt(i);
+                }
 
                 if (DeviceRemoved != null)
                 {
@@ -91,7 +99,17 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
 
         }
 
-        m_tmrDetection.Start();
+        }
+        finally
+        {
+            lock (m_lock)
+            {
+                if (!m_bDisposed)
+                {
+                    m_tmrDetection.Start();
+                }
+            }
+        }
     }
 
     void ConnectToPort(PortInfo p_info)
@@ -102,7 +120,10 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
 
         IGencomDevice device = new GencomDevice(channel);
 
-        m_gencomDevices.Add(device);
+        lock (m_lock)
+        {
+            m_gencomDevices.Add(device);
+        }
 
         if (DeviceAdded != null)
         {
@@ -114,6 +135,8 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
 
     void ChannelTimeout(object p_sender, EventArgs p_e)
     {
+        lock (m_lock)
+        {
         foreach (GencomDevice device in m_gencomDevices)
         {
             if (device.Channel == p_sender)
@@ -121,6 +144,7 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
                 device.ResponseTime = CommsSettings.GetTimeout(device.Channel.CommsType, CommsSettings.TimerType.GencomPacket, false);
                 return;
             }
+        }
         }
     }
 
@@ -152,6 +176,13 @@ class SerialGencomManager : DeviceManagerBase, IDisposable
     {
         if (p_bDisposing)
         {
+            lock (m_lock)
+            {
+                m_bDisposed = true;
+            }
+            m_tmrDetection.Stop();
+            m_tmrDetection.Dispose();
+
             foreach (IGencomDevice device in m_gencomDevices)
             {
                 device.Dispose();
