@@ -97,6 +97,13 @@ class TapiDialPort : ModemDevice, IPhysicalPort, IDisposable
 
     public void Dispose()
     {
+        tapi.CallStateEvent -= new Tapi.CallStateEventHandler(OnTapiCallEvent);
+        tapi.LineReplyEvent -= new Tapi.LineReplyEventHandler(hm_tapiLineReplyEvent);
+        tapi.LineOpenCloseEvent -= new Tapi.LineOpenCloseEventHandler(hm_tapiLineOpenCloseEvent);
+        if (_port != null)
+        {
+            _port.Close();
+        }
     }
 
     #endregion IDisposable Implementation
@@ -178,7 +185,7 @@ class TapiDialPort : ModemDevice, IPhysicalPort, IDisposable
 
     private void OnTapiCallEvent(object sender, Tapi.CallStateEventArgs e)
     {
-        if (e.call.hLine == _hModemLine.hLine)
+        if (_hModemLine != null && e.call.hLine == _hModemLine.hLine)
         {
             switch (e.CallState)
             {
