@@ -82,7 +82,8 @@ internal class TcpIpClientChannel : ChannelBase, ITcpIpChannel
             {
                 IPAddress   addr    = null;
 
-                IPAddress.TryParse(m_tcpIpPort.Host, out addr);
+                if (!IPAddress.TryParse(m_tcpIpPort.Host, out addr))
+                    addr    = IPAddress.Any;
 
                 ByteArray   ipBytes = new ByteArray(addr.GetAddressBytes());
                 byte        shift   = 56;
