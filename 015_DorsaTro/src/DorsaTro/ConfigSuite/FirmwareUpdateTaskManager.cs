@@ -169,7 +169,7 @@ namespace DorsaTro.ConfigSuite
                 try
                 {
                     string hwVariant = GetStringMatchingRegex(@"HW[\s]*([=<>]{1})", pConditions);
-                    string condition = GetStringMatchingRegex(@"HW[\s]*([<=>]{1})", pConditions);
+                    string condition = GetStringMatchingRegex(@"HW[\s]*([<=>]{1})", pConditions, true);
                     string hwVersion = GetStringMatchingRegex(@"HW[\s]*[<=>]{1}[\s]*(\S+)", pConditions, true);
                     // An operator of "=" keeps this default, so an equality condition on a variant
                     // never matches.
