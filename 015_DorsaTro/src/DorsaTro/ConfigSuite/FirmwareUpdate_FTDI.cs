@@ -164,7 +164,11 @@ namespace DorsaTro.ConfigSuite
             {
                 // Skipped when the port is locked, so a device fixed by the caller is kept
                 // regardless of what the combo shows.
-                portDevice = (cbPortSelect.Value as IGencomDevice).ShortName;
+                IGencomDevice selectedDevice = cbPortSelect.Value as IGencomDevice;
+                if (selectedDevice != null)
+                {
+                    portDevice = selectedDevice.ShortName;
+                }
             }
 
             // Next is enabled once any port name is known; it is never disabled here.
@@ -420,6 +424,7 @@ namespace DorsaTro.ConfigSuite
         {
             if (disposing)
             {
+                CommsManager.Instance.DeviceListChange -= new EventHandler<EventArgs>(Instance_DeviceListChange);
                 if (components != null) components.Dispose();
             }
             base.Dispose(disposing);
