@@ -296,6 +296,8 @@ namespace DorsaTro.ConfigSuite
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+				CommsManager.Instance.DeviceListChange -= HandleDeviceListChange;
 			if (disposing && (components != null))
 			{
 				components.Dispose();
