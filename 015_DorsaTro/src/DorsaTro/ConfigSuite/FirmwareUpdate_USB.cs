@@ -179,9 +179,9 @@ namespace DorsaTro.ConfigSuite
                             WizardManager.UpdateState = FirmwareUpdateState.Idle;
                             ConfirmDialogue.Show(errorMessage, Firmware_Update.Properties.CS_Resources.InvalidModule, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             WizardManager.Cancel();
-                            // The wizard is cancelled, but the loop still tries any other newly
-                            // attached device in the same change.
-                            continue;
+                            // The wizard is cancelled, so no other newly attached device in the
+                            // same change is tried.
+                            break;
                         }
 
                         ModuleDescriptor moduleDescriptor = BuildModuleDescriptor(device, selectedFilename);
@@ -254,7 +254,7 @@ namespace DorsaTro.ConfigSuite
             ModuleDescriptor moduleDesc = null;
             // A file whose version comments contain "DFU" carries no usable version information,
             // so the user must confirm before any checks run.
-            if (result && FileVersionInfo.GetVersionInfo(updateFile).Comments.ToUpperInvariant().Contains("DFU"))
+            if (result && (FileVersionInfo.GetVersionInfo(updateFile).Comments ?? string.Empty).ToUpperInvariant().Contains("DFU"))
             {
                 result = ConfirmDialogue.AskOKCancel(string.Format("This version does not contain version information.{0}Please check that you want to program this device with this file!", Environment.NewLine), "Version Check");
             }
