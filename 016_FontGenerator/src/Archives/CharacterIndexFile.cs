@@ -105,6 +105,8 @@ namespace Archives
 					CharacterGroups[i][j] = br.ReadChar();
 				}
 			}
+			// The checksum is the last field, stored after the block padding.
+			br.BaseStream.Seek(-sizeof(ushort), SeekOrigin.End);
 			Checksum = br.ReadUInt16();
 		}
 
