@@ -41,12 +41,16 @@ namespace FontGenerator.Models.CustomBinary
 		}
 		internal override void ReadFrom(BinaryReader br)
 		{
+			var start = br.BaseStream.Position;
 			Header = CustomBinaryHeader.Read(br);
 			// The lengths come from the header, so the sections must be read in the same order
 			// they are written.
 			UniqueCharacters = br.ReadBytes(Header.CharacterCount);
 			CharacterData = br.ReadBytes(Header.SecondaryCount);
 			TableData = br.ReadBytes(Header.TertiaryCount);
+			// Skip the zero padding written before the checksum, which ends the file on a 128-byte block.
+			var padding = (int)((128 - (br.BaseStream.Position - start + 2) % 128) % 128);
+			br.ReadBytes(padding);
 			Checksum = br.ReadUInt16();
 		}
 		public override byte[] SaveBytes()
