@@ -144,8 +144,7 @@ namespace FontGenerator.Services
 
         /// <summary>
         /// Builds one char info per character that has a glyph, with offsets counted from the start
-        /// of the file. Pixels are added for every requested character, including ones without a
-        /// glyph.
+        /// of the file. Pixels are added only for characters that have a glyph.
         /// </summary>
         private static void SetCharInfosAndPixels(
             this SIF me,
@@ -167,7 +166,7 @@ namespace FontGenerator.Services
 
             // Offsets follow the order of charsToWrite, not the sorted order used for the char
             // areas.
-            foreach (var c in charsToWrite)
+            foreach (var c in charsToWrite.Distinct())
             {
                 var xbfChar = xbfChars.FirstOrDefault(x => x.Code == c);
 
@@ -190,10 +189,10 @@ namespace FontGenerator.Services
                     charInfos.Add(charInfo);
 
                     offsetDataList.Add(xbfChar.Bitmap);
-                }
 
-                var pixelData = new PixelData(c, xbfChar.Bitmap);
-                pixels.Add(pixelData);
+                    var pixelData = new PixelData(c, xbfChar.Bitmap);
+                    pixels.Add(pixelData);
+                }
 
             }
 
