@@ -186,9 +186,9 @@ namespace DorsaTro.CommonGui
         
         private void SetFlash(bool enable)
         {
-            // With FlashOnAlarm false nothing is hooked or unhooked, so turning it off while
-            // flashing leaves the handler attached.
-            if (flashOnAlarm)
+            // With FlashOnAlarm false nothing is hooked, but an attached handler is still
+            // unhooked when flashing is disabled.
+            if (flashOnAlarm || !enable)
             {
                 if (enable && !flash)
                 {
