@@ -250,8 +250,8 @@ namespace DorsaTro.CommonGui.Dialogs
             }
             set
             {
-                // Stores the column name and reorders the grid. In group-by view the name only
-                // matters together with GroupBy; see UpdateOrder.
+                // Stores the column name and reorders the grid. In group-by view it sorts the
+                // rows within the groups; see UpdateOrder.
                 sortBy = value;
                 UpdateOrder();
             }
@@ -409,7 +409,7 @@ namespace DorsaTro.CommonGui.Dialogs
                         // GroupBy or from the layout. Otherwise the view stays horizontal.
                         if (grid.DisplayLayout.ViewStyleBand == ViewStyleBand.OutlookGroupBy)
                             grid.DisplayLayout.ViewStyleBand = ViewStyleBand.Horizontal;
-                        else if (GroupBy!=null)
+                        else if (groupBy != null || grid.DisplayLayout.Bands[0].SortedColumns.Count == 1)
                             grid.DisplayLayout.ViewStyleBand = ViewStyleBand.OutlookGroupBy;
                         // Sorting depends on the view style, so it has to be rebuilt after every
                         // switch.
@@ -621,20 +621,23 @@ namespace DorsaTro.CommonGui.Dialogs
         /// </summary>
         private void UpdateOrder()
         {
-            // The band is given at most one sort column. Sorting that the user added by clicking
-            // column headers is removed on every update.
+            // In group-by view the band is given a group column and a sort column, otherwise at
+            // most one sort column. Sorting that the user added by clicking column headers is
+            // removed on every update.
             grid.DisplayLayout.Bands[0].SortedColumns.Clear();
             if (grid.DisplayLayout.ViewStyleBand == ViewStyleBand.OutlookGroupBy)
             {
-                // In group-by view the groupBy column is added only when sortBy is also set.
-                // Setting only groupBy leaves the grid unsorted and ungrouped.
-                if (groupBy != null && sortBy != null)
+                // In group-by view the groupBy column groups the rows and the sortBy column
+                // sorts the rows within the groups.
+                if (groupBy != null)
                 {
                     // The third argument makes the column a group-by column. In the other branch
                     // the same call with true for the third argument is also what sorts the sortBy
                     // column.
                     grid.DisplayLayout.Bands[0].SortedColumns.Add(groupBy, true, true);
                 }
+                if (sortBy != null && sortBy != groupBy)
+                    grid.DisplayLayout.Bands[0].SortedColumns.Add(sortBy, true, false);
             }
             else if (sortBy != null)
                 grid.DisplayLayout.Bands[0].SortedColumns.Add(sortBy, true, true);
