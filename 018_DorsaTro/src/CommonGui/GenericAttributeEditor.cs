@@ -83,7 +83,7 @@ namespace DorsaTro.CommonGui {
           }
           
           descControl.Top = y;
-          descControl.Left = this.Left;
+          descControl.Left = 0;
           descControl.Width = TextRenderer.MeasureText(descControl.Text, descControl.Font).Width + 
               50; // This is to account for the check instead of label.
 
