@@ -43,16 +43,21 @@ namespace DorsaTro.DesignEngine.DataTypes.Dialog
         }
 
         /// <summary>
-        /// Compares cells as integers; text that fails to parse sorts as 0, so for example "abc"
-        /// and "0" compare equal.
+        /// Compares value-column cells as integers, other columns use the default sort; text that
+        /// fails to parse sorts as 0, so for example "abc" and "0" compare equal.
         /// </summary>
         private void enumEntries_SortCompare(object sender, DataGridViewSortCompareEventArgs e)
         {
+            if (e.Column.Index != 0)
+            {
+                return;
+            }
+
             int first;
-            int.TryParse(e.CellValue1.ToString(), out first);
+            int.TryParse(Convert.ToString(e.CellValue1), out first);
 
             int second;
-            int.TryParse(e.CellValue2.ToString(), out second);
+            int.TryParse(Convert.ToString(e.CellValue2), out second);
 
             if (first == second)
             {
@@ -87,9 +92,8 @@ namespace DorsaTro.DesignEngine.DataTypes.Dialog
 
                 try
                 {
-                    // Accepts any invariant-culture number, so "1.5" passes here even though the
-                    // message asks for an integer.
-                    double.Parse(cell.EditedFormattedValue.ToString(), CultureInfo.InvariantCulture.NumberFormat);
+                    // Accepts only invariant-culture integers, as the message asks.
+                    int.Parse(cell.EditedFormattedValue.ToString(), CultureInfo.InvariantCulture.NumberFormat);
                 }
                 catch
                 {
