@@ -376,9 +376,9 @@ namespace DorsaTro.DesignEngine.DataTypes
             var retVal = new AttributeList ();
             retVal.Add (minAttribute, MinValue.ToString ());
             retVal.Add (maxAttribute, MaxValue.ToString ());
-            // Throws a NullReferenceException if Unit is null. A concrete type built without a
-            // unit reaches this.
-            retVal.Add (unitAttribute, Unit.Name);
+            // A concrete type built without a unit stores an empty unit name, which is what
+            // loading uses when the attribute is missing.
+            retVal.Add (unitAttribute, Unit == null ? string.Empty : Unit.Name);
 
             return retVal;
 		}
@@ -436,7 +436,7 @@ namespace DorsaTro.DesignEngine.DataTypes
                         }
                         else
                         {
-							common = ConstructRangedType (Network, intersectionRange, unit);
+							common = ConstructRangedType (Network, intersectionRange, unit ?? otherNumeric.unit);
 						}
 					}
 				}
