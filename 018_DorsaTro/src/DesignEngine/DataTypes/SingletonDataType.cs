@@ -29,9 +29,8 @@ namespace DorsaTro.DesignEngine.DataTypes
                 throw new DSEException("SingletonDataTypes cannot have more than one instantiation per network.");
             }
 
-            // Stored under the network passed in, but lookups use network.NetworkRoot, so a later
-            // lookup finds this only when the given network is its own root.
-            _store[network] = (T)this;
+            // Stored under network.NetworkRoot, the same key that lookups use.
+            _store[network.NetworkRoot] = (T)this;
         }
 
         /// <summary>
