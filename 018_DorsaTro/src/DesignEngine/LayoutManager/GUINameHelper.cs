@@ -26,6 +26,10 @@ namespace DorsaTro.DesignEngine.LayoutManager
 		/// This name may or may not be in used by another node.
 		/// </summary>
 		private string m_name;
+		/// <summary>
+		/// Set when a move into a different, non-null parent is about to happen.
+		/// </summary>
+		private bool m_moveToNewParent;
 		private event EventHandler<EventArgs> m_nameChanged;
 		private event EventHandler<EventArgs> m_fQNameChanged;
 		#endregion
@@ -61,17 +65,26 @@ namespace DorsaTro.DesignEngine.LayoutManager
 		#region Event handlers
 		private void ParentMoveHasCompleted(object sender, EventArgs e)
 			{
-				// Only a node without a name gets one on arrival; a named node was checked before
-				// the move.
-				if (string.IsNullOrEmpty (m_name))
+				// A node without a name gets one on arrival; a named node moved into a different
+				// parent is checked against its new siblings. Leaving the old parent (no parent yet)
+				// is not the arrival.
+				bool moved = m_moveToNewParent && m_node.ParentLink.Parent != null;
+				if (moved)
+					m_moveToNewParent = false;
+				if (moved || string.IsNullOrEmpty (m_name))
 					EnsureUniqueName ();
          }
       private void ParentMoveAboutToHappen (object sender, ParentChildLink.MovedEventArgs e)
 			{
-         // Checks uniqueness against the new parent before the node joins it; a removal (null
-         // parent) needs no name.
-         if (e.NewParent != e.OldParent && e.NewParent != null)
+         // Notes a move into a new parent, so uniqueness is checked once the node has joined it; a
+         // removal (null parent) needs no name.
+         m_moveToNewParent = e.NewParent != e.OldParent && e.NewParent != null;
+         // A node that has already joined the new parent is checked at once.
+         if (m_moveToNewParent && m_node.ParentLink.Parent == e.NewParent)
+            {
+            m_moveToNewParent = false;
             EnsureUniqueName ();
+            }
 			}
       private void ParentParentHasMoved (object sender, ParentChildLink.MovedEventArgs e)
          {
