@@ -108,6 +108,7 @@ namespace DorsaTro.DesignEngine.LayoutManager.Nodes
         {
             if (m_ConfigManager != null)
                 m_ConfigManager.Dispose();
+            m_ConfigManager = null;
 
             base.ClearNetwork();
         }
