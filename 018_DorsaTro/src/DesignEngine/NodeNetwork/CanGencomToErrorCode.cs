@@ -12,13 +12,15 @@ namespace DorsaTro.DesignEngine.NodeNetwork
     public class CanGencomToErrorCode : IEnumerable<CanError>, IEnumerable, IEnumerator<CanError>, IDisposable, IEnumerator
     {
         private IEnumerator<int> enumerator;
+        private IEnumerable<int> values;
         private CanError ec;
 
         public CanGencomToErrorCode(IEnumerable<int> values)
         {
+            this.values = values;
             this.enumerator = values.GetEnumerator();
             // Leaves Current null until the first successful MoveNext.
-            this.Reset();
+            this.ec = null;
         }
 
         public CanError Current
@@ -35,6 +37,8 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         public IEnumerator<CanError> GetEnumerator()
         {
+            this.enumerator = this.values.GetEnumerator();
+            this.ec = null;
             return this;
         }
 
@@ -89,7 +93,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return this;
+            return this.GetEnumerator();
         }
     }
 }
