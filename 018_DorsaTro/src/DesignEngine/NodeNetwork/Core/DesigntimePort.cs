@@ -45,7 +45,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
             {
                 // A port connected only to a dead end is reported even without
                 // includeUnconnectedFailures; a fully unconnected one only when that flag is set.
-                if (!this.IsConnected || includeUnconnectedFailures)
+                if (this.IsConnected || includeUnconnectedFailures)
                 {
 					message = string.Format(StringDecoder.Decode("ᒹᓘᓛᓝᒉᒐᓤᒙᓦᒐᒉᓘᓏᒉᓗᓘᓍᓎᒉᒐᓤᒚᓦᒐᒉᓘᓗᒉᓍᓒᓊᓐᓛᓊᓖᒉᒐᓤᒛᓦᒐᒉᓒᓜᒉᓗᓘᓝᒉᓌᓘᓗᓗᓎᓌᓝᓎᓍ"),
 						Name,
