@@ -473,7 +473,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
         public String SubstituteString( String source ) {
             String result = String.Empty;
             if ( !String.IsNullOrEmpty( source ) ) {
-                result = Regex.Replace( source, @"((_TRANS_)|(_P_)([\w$]+)_P_)", new MatchEvaluator( MatchTransformer ) );
+                result = Regex.Replace( source, @"(?:(_TRANS_)|_P_([\w$]+)_P_)", new MatchEvaluator( MatchTransformer ) );
             }
             return result;
         }
