@@ -317,7 +317,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 parsedMaxExclusiveVersion = new Version(Int32.MaxValue, Int32.MaxValue);
             }
 
-            return moduleVersion.CompareTo(parsedMinVersion) >= 0 && moduleVersion.CompareTo(parsedMaxExclusiveVersion) <= 0;
+            return moduleVersion.CompareTo(parsedMinVersion) >= 0 && moduleVersion.CompareTo(parsedMaxExclusiveVersion) < 0;
 
         }
 
