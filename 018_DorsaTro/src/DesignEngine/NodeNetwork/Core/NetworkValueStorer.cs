@@ -106,11 +106,11 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 
             string crc = string.Empty;
 
-            // Every CRC key found overwrites crc, so only the last one in crcKeys decides the
-            // result.
+            // Every CRC key found with an XML value overwrites crc, so only the last such one in
+            // crcKeys decides the result.
             foreach (string key in crcKeys)
             {
-                if (NetworkValueStorer.networkValues.ContainsKey(key))
+                if (NetworkValueStorer.networkValues.ContainsKey(key) && NetworkValueStorer.networkValues[key].IsXml)
                 {
                     crc = CRCUtils.LoadFromXML(NetworkValueStorer.networkValues[key].XmlValues.ParentNode);
                 }
