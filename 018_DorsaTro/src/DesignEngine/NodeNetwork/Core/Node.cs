@@ -754,11 +754,11 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
         /// <param name="visited">nodes already placed in the list</param>
         internal void CollectStartOrder(List<Node> startOrder, Dictionary<Node, bool> visited)
         {
-            // The node is added to visited only after its upstream nodes have been collected. A
-            // cycle of input connections therefore recurses back into this node before it is
-            // marked, so the order only terminates on networks without such cycles.
+            // The node is added to visited before its upstream nodes are collected, so a cycle of
+            // input connections stops when it comes back to this node.
             if (!visited.ContainsKey(this))
             {
+                visited.Add(this, true);
                 foreach (DesigntimePort port in mPorts)
                 {
                     if (port.InitialDirection == Direction.In)
@@ -781,7 +781,6 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 // in the list. For example, with A -> B -> C, calling this on C gives the order A,
                 // B, C.
                 startOrder.Add(this);
-                visited.Add(this, true);
             }
         }
 
@@ -1007,15 +1006,15 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                     {
                         IDesignTimePortConnector toPort = toNode.Port(outwardConnection[1]);
                         // toPort can be null here when the port name is not found on the target
-                        // node. In that case the error message would dereference it.
-                        if (fromPort.CanConnectTo(toPort) == true)
+                        // node. In that case the error message uses the name from the file.
+                        if (toPort != null && fromPort.CanConnectTo(toPort) == true)
                         {
                             fromPort.ConnectTo(toPort);
                         }
                         else
                         {
                             succeeded = false;
-                            Console.WriteLine("ERROR!! Cannot connect {0}.{1} to {2}.{3}, because one of the ports specified does not exist", FullyQualifiedName, fromPort.Name, toNode.FullyQualifiedName, toPort.Name);
+                            Console.WriteLine("ERROR!! Cannot connect {0}.{1} to {2}.{3}, because one of the ports specified does not exist", FullyQualifiedName, fromPort.Name, toNode.FullyQualifiedName, outwardConnection[1]);
                         }
                     }
                 }      
