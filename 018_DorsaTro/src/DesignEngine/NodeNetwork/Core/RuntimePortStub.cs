@@ -177,13 +177,19 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
             // finished loading, a port will be in lock. If guievent fires (that is not on
             // main thread, there would be a cross thread issue.
             BackgroundLoader.Pause(true);
-            Node fromNode = self.Owner.Owner.NetworkRoot.FindByName(from,true,true);
-            self.ConnectToFixed(fromNode.Port(fromPort));
-            // Startup both nodes (wouldn't be triggered due to values being set directly).
-            Network.StartupNodes(new Dictionary<string, Node> { { self.Owner.FullyQualifiedName, self.Owner }, { fromNode.FullyQualifiedName, fromNode } }.Values.ToList(), true);
-            // The value goes to the port's new RuntimePort, not back into this stub.
-            self.RuntimePort.SetValue(value,false);
-            BackgroundLoader.Start(true);
+            try
+            {
+                Node fromNode = self.Owner.Owner.NetworkRoot.FindByName(from,true,true);
+                self.ConnectToFixed(fromNode.Port(fromPort));
+                // Startup both nodes (wouldn't be triggered due to values being set directly).
+                Network.StartupNodes(new Dictionary<string, Node> { { self.Owner.FullyQualifiedName, self.Owner }, { fromNode.FullyQualifiedName, fromNode } }.Values.ToList(), true);
+                // The value goes to the port's new RuntimePort, not back into this stub.
+                self.RuntimePort.SetValue(value,false);
+            }
+            finally
+            {
+                BackgroundLoader.Start(true);
+            }
         }
         #endregion Overridden Method
     }
