@@ -436,7 +436,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 Uri newFilename = new Uri("file://" + e.NewFilename);
                 Uri syncFiles = newFilename.MakeRelativeUri(oldFilename);
 
-                _networkFilename = syncFiles.LocalPath;
+                _networkFilename = syncFiles.ToString();
             }
             catch(Exception) { }
         }
