@@ -106,7 +106,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                         builder.AppendFormat("{0}", (char) current);
                     }
                 }
-                string input = builder.ToString().Trim();
+                string input = builder.ToString().TrimEnd('\0').Trim();
                 if (!string.IsNullOrEmpty(input) && this._Network.Flags["DigitalAlarmDescriptionQuoted"])
                 {
                     input = "“" + input + "”";
@@ -259,8 +259,9 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 }
                 else
                 {
-                    GenCommReadRequest request = new GenCommReadRequest(this.DigitalInputAlarmStringAddressFor(id), 0x20, 0xff, false);
-                    GenCommReadResult result = this.m_Cache.Fetch(request);
+                    ushort address = this.DigitalInputAlarmStringAddressFor(id);
+                    GenCommReadRequest request = new GenCommReadRequest(address, 0x20, 0xff, false);
+                    GenCommReadResult result = (this.AlarmIDFor((int) address) == id) ? this.m_Cache.Fetch(request) : null;
                     if (result == null)
                     {
                         // Records the id as known but absent, so later calls return false at once
