@@ -85,9 +85,9 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         private void ClearedCache(object sender, EventArgs e)
         {
-            foreach (KeyValuePair<int, RateUpdateCacheEntry> pair in this.m_RateValues)
+            foreach (RateUpdateCacheEntry entry in new List<RateUpdateCacheEntry>(this.m_RateValues.Values))
             {
-                this.BroadcastNameChange(pair.Value.m_ID, pair.Value.m_Page);
+                this.BroadcastNameChange(entry.m_ID, entry.m_Page);
             }
             // Listeners are told before the entries are removed, so they are told which outputs
             // changed.
