@@ -103,12 +103,12 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 			{
 				var sb = new System.Text.StringBuilder();
 				// Each register value becomes one character, so all 32 registers are appended,
-				// including any padding values.
+				// and trailing zero padding is then trimmed.
 				foreach (var value in result.Values)
 				{
 					sb.AppendFormat("{0}", (Char)value);
 				}
-				outputString = sb.ToString();
+				outputString = sb.ToString().TrimEnd('\0');
 				// Brackets are only added when the network flag is set and the name is not empty.
 				if (!string.IsNullOrEmpty(outputString) && m_Network.Flags["ParentheziseAlarmNames"])
 					outputString = "[" + outputString + "]";
