@@ -183,11 +183,11 @@ namespace DorsaTro.DesignEngine.ScadaComms
             // The sign bit carries the output-source flag, independent of the format code.
             retval.IsOutputSource = ((gencommDefintion & 0x80000000) == 0x80000000);
 
-            // The comparison includes the top bit, so an output source always decodes as four
-            // bytes and unsigned, even if it was packed as two bytes or signed.
-            retval.Size = ((gencommDefintion & 0xFFFF0000) == 0x10000 || (gencommDefintion & 0xFFFF0000) == 0x40000) ? GencommWordSize.TwoBytes : GencommWordSize.FourBytes;
+            // The comparison excludes the top bit, so an output source decodes its size and
+            // signedness the same way as any other definition.
+            retval.Size = ((gencommDefintion & 0x7FFF0000) == 0x10000 || (gencommDefintion & 0x7FFF0000) == 0x40000) ? GencommWordSize.TwoBytes : GencommWordSize.FourBytes;
 
-            retval.IsSigned = ((gencommDefintion & 0xFFFF0000) == 0x30000) || ((gencommDefintion & 0xFFFF0000) == 0x40000);
+            retval.IsSigned = ((gencommDefintion & 0x7FFF0000) == 0x30000) || ((gencommDefintion & 0x7FFF0000) == 0x40000);
 
             gencommDefintion &= 0xFFFF;
 
