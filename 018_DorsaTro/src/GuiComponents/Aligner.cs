@@ -19,7 +19,7 @@ namespace DorsaTro.GuiComponents
         /// </summary>
         private delegate void CalculateRequiredDelegate();
         [ThreadStatic]
-        static private Aligner threadAligner = new Aligner();
+        static private Aligner threadAligner;
 
         private List<AlignedBucketManager> bucketManagers; // used to iterate through pseudo element structure in X and Y        
         private bool aligningRequired; // indicates that calculations are required        
@@ -184,7 +184,9 @@ namespace DorsaTro.GuiComponents
             threadChecker.Check();           
 
             // this is done because when the aligner is suspended the bucket manager might still ask for realignment
-            if (aligningRequired && suspensionDepth == 0)
+            if (suspensionDepth != 0)
+                aligningRequired = false;
+            else if (aligningRequired)
             {
                 // Calculate the alignment data we need
                 DoCalculations();
