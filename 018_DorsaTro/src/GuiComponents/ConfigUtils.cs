@@ -76,8 +76,8 @@ namespace DorsaTro.GuiComponents
 			if (!ReportUpdateIndications.TryGetValue(network, out ret))
 				ret = UpdateTypeRequired.None;
 
-			// Stops at the first contained item that yields a level above None, so later items are
-			// not compared against it.
+			// Stops once a contained item yields the config-suite level, since no later item can
+			// raise it further.
 			foreach (IConfigPersist c in Control.Contained)
 			{
 				if (c is INetworkUpdate)
@@ -92,12 +92,17 @@ namespace DorsaTro.GuiComponents
 				else if (c is IDSEContainerControl)
 				{
 					IDSEContainerControl icont = c as IDSEContainerControl;
-					// Overwrites the level and hover text, so a nested container can lower a
-					// forced requirement back to None.
-					ret = UpdateIndicationRequired(network, icont, out hoveringText);
+					// A nested container only raises the level, like a single item.
+					string nestedText;
+					UpdateTypeRequired nested = UpdateIndicationRequired(network, icont, out nestedText);
+					if (nested > ret)
+					{
+						ret = nested;
+						hoveringText = nestedText;
+					}
 				}
 
-				if (ret != UpdateTypeRequired.None)
+				if (ret == UpdateTypeRequired.ConfigSuite)
 					break;
 			}
 			
