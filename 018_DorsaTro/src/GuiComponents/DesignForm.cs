@@ -67,6 +67,7 @@ namespace DorsaTro.GuiComponents
             uxToolsTree = new ToolsTree(lm, typeFilter);
             uxToolsTree.Parent = uxMainPanel.Panel1;
             uxToolsTree.Dock = DockStyle.Fill;
+            uxAlwaysShow.Checked = !uxToolsTree.HideUnavailableNodes;
 
             uxDesignTree = new DesignTree(lm);
             uxDesignTree.Parent = uxDesignPanel.Panel1;
@@ -149,7 +150,7 @@ namespace DorsaTro.GuiComponents
             uxToolsTree.HideUnavailableNodes = !uxToolsTree.HideUnavailableNodes;
             // The menu check mark is set from the tree's own flag after the flip, so the two
             // cannot drift apart.
-            uxAlwaysShow.Checked = uxToolsTree.HideUnavailableNodes;
+            uxAlwaysShow.Checked = !uxToolsTree.HideUnavailableNodes;
         }
 
         // Clean up any resources being used.
