@@ -6,6 +6,7 @@ namespace DorsaTro.GuiComponents
         private System.Windows.Forms.SplitContainer _splitContainer;
 
         public GUIDisplayForm() {
+            InitializeComponent();
         }
 
         protected override void Dispose(bool disposing) {
