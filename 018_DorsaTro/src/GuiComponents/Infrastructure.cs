@@ -91,7 +91,10 @@ internal class ApplicationDraggableTreeView: DorsaTro.CommonGui.DraggableTreeVie
     }
     private void _onKeyDown(Object sender, KeyEventArgs e) {
         if (e.KeyCode == Keys.Delete) {
-            _deleteClick();
+            ApplicationTreeNode active = this.ActiveNode as ApplicationTreeNode;
+            if (active == null || active.DSEControl != _parentControl) {
+                _deleteClick();
+            }
         }
         // Ctrl+A opens the align editor rather than selecting all.
         if (e.Control && e.KeyCode == Keys.A) {
@@ -336,7 +339,8 @@ internal class ApplicationDraggableTreeView: DorsaTro.CommonGui.DraggableTreeVie
             }
             else if (info.SourceNode != null) {
                 DorsaTro.GuiComponents.INode node = info.SourceNode.DSEControl;
-                ok = (info.Parent.CanAcceptChild(node.GetType(), node) && info.Attribute.CanDropOnto(info.Parent));
+                ok = (info.Parent.CanAcceptChild(node.GetType(), node) && info.Attribute.CanDropOnto(info.Parent)
+                      && !DesignLayoutManager.IsOrContains(node, info.Parent as DorsaTro.GuiComponents.INode));
             }
             else if (info.MeasNode != null) {
                 ok = info.Parent.CanAcceptChild(typeof(DorsaTro.GuiComponents.INode), null);
