@@ -83,7 +83,7 @@ namespace DorsaTro.GuiComponents
         : base(bindings, anyRequired) 
     {
       // Check node types
-      if (bindings[0].NodeType != typeof(BindTo))
+      if (!typeof(BindTo).IsAssignableFrom(bindings[0].NodeType))
       {
         throw new DSEException("Binding type doesn't match nodetype!");
       } 
