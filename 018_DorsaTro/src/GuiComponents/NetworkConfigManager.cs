@@ -498,8 +498,8 @@ namespace DorsaTro.GuiComponents
         }
 
         /// <summary>
-        /// An unknown name is ignored. The entry is removed first, so if the new name is taken Add
-        /// throws and the layout is dropped from the dictionary without being disposed.
+        /// An unknown name is ignored. The entry is added under the new name before removal, so if
+        /// the new name is taken Add throws and the old entry stays.
         /// </summary>
         public void RenameConfigLayout(string oldLayoutName, string newLayoutName)
         {
@@ -514,8 +514,11 @@ namespace DorsaTro.GuiComponents
             ConfigLayoutMgr existing;
             if (m_ConfigLayouts.TryGetValue(oldLayoutName, out existing))
             {
-                m_ConfigLayouts.Remove(oldLayoutName);
-                m_ConfigLayouts.Add(newLayoutName, existing);
+                if (oldLayoutName != newLayoutName)
+                {
+                    m_ConfigLayouts.Add(newLayoutName, existing);
+                    m_ConfigLayouts.Remove(oldLayoutName);
+                }
             }
         }
 
