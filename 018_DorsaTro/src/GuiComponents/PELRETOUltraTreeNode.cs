@@ -84,6 +84,15 @@ namespace DorsaTro.GuiComponents
                         changesMade = true;
                     }
             }
+            var staleNodes = this.Nodes.Cast<PELRETOUltraTreeNode>().Where(x =>
+                container == null || !container.DisplayChildrenInTree(m_displayMode) ||
+                !container.Contained.Cast<INode>().Any(c => c == x.PELRETOControl) ||
+                !container.DisplayChildInTree(x.PELRETOControl, m_displayMode)).ToList();
+            foreach (PELRETOUltraTreeNode staleNode in staleNodes)
+            {
+                this.Nodes.Remove(staleNode);
+                changesMade = true;
+            }
             return changesMade;
         }
 
