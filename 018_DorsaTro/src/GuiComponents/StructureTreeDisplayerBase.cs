@@ -231,7 +231,7 @@ namespace DorsaTro.GuiComponents
 			UltraTreeNode retVal = null;
 			UltraTreeNode currentNode = this.m_pelretoTree.ActiveNode;
 
-			if (currentNode.ParentNodesCollection != null)
+			if (currentNode != null && currentNode.ParentNodesCollection != null)
 			{
 				if (currentNode.ParentNodesCollection.IndexOf(currentNode) == 0)//this is the first node at this level
 				{
@@ -262,6 +262,8 @@ namespace DorsaTro.GuiComponents
 		{
 			UltraTreeNode nextNode = null;
 			UltraTreeNode currentNode = this.m_pelretoTree.ActiveNode;
+			if (currentNode == null)
+				return null;
 
 			if (currentNode.Nodes.Count > 0)
 			{
