@@ -99,6 +99,8 @@ namespace DorsaTro.ModuleSpecific
         [System.Xml.Serialization.XmlAttribute("Description")]
         public String Description { get; set; }
 
+        public ConfigurableStatusLookup() { }
+
         public ConfigurableStatusLookup(int canon, String desc, String unit)
         {
             Canonical = canon;
