@@ -1,5 +1,5 @@
 using System;
-
+using System.Collections.Generic;
 using System.Text;
 using PELRETOResources = DorsaTro.Internationalization.Resources.PELRETOResources;
 
@@ -139,20 +139,18 @@ namespace DorsaTro.ModuleSpecific
         /// </returns>
         public Int32 CompareTo(OutputSourceLookup other)
         {
-            // Any difference in the compared fields gives -1 in both directions, so this is not a
-            // consistent ordering; only entries equal in those fields are ordered, by
-            // AdditionalID.
-            Int32 ret = -1;
+            // Entries are ordered field by field: LookupType, Description, CanonicalValue,
+            // Category, Features, and finally AdditionalID.
+            Int32 ret = Comparer<OutputSourceLookupType>.Default.Compare(this.LookupType, other.LookupType);
 
-            if (this.LookupType == other.LookupType &&
-                this.Description == other.Description &&
-                this.CanonicalValue == other.CanonicalValue &&
-                this.Category == other.Category &&
-                this.Features == other.Features)
+            if (ret == 0) ret = String.CompareOrdinal(this.Description, other.Description);
+            if (ret == 0) ret = this.CanonicalValue.CompareTo(other.CanonicalValue);
+            if (ret == 0) ret = String.CompareOrdinal(this.Category, other.Category);
+            if (ret == 0) ret = String.CompareOrdinal(this.Features, other.Features);
+            if (ret == 0)
             {
-                // Example: AdditionalID 3 against 5 gives -2. AdditionalData and the keys take no
-                // part in the comparison.
-                ret = this.AdditionalID - other.AdditionalID;
+                // AdditionalData and the keys take no part in the comparison.
+                ret = this.AdditionalID.CompareTo(other.AdditionalID);
             }
 
             return ret;
