@@ -52,13 +52,16 @@ namespace DorsaTro.ModuleSpecific {
         //**********************
 
         public int CompareTo(RAPModuleLEDItem other) {
-            // This is only an equality test: any difference returns -1, never 1, so it gives no
-            // usable sort order.
-            int result = -1;
+            // Orders by Description, then CanonicalValue, then Index; returns 0 only when all three
+            // are equal.
+            int result = string.CompareOrdinal(this.Description, other.Description);
 
             // other is dereferenced without a check, so passing null throws.
-            if(this.Description == other.Description && this.CanonicalValue == other.CanonicalValue && this.Index == other.Index) {
-                result = 0;
+            if(result == 0) {
+                result = this.CanonicalValue.CompareTo(other.CanonicalValue);
+            }
+            if(result == 0) {
+                result = this.Index.CompareTo(other.Index);
             }
 
             return result;
