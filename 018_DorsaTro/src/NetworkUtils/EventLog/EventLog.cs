@@ -789,6 +789,7 @@ namespace DorsaTro.NetworkUtils.EventLog
                     string lineverify = reader.ReadLine();
                     while (lineverify != null && lineverify != "$END_SYNCPOINT_COLLECTION")
                     {
+                        collection.Add(SyncPoint.Parse(lineverify, culture));
                         lineverify = reader.ReadLine();
                     }
 
