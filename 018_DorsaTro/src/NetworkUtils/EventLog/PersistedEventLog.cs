@@ -145,7 +145,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 		private void ResetHeader()
 		{
 			this.entryCount = 0L;
-			this.header = new PersistedEventLogHeader(ExpectedVersion, Thread.CurrentThread.CurrentCulture.Name);
+			this.header = new PersistedEventLogHeader(ExpectedVersion, CultureInfo.InvariantCulture.Name);
 		}
 
 
@@ -165,14 +165,13 @@ namespace DorsaTro.NetworkUtils.EventLog
 					if (current is RuntimeEventEntry)
 					{
 						RuntimeEventEntry runtimeEventEntry = (RuntimeEventEntry)current;
-						// The handler is attached before FetchIfRequired, so a fetch that
-						// completes during that call still reaches this log.
+						// The handler is attached only once the entry is parked, so a fetch that
+						// completes during FetchIfRequired is written directly below.
 						EventHandler<EventArgs> eventHandler = EventSurrogate<EventArgs>.For(new EventHandler<EventArgs>(this.OnRuntimeEntryFetchComplete));
-						runtimeEventEntry.FetchComplete += eventHandler;
 						runtimeEventEntry.FetchIfRequired();
-						// The fetch finished synchronously, so the handler is detached again.
-						// Otherwise the entry would be appended a second time when the event
-						// fires.
+						// The fetch finished, so any handler attached by an earlier call is
+						// detached. Otherwise the entry would be appended a second time when the
+						// event fires.
 						if (!runtimeEventEntry.IsFetching)
 						{
 							eventHandler = EventSurrogate<EventArgs>.For(new EventHandler<EventArgs>(this.OnRuntimeEntryFetchComplete));
@@ -227,6 +226,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 							if (!flag)
 							{
 								this.pendingEntries.Add(runtimeEventEntry);
+								runtimeEventEntry.FetchComplete += eventHandler;
 							}
 						}
 					}
@@ -523,8 +523,8 @@ namespace DorsaTro.NetworkUtils.EventLog
 					// while the in-memory instance is already 2.3.
 					try
 					{
-						File.Delete(PersistedEventLog.LogFile);
-						File.Move(text, PersistedEventLog.LogFile);
+						File.Copy(text, PersistedEventLog.LogFile, true);
+						File.Delete(text);
 					}
 					catch
 					{
