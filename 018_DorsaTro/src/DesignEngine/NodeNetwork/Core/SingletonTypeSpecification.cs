@@ -29,7 +29,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 				throw new DSEException("Attempt to set the singleton for a type tuple in a network that has " +
 					"already had the singleton for this type set. It should only happen once.");
 			}
-			typeDictionary[type.Network] = (T)(object)this;
+			typeDictionary[type.Network.NetworkRoot] = (T)(object)this;
 			possibleSpecialized = new PossibleTypesList(this);
 		}
 
