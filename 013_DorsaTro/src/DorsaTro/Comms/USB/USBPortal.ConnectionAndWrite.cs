@@ -10,7 +10,7 @@ namespace DorsaTro.Comms.USB
         /// Link state: 0 while the device is attached, 3 once Shutdown has run after the device was
         /// removed. Nothing is written to a shut down portal.
         /// </summary>
-        private int jl;
+        private int linkState;
 
         public bool Connected
         {
@@ -19,7 +19,7 @@ namespace DorsaTro.Comms.USB
                 object locker = this.syncRoot;
                 lock (locker)
                 {
-                    return this.jl != 3;
+                    return this.linkState != 3;
                 }
             }
         }
@@ -32,7 +32,7 @@ namespace DorsaTro.Comms.USB
             this.descriptorReader.StartReading();
         }
 
-        private void a(object sender, EventArgs e)
+        private void OnDescriptorRead(object sender, EventArgs e)
         {
             DorsaTro.PELRETOThreading.EventSource.Trigger<EventArgs>(this.ModuleDescriptorAvailable, this, EventArgs.Empty);
         }
@@ -41,13 +41,13 @@ namespace DorsaTro.Comms.USB
         /// Writes the request to the bulk out pipe and, once it is written, queues the read of the
         /// reply on the worker thread. Fails while the portal is closed or shut down.
         /// </summary>
-        private bool aaa(ByteArray data, bool withTimeout)
+        private bool SendRequest(ByteArray data, bool withTimeout)
         {
             bool written = false;
             object locker = this.syncRoot;
             lock (locker)
             {
-                if (this.isOpen && (this.jl != 3) && (data != null))
+                if (this.isOpen && (this.linkState != 3) && (data != null))
                 {
                     byte[] buffer = ByteArray.ToBytes(data);
                     uint bytesWritten = 0;

@@ -163,7 +163,7 @@ namespace DorsaTro.Comms.USB
             object locker = this.syncRoot;
             lock (locker)
             {
-                this.jl = 3;
+                this.linkState = 3;
             }
         }
 
@@ -175,7 +175,7 @@ namespace DorsaTro.Comms.USB
 
         public bool WriteBytes(DorsaTro.Common.Utils.ByteArray data, bool withTimeout)
         {
-            return this.aaa(data, withTimeout);
+            return this.SendRequest(data, withTimeout);
         }
 
         public event EventHandler<PortDataRxdEventArgs> DataRxd;
@@ -249,7 +249,7 @@ namespace DorsaTro.Comms.USB
                 if (!received && withTimeout)
                 {
                     Logger.Instance.Log(Logger.Level.Warning, StringDecoder.Decode("ᒓᒓᒓᒻᓎᓝᓛᓢᒉᓀᓛᓒᓝᓎᒓᒓᒓ"), new object[0]);
-                    this.aaa(request, withTimeout);
+                    this.SendRequest(request, withTimeout);
                 }
                 string str = array.ToString();
                 // The log shows at most the first 40 characters of the reply's text.
@@ -277,12 +277,12 @@ namespace DorsaTro.Comms.USB
         {
             this.device = device;
             this.syncRoot = new object();
-            this.jl = 0;
+            this.linkState = 0;
             // Pipes must be assigned before the descriptor reader is built, because the reader
             // uses the control pipe. An unexpected pipe layout makes construction throw.
             this.AssignPipes();
             this.descriptorReader = new DescriptorReader(this.controlPipe, 0, 0x1964);
-            this.descriptorReader.AddDescriptorReadHandler(DorsaTro.PELRETOThreading.EventSurrogate<EventArgs>.For(new EventHandler<EventArgs>(this.a)));
+            this.descriptorReader.AddDescriptorReadHandler(DorsaTro.PELRETOThreading.EventSurrogate<EventArgs>.For(new EventHandler<EventArgs>(this.OnDescriptorRead)));
         }
     }
 }
