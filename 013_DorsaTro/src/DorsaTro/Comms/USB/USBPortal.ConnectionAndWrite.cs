@@ -16,8 +16,7 @@ namespace DorsaTro.Comms.USB
         {
             get
             {
-                object locker = this.syncRoot;
-                lock (locker)
+                lock (this.syncRoot)
                 {
                     return this.linkState != 3;
                 }
@@ -44,8 +43,7 @@ namespace DorsaTro.Comms.USB
         private bool SendRequest(ByteArray data, bool withTimeout)
         {
             bool written = false;
-            object locker = this.syncRoot;
-            lock (locker)
+            lock (this.syncRoot)
             {
                 if (this.isOpen && (this.linkState != 3) && (data != null))
                 {

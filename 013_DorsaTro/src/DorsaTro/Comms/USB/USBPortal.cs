@@ -100,8 +100,7 @@ namespace DorsaTro.Comms.USB
         {
             get
             {
-                object locker = this.syncRoot;
-                lock (locker)
+                lock (this.syncRoot)
                 {
                     return this.isOpen;
                 }
@@ -160,8 +159,7 @@ namespace DorsaTro.Comms.USB
 
         public void Shutdown()
         {
-            object locker = this.syncRoot;
-            lock (locker)
+            lock (this.syncRoot)
             {
                 this.linkState = 3;
             }
@@ -219,8 +217,7 @@ namespace DorsaTro.Comms.USB
 
         private void ReadResponse(DorsaTro.Common.Utils.ByteArray request, bool withTimeout)
         {
-            object locker = this.syncRoot;
-            lock (locker)
+            lock (this.syncRoot)
             {
                 DorsaTro.Common.Utils.ByteArray array = new DorsaTro.Common.Utils.ByteArray();
                 uint bytesRead = 0;
