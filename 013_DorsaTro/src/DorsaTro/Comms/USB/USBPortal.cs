@@ -52,13 +52,13 @@ namespace DorsaTro.Comms.USB
                 // branches need the descriptors to exist already.
                 if (this.descriptorReader.GetModuleDescriptor.Mode == 0)
                 {
-                    ulong uSBIdentifier = this.descriptorReader.GetModuleDescriptor.USBIdentifier;
-                    description = uSBIdentifier.ToString(StringDecoder.Decode("ᓁ")) + StringDecoder.Decode("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringDecoder.Decode("ᒉ") + this.descriptorReader.GetModuleDescriptor.SoftwareMajorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareMinorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareBuildNumber;
+                    ulong usbIdentifier = this.descriptorReader.GetModuleDescriptor.USBIdentifier;
+                    description = usbIdentifier.ToString(StringDecoder.Decode("ᓁ")) + StringDecoder.Decode("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringDecoder.Decode("ᒉ") + this.descriptorReader.GetModuleDescriptor.SoftwareMajorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareMinorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetModuleDescriptor.SoftwareBuildNumber;
                 }
                 else
                 {
-                    ulong uSBIdentifier = this.descriptorReader.GetModuleDescriptor.USBIdentifier;
-                    description = uSBIdentifier.ToString(StringDecoder.Decode("ᓁ")) + StringDecoder.Decode("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringDecoder.Decode("ᒉ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMajorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMinorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareBuildNumber;
+                    ulong usbIdentifier = this.descriptorReader.GetModuleDescriptor.USBIdentifier;
+                    description = usbIdentifier.ToString(StringDecoder.Decode("ᓁ")) + StringDecoder.Decode("ᒉ") + Communications_Comms2_Resources.DongleDescriptionVersion + StringDecoder.Decode("ᒉ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMajorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareMinorVersionNumber + StringDecoder.Decode("ᒗ") + this.descriptorReader.GetBootLoaderDescriptor.SoftwareBuildNumber;
                 }
                 return description;
             }
@@ -125,12 +125,7 @@ namespace DorsaTro.Comms.USB
 
         public bool IsJungoDevice(PELRETO_USB_Device jungoDevice)
         {
-            bool flag = false;
-            if (this.device == jungoDevice)
-            {
-                flag = true;
-            }
-            return flag;
+            return this.device == jungoDevice;
         }
 
         public string OpenOrClose(bool open)
@@ -235,7 +230,7 @@ namespace DorsaTro.Comms.USB
                     {
                         for (index = 0; index < bytesRead; index++)
                         {
-                            array.Add(buffer[(int) index]);
+                            array.Add(buffer[index]);
                             received = true;
                         }
                         moreData = bytesRead == 0x40;
@@ -260,14 +255,9 @@ namespace DorsaTro.Comms.USB
 
         private static bool IsMatchingPipe(PELRETO_USB_Pipe pipe, PELRETO_USB_Pipe assignedPipe, WDU_DIR direction, USB_PIPE_TYPE pipeType)
         {
-            bool flag = false;
             // A pipe matches only while its slot is still empty, so the first pipe of each kind is
             // the one kept.
-            if (((assignedPipe == null) && (pipe.GetPipeDirection() == ((uint) direction))) && (pipe.GetPipeType() == ((uint) pipeType)))
-            {
-                flag = true;
-            }
-            return flag;
+            return ((assignedPipe == null) && (pipe.GetPipeDirection() == ((uint) direction))) && (pipe.GetPipeType() == ((uint) pipeType));
         }
 
         public USBPortal(PELRETO_USB_Device device)
