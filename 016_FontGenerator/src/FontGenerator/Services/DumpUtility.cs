@@ -19,13 +19,13 @@ namespace FontGenerator.Services {
       GenericFileHeader genericFileHeader = new GenericFileHeader(reader);
       reader.BaseStream.Position = position;
       switch (genericFileHeader.FileTypeCode) {
-        case 0x2003:
+        case CharacterIndexFile.FileTypeCode:
           text = DumpUniqueCharsFile(reader, writer);
           break;
-        case 0x2002:
+        case CustomBinaryFile.FileTypeCode:
           text = DumpCustomBinary(reader, writer);
           break;
-        case 0x2001:
+        case LanguageFileCode:
           // Language and special binary dumps report no error text, so failures there are either
           // thrown or silent.
           DumpLanguageFile(reader, writer);
