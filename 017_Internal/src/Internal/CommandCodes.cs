@@ -1,7 +1,7 @@
 namespace Internal
 {
   /// <summary>
-  /// The two response codes must match the bytes tested in ExceptionResponse.
+  /// ExceptionResponse tests replies against the two response codes.
   /// </summary>
   internal static class CommandCodes
   {

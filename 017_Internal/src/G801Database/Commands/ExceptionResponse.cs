@@ -1,5 +1,6 @@
 using System;
 using DorsaTro.Common.Utils;
+using Internal;
 
 
 namespace G801Database.Commands
@@ -57,7 +58,7 @@ namespace G801Database.Commands
     {
       var value = false;
 
-      if (data != null && data.Count > 1 && data[0] == 0x64)
+      if (data != null && data.Count > 1 && data[0] == CommandCodes.ValidResponseCode)
       {
         data.Extract();
         value = true;
@@ -71,12 +72,12 @@ namespace G801Database.Commands
     /// </summary>
     public static void CheckAndThrowException(ByteArray data)
     {
-      if (data != null && data.Count > 1 && data[0] == 0x65)
+      if (data != null && data.Count > 1 && data[0] == CommandCodes.ErrorResponseCode)
       {
         switch (data[1])
         {
         // The busy code maps to the exception that Retry catches.
-        case 8: throw new DBTransactionInProgressException();
+        case TransactionInProgress: throw new DBTransactionInProgressException();
         default: throw new DBUnknownException();
         }
       }
