@@ -35,7 +35,7 @@ namespace FontGenerator.Services {
     /// replaced before re-saving.
     /// </summary>
     private static byte[] UpdateCharacterIndex(ref CharacterIndexFile index, byte[] indexBytes, int slot, char[] characters) {
-      ((BinaryFile) index).LoadFromBytes(indexBytes);
+      index.LoadFromBytes(indexBytes);
       index.SetCharacterGroup(slot, characters);
       return index.SaveBytes();
     }
@@ -138,7 +138,7 @@ namespace FontGenerator.Services {
       byte[] fontBytes = BuildFontBytes(LocalizedStrings.A(), new char[] { });
       CustomBinaryFile customBinary = new CustomBinaryFile(0, indexBytes, fontBytes, languageFile);
       customBinary.SetFileHeader(CustomBinaryCode);
-      ((BinaryFile) customBinary).SaveToFile(Path.Combine(path, name + LocalizedStrings.b()));
+      customBinary.SaveToFile(Path.Combine(path, name + LocalizedStrings.b()));
       File.WriteAllBytes(Path.Combine(path, name + LocalizedStrings.c()), fontBytes);
       File.WriteAllBytes(Path.Combine(path, name + LocalizedStrings.D()), indexBytes);
     }
@@ -146,7 +146,7 @@ namespace FontGenerator.Services {
     public static CustomBinaryFile CreateCustomBinaryForFlashFile(MemoryStream configUniqueCharStream, char[][] languageChars) {
       CharacterIndexFile configIndex = new CharacterIndexFile();
       BinaryReader reader = new BinaryReader(configUniqueCharStream);
-      ((BinaryFile) configIndex).ReadFrom(reader);
+      configIndex.ReadFrom(reader);
       // When the config index has more groups than given, empty groups pad the list so the group
       // count is kept; extra given groups are kept as is.
       int missingGroups = configIndex.CharacterGroups.Length - languageChars.Length;
@@ -162,9 +162,9 @@ namespace FontGenerator.Services {
 
     public static CustomBinaryFile CreateCustomBinaryForKFT(Stream uniqueFileFromModule, Stream uniqueFileFromKFT) {
       CharacterIndexFile moduleIndex = new CharacterIndexFile();
-      ((BinaryFile) moduleIndex).ReadFrom(new BinaryReader(uniqueFileFromModule));
+      moduleIndex.ReadFrom(new BinaryReader(uniqueFileFromModule));
       CharacterIndexFile kftIndex = new CharacterIndexFile();
-      ((BinaryFile) kftIndex).ReadFrom(new BinaryReader(uniqueFileFromKFT));
+      kftIndex.ReadFrom(new BinaryReader(uniqueFileFromKFT));
       // The tool's main characters become group 0 here; its first group is copied to group 1 only
       // when the tool header reports a non-zero first count.
       moduleIndex.SetCharacterGroup(0, kftIndex.Characters);
@@ -180,9 +180,9 @@ namespace FontGenerator.Services {
 
     public static CustomBinaryFile CreateCustomBinaryForBrareLia(Stream uniqueFileFromModule, Stream uniqueFileFromAssistant, bool amWritingLanguages, bool amWritingConfig) {
       CharacterIndexFile moduleIndex = new CharacterIndexFile();
-      ((BinaryFile) moduleIndex).ReadFrom(new BinaryReader(uniqueFileFromModule));
+      moduleIndex.ReadFrom(new BinaryReader(uniqueFileFromModule));
       CharacterIndexFile assistantIndex = new CharacterIndexFile();
-      ((BinaryFile) assistantIndex).ReadFrom(new BinaryReader(uniqueFileFromAssistant));
+      assistantIndex.ReadFrom(new BinaryReader(uniqueFileFromAssistant));
       int group;
       // The loop bound comes from the module index, so the assistant index must have at least as
       // many groups or indexing fails.

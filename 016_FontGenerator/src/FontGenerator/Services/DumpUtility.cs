@@ -45,7 +45,7 @@ namespace FontGenerator.Services {
       string text = null;
       try {
         CharacterIndexFile p = new CharacterIndexFile();
-        ((BinaryFile)p).ReadFrom(reader);
+        p.ReadFrom(reader);
         // Any read or write failure turns into one localized message instead of an exception.
         p.WriteCharacterDump(writer);
       } catch {
@@ -59,7 +59,7 @@ namespace FontGenerator.Services {
       string text = null;
       try {
         CustomBinaryFile customBinaryFile = new CustomBinaryFile();
-        ((BinaryFile)customBinaryFile).ReadFrom(reader);
+        customBinaryFile.ReadFrom(reader);
         customBinaryFile.WriteTextDump(writer, isSpecialDFUFile);
       } catch {
         text = LocalizedStrings.F();
