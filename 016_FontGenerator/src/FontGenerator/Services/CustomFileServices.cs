@@ -168,7 +168,7 @@ namespace FontGenerator.Services {
       // The tool's main characters become group 0 here; its first group is copied to group 1 only
       // when the tool header reports a non-zero first count.
       moduleIndex.SetCharacterGroup(0, kftIndex.Characters);
-      if (kftIndex.Header.da()[0] > 0) {
+      if (kftIndex.Header.Entries[0] > 0) {
         moduleIndex.SetCharacterGroup(1, kftIndex.CharacterGroups[0]);
       }
 
