@@ -49,7 +49,7 @@ namespace Archives
 				{
 					// Header goes first because AssignSize later overwrites a fixed offset inside
 					// it.
-					Header.Save2(bw);
+					Header.Save(bw);
 					foreach (var ch in Characters)
 					{
 						bw.Write(ch);

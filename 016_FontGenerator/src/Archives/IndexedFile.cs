@@ -11,7 +11,7 @@ namespace Archives
     #endregion
 
     /// <summary>
-    /// Holds a file header, two int values, an entry count and an int table, in the order Save2
+    /// Holds a file header, two int values, an entry count and an int table, in the order Save
     /// writes them.
     /// </summary>
     internal class IndexedFile
@@ -22,13 +22,13 @@ namespace Archives
         /// Note the mapping: the last argument goes to FirstValue and the third goes to
         /// SecondValue.
         /// </summary>
-        internal IndexedFile(GenericFileHeader fileHeader, int xbfCharInfoNumber, int xbfCharInfoSize, int[] xbfCharInfoOffsets, int xbfCharSize = 0)
+        internal IndexedFile(GenericFileHeader fileHeader, int entryCount, int secondValue, int[] entries, int firstValue = 0)
         {
             this.FileHeader = fileHeader;
-            this.FirstValue = xbfCharSize;
-            this.EntryCount = xbfCharInfoNumber;
-            this.SecondValue = xbfCharInfoSize;
-            this.Entries = xbfCharInfoOffsets;
+            this.FirstValue = firstValue;
+            this.EntryCount = entryCount;
+            this.SecondValue = secondValue;
+            this.Entries = entries;
         }
 
         #endregion
@@ -49,7 +49,7 @@ namespace Archives
 
         #region Methods - Internal
 
-        internal void Save2(BinaryWriter bw)
+        internal void Save(BinaryWriter bw)
         {
             this.FileHeader.Save(bw);
             bw.Write(this.FirstValue);
