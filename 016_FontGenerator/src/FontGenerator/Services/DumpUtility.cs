@@ -72,10 +72,9 @@ namespace FontGenerator.Services {
       writer.WriteLine(string.Format(LocalizedStrings.g(), chars.Length));
       StringBuilder stringBuilder = new StringBuilder();
       StringBuilder stringBuilder2 = new StringBuilder();
-      int num = 0;
-      char[] array = chars;
-      for (int i = 0; i < array.Length; i++) {
-        char c = array[i];
+      int charsInRow = 0;
+      for (int i = 0; i < chars.Length; i++) {
+        char c = chars[i];
         // Control characters are replaced so they cannot break the column layout.
         if (char.IsControl(c)) {
           stringBuilder.Append(LocalizedStrings.h());
@@ -85,18 +84,18 @@ namespace FontGenerator.Services {
 
         stringBuilder2.Append(string.Format(LocalizedStrings.i(), (int)c));
         stringBuilder2.Append(LocalizedStrings.J());
-        num++;
+        charsInRow++;
         // Output rows hold 16 characters; a partial last row is padded so the code column lines
         // up.
-        if (num == 16) {
+        if (charsInRow == 16) {
           writer.WriteLine(string.Format(LocalizedStrings.k(), prefixTextEachLine, stringBuilder, stringBuilder2));
           stringBuilder = new StringBuilder();
           stringBuilder2 = new StringBuilder();
-          num = 0;
+          charsInRow = 0;
         }
       }
 
-      if (num > 0) {
+      if (charsInRow > 0) {
         // Padding is based on the text column length, so each row's text part is at least 16
         // entries wide.
         while (stringBuilder.Length < 16) {
@@ -134,19 +133,18 @@ namespace FontGenerator.Services {
       writer.WriteLine(LocalizedStrings.q(), b, b2);
       // The name is 64 UTF-16 characters, 128 bytes, read from the same stream, with trailing NULs
       // trimmed.
-      string s = new string(new BinaryReader(binaryReader.BaseStream, Encoding.Unicode).ReadChars(64));
-      string text = s.TrimEnd('\0');
+      string name = new string(new BinaryReader(binaryReader.BaseStream, Encoding.Unicode).ReadChars(64)).TrimEnd('\0');
       ushort num2 = binaryReader.ReadUInt16();
       ushort num3 = binaryReader.ReadUInt16();
       // Values outside the enum are still cast and print as the plain number.
       SectionKind sectionKind = (SectionKind)num3;
-      uint num4 = binaryReader.ReadUInt32();
-      writer.WriteLine(LocalizedStrings.R(), text);
+      uint locationsCount = binaryReader.ReadUInt32();
+      writer.WriteLine(LocalizedStrings.R(), name);
       writer.WriteLine(LocalizedStrings.s(), num2);
       writer.WriteLine(LocalizedStrings.T(), num3, sectionKind);
-      writer.WriteLine(LocalizedStrings.U(), num4);
+      writer.WriteLine(LocalizedStrings.U(), locationsCount);
       writer.WriteLine();
-      WriteLocations(binaryReader, num4, writer);
+      WriteLocations(binaryReader, locationsCount, writer);
       writer.WriteLine();
       writer.WriteLine(LocalizedStrings.v());
     }
@@ -156,13 +154,13 @@ namespace FontGenerator.Services {
       writer.WriteLine(LocalizedStrings.W());
       writer.WriteLine(LocalizedStrings.X());
       Dictionary<int, int> dictionary = new Dictionary<int, int>();
-      for (int i = 0; i < (long)locationsCount; i++) {
-        int num = reader.ReadInt32();
-        int num2 = reader.ReadInt32();
+      for (int i = 0; i < locationsCount; i++) {
+        int key = reader.ReadInt32();
+        int offset = reader.ReadInt32();
         // Dictionary.Add throws on a repeated key, so a file with duplicate location keys aborts
         // the dump.
-        dictionary.Add(num, num2);
-        writer.WriteLine(LocalizedStrings.y(), num, num2);
+        dictionary.Add(key, offset);
+        writer.WriteLine(LocalizedStrings.y(), key, offset);
       }
 
       writer.WriteLine();
@@ -180,8 +178,7 @@ namespace FontGenerator.Services {
           stringBuilder.Append(c);
         }
 
-        string arg = stringBuilder.ToString();
-        writer.WriteLine(LocalizedStrings.bb(), item.Key, arg);
+        writer.WriteLine(LocalizedStrings.bb(), item.Key, stringBuilder.ToString());
       }
     }
 
