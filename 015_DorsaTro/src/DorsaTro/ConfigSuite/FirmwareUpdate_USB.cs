@@ -29,7 +29,7 @@ namespace DorsaTro.ConfigSuite
         private PELRETOUltraButton pelretoUltraButton1;
         private PELRETOUltraLabel pelretoUltraLabel2;
         private string selectedFilename;
-        private bool caninchangeFile = true;
+        private bool canChangeFile = true;
         private FirmwareUpdateWizardPanel UnplugUsb;
         private PELRETOUltraLabel pelretoUltraLabel3;
         private PELRETOUltraLabel pelretoUltraLabel4;
@@ -57,7 +57,7 @@ namespace DorsaTro.ConfigSuite
         public FirmwareUpdate_USB(IFirmwareUpdateWizardManager manager, string selectedfile, bool reset) : this(manager)
         {
             selectedFilename = selectedfile;
-            caninchangeFile = reset;
+            canChangeFile = reset;
             manager.SelectUpdateFile(selectedfile);
              
         }
@@ -81,11 +81,11 @@ namespace DorsaTro.ConfigSuite
             descriptions.Add(new Tuple<string, FirmwareUpdateWizardPanel>(Firmware_Update.Properties.CS_Resources.PowerUp, PlugInUsb));
             // Labels 3, 4 and 5 show only when the file can be changed, label 8 only when it
             // cannot.
-            pelretoUltraLabel3.Visible = caninchangeFile;
-            pelretoUltraLabel5.Visible = caninchangeFile;
-            pelretoUltraLabel4.Visible = caninchangeFile;
+            pelretoUltraLabel3.Visible = canChangeFile;
+            pelretoUltraLabel5.Visible = canChangeFile;
+            pelretoUltraLabel4.Visible = canChangeFile;
 
-            pelretoUltraLabel8.Visible = !caninchangeFile;
+            pelretoUltraLabel8.Visible = !canChangeFile;
             
             return descriptions;
         }
