@@ -23,8 +23,7 @@ namespace DorsaTro.Comms
 
         public static ProtocolDataUnit Clone(ProtocolDataUnit pdu)
         {
-            ProtocolDataUnit retVal = new ProtocolDataUnit(pdu.FunctionCode, pdu.Data);
-            return retVal;
+            return new ProtocolDataUnit(pdu.FunctionCode, pdu.Data);
         }
 
         override public string ToString()

@@ -666,8 +666,7 @@ namespace DorsaTro.Comms.Socket_Comms
                 // are read and then ignored.
                 case (byte)'P':
                     {
-                        var c = connected;
-                        EventSource.Trigger(PortStateChange, null, new PortStateChangeEventArgs() { moduleId = moduleId, state = new PortStateEventArgs(c) });
+                        EventSource.Trigger(PortStateChange, null, new PortStateChangeEventArgs() { moduleId = moduleId, state = new PortStateEventArgs(connected) });
                     }
                     break;
                 case (byte)'S':
