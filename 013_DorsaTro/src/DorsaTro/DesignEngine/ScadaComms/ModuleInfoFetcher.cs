@@ -428,7 +428,7 @@ namespace DorsaTro.DesignEngine.ScadaComms
 
     private bool ReadEngineTypeFlags()
     {
-      bool flag = false;
+      bool hasDeviceId = false;
 
       IList<UInt16> list;
       if (this.state.TryGetValue(0x8D00, out list) && list.Count >= 16)
@@ -447,10 +447,10 @@ namespace DorsaTro.DesignEngine.ScadaComms
         this.info.SetDeviceId(flags);
         // The ID is stored even when it is zero; only the return value reports whether it is
         // nonzero.
-        flag = flags != 0;
+        hasDeviceId = flags != 0;
       }
 
-      return flag;
+      return hasDeviceId;
     }
 
     #endregion
