@@ -14,7 +14,7 @@ namespace DorsaTro.Comms
     {
         System.Threading.Timer timer = null;
         Int32 respTime;
-        bool Enabled_ = false;
+        bool enabled = false;
         EventHandler<EventArgs> responseTimerExpired;
 
 
@@ -44,9 +44,9 @@ namespace DorsaTro.Comms
 
         void SetEnabled(bool value)
         {
-            Enabled_ = value;
+            enabled = value;
 
-            if (this.Enabled_)
+            if (this.enabled)
                 this.EnableTimer();
             else
              this.StopTimer();
@@ -84,7 +84,7 @@ namespace DorsaTro.Comms
 
         public bool Enabled
         {
-            get { return Enabled_; }
+            get { return enabled; }
             set { SetEnabled(value); }
         }
 
