@@ -14,8 +14,8 @@ using Stubs.Devices;
 using Xunit;
 
 /// <summary>
-/// Firmware packages (.fpc): opened (J6), sent to the simulated USB module (J7), cleared by Connect
-/// to External Device (J9) and closing while one is sent (J10).
+/// Firmware packages (.fpc): opened, sent to the simulated USB module, cleared by Connect
+/// to External Device and closing while one is sent.
 /// </summary>
 public class FirmwareTests
 {
