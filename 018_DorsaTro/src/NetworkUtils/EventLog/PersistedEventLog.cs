@@ -156,7 +156,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 		/// </summary>
 		public void Append(IEnumerable<EventEntry> entries)
 		{
-			int num = 0;
+			int written = 0;
 			lock (PersistedEventLog.syncRoot)
 			{
 				StreamWriter mStreamWriter = this.OpenWriter();
@@ -202,7 +202,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 								// The sync point is only advanced after the line has reached the
 								// writer, so a failed write leaves it unchanged.
 								this.syncPoints.Update(mPersistedEventEntry.DeviceId, mPersistedEventEntry.TimeStamp.Value);
-								num++;
+								written++;
 							}
 							else
 							{
@@ -212,18 +212,18 @@ namespace DorsaTro.NetworkUtils.EventLog
 						}
 						else
 						{
-							bool flag = false;
+							bool parked = false;
 							// The check compares references, not equality, so the same object
 							// passed twice is parked only once.
-							foreach (RuntimeEventEntry current2 in this.pendingEntries)
+							foreach (RuntimeEventEntry pending in this.pendingEntries)
 							{
-								if ((object)current2 == (object)runtimeEventEntry)
+								if ((object)pending == (object)runtimeEventEntry)
 								{
-									flag = true;
+									parked = true;
 									break;
 								}
 							}
-							if (!flag)
+							if (!parked)
 							{
 								this.pendingEntries.Add(runtimeEventEntry);
 								runtimeEventEntry.FetchComplete += eventHandler;
@@ -236,15 +236,15 @@ namespace DorsaTro.NetworkUtils.EventLog
 						{
 							mStreamWriter.WriteLine(current.ToString());
 						}
-						catch (IOException innerException2)
+						catch (IOException innerException)
 						{
 							mStreamWriter.Close();
-							throw new DSEException(string.Format("Exception occurred when trying to write to event log file \"{0}\"", LogFile), innerException2);
+							throw new DSEException(string.Format("Exception occurred when trying to write to event log file \"{0}\"", LogFile), innerException);
 						}
-						catch (Exception e2)
+						catch (Exception e)
 						{
 							mStreamWriter.Close();
-							throw new DSEException(string.Format("Exception occurred when trying to write to event log file \"{0}\"", LogFile), e2);
+							throw new DSEException(string.Format("Exception occurred when trying to write to event log file \"{0}\"", LogFile), e);
 						}
 						this.entryCount++;
 						// Plain entries are written even without a timestamp. They count toward
@@ -254,15 +254,15 @@ namespace DorsaTro.NetworkUtils.EventLog
 						{
 							this.syncPoints.Update(current.DeviceId, current.TimeStamp.Value);
 						}
-						num++;
+						written++;
 					}
 				}
 				mStreamWriter.Close();
 			}
-			Logger.Instance.Log(Logger.Level.Debug, string.Format("PersistedEventEntry.Append {0} entries appended to event log (runtimeEntriesPending={1}, totalEntriesInLog={2}, eventHandler!=null={3}, updated={4})", num, this.pendingEntries.Count, this.entryCount, this.EventLogUpdated != null, num > 0), new object[0]);
-			if (this.EventLogUpdated != null && num > 0)
+			Logger.Instance.Log(Logger.Level.Debug, string.Format("PersistedEventEntry.Append {0} entries appended to event log (runtimeEntriesPending={1}, totalEntriesInLog={2}, eventHandler!=null={3}, updated={4})", written, this.pendingEntries.Count, this.entryCount, this.EventLogUpdated != null, written > 0), new object[0]);
+			if (this.EventLogUpdated != null && written > 0)
 			{
-				this.EventLogUpdated(this, new EventLogUpdatedEventArgs(num, this.entryCount));
+				this.EventLogUpdated(this, new EventLogUpdatedEventArgs(written, this.entryCount));
 			}
 		}
 
@@ -353,13 +353,13 @@ namespace DorsaTro.NetworkUtils.EventLog
 		/// </summary>
 		private StreamWriter OpenWriter()
 		{
-			StreamWriter streamWriter2;
+			StreamWriter writer;
 			lock (PersistedEventLog.syncRoot)
 			{
 				if (File.Exists(PersistedEventLog.LogFile))
 				{
 					StreamWriter streamWriter = PersistedEventLog.OpenWithRetry<StreamWriter>(() => new StreamWriter(PersistedEventLog.LogFile, true));
-					streamWriter2 = streamWriter;
+					writer = streamWriter;
 				}
 				else
 				{
@@ -377,13 +377,13 @@ namespace DorsaTro.NetworkUtils.EventLog
 						{
 							throw new DSEException(string.Format("IO exception when trying to creating event log sub-directory {0}", PersistedEventLog.LogDirectory), innerException);
 						}
-						catch (NotSupportedException innerException2)
+						catch (NotSupportedException innerException)
 						{
-							throw new DSEException(string.Format("Unable to creating event log sub-directory {0} (the path is in an unsupported format)", PersistedEventLog.LogDirectory), innerException2);
+							throw new DSEException(string.Format("Unable to creating event log sub-directory {0} (the path is in an unsupported format)", PersistedEventLog.LogDirectory), innerException);
 						}
-						catch (Exception innerException3)
+						catch (Exception innerException)
 						{
-							throw new DSEException(string.Format("Unable to creating event log sub-directory {0}", PersistedEventLog.LogDirectory), innerException3);
+							throw new DSEException(string.Format("Unable to creating event log sub-directory {0}", PersistedEventLog.LogDirectory), innerException);
 						}
 						Logger.Instance.Log(Logger.Level.Debug, "Created event log sub-directory " + PersistedEventLog.LogDirectory, new object[0]);
 					}
@@ -392,20 +392,20 @@ namespace DorsaTro.NetworkUtils.EventLog
 					{
 						streamWriter3.WriteLine(this.header.ToString());
 					}
-					catch (IOException innerException4)
+					catch (IOException innerException)
 					{
 						streamWriter3.Close();
-						throw new DSEException(string.Format("Unable to write event log header to \"{0}\"", PersistedEventLog.LogFile), innerException4);
+						throw new DSEException(string.Format("Unable to write event log header to \"{0}\"", PersistedEventLog.LogFile), innerException);
 					}
-					catch (Exception innerException5)
+					catch (Exception innerException)
 					{
 						streamWriter3.Close();
-						throw new DSEException(string.Format("Unable to write event log header to \"{0}\"", PersistedEventLog.LogFile), innerException5);
+						throw new DSEException(string.Format("Unable to write event log header to \"{0}\"", PersistedEventLog.LogFile), innerException);
 					}
-					streamWriter2 = streamWriter3;
+					writer = streamWriter3;
 				}
 			}
-			return streamWriter2;
+			return writer;
 		}
 
 
@@ -576,10 +576,10 @@ namespace DorsaTro.NetworkUtils.EventLog
 						streamReader.Close();
 						throw;
 					}
-					long num = 0L;
+					long skipped = 0L;
 					// Skips the lines of earlier entries without parsing them. This relies on one
 					// entry per line.
-					while (num < startIndex)
+					while (skipped < startIndex)
 					{
 						string line;
 						try
@@ -591,27 +591,27 @@ namespace DorsaTro.NetworkUtils.EventLog
 							streamReader.Close();
 							throw new DSEException("Requested entry outside range available in log", innerException);
 						}
-						catch (IOException innerException2)
+						catch (IOException innerException)
 						{
 							streamReader.Close();
-							throw new DSEException("IO exception occurs when trying to read from event log", innerException2);
+							throw new DSEException("IO exception occurs when trying to read from event log", innerException);
 						}
-						catch (Exception innerException3)
+						catch (Exception innerException)
 						{
 							streamReader.Close();
-							throw new DSEException("Exception occurs when trying to read from event log", innerException3);
+							throw new DSEException("Exception occurs when trying to read from event log", innerException);
 						}
 						if (line == null)
 						{
 							streamReader.Close();
 							throw new DSEException("Requested entry outside range available in log");
 						}
-						num += 1L;
+						skipped += 1L;
 					}
-					Logger.Instance.Log(Logger.Level.Debug, string.Format("PersistedEventLog.Read skipped to entry {0} in log", num), new object[0]);
+					Logger.Instance.Log(Logger.Level.Debug, string.Format("PersistedEventLog.Read skipped to entry {0} in log", skipped), new object[0]);
 					PersistedEventEntry persistedEventEntry = null;
-					long num2 = 0L;
-					while (num2 < count)
+					long readCount = 0L;
+					while (readCount < count)
 					{
 						try
 						{
@@ -621,7 +621,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 						}
 						catch (Exception ex)
 						{
-							stringBuilder.AppendLine(ex.Message + " in entry " + (startIndex + num2));
+							stringBuilder.AppendLine(ex.Message + " in entry " + (startIndex + readCount));
 							if (ex.InnerException != null)
 							{
 								stringBuilder.AppendLine("  " + ex.InnerException.Message);
@@ -635,9 +635,9 @@ namespace DorsaTro.NetworkUtils.EventLog
 							break;
 						}
 						list.Add(persistedEventEntry);
-						num2 += 1L;
+						readCount += 1L;
 					}
-					Logger.Instance.Log(Logger.Level.Debug, string.Format("PersistedEventLog.Read read complete: read {0} entries from log", num2), new object[0]);
+					Logger.Instance.Log(Logger.Level.Debug, string.Format("PersistedEventLog.Read read complete: read {0} entries from log", readCount), new object[0]);
 					streamReader.Close();
 				}
 				if (stringBuilder.Length != 0)
@@ -682,22 +682,22 @@ namespace DorsaTro.NetworkUtils.EventLog
 					}
 				}
 			}
-			List<RuntimeEventEntry> list2 = new List<RuntimeEventEntry>();
-			foreach (RuntimeEventEntry current2 in this.pendingEntries)
+			List<RuntimeEventEntry> finished = new List<RuntimeEventEntry>();
+			foreach (RuntimeEventEntry entry in this.pendingEntries)
 			{
-				if (!current2.IsFetching)
+				if (!entry.IsFetching)
 				{
 					Logger.Instance.Log(Logger.Level.Debug, "PersistedEventLog.SyncAppend adding runtime entry", new object[0]);
-					list2.Add(current2);
-					current2.FetchComplete -= EventSurrogate<EventArgs>.For(new EventHandler<EventArgs>(this.OnRuntimeEntryFetchComplete));
-					list.Add(current2);
+					finished.Add(entry);
+					entry.FetchComplete -= EventSurrogate<EventArgs>.For(new EventHandler<EventArgs>(this.OnRuntimeEntryFetchComplete));
+					list.Add(entry);
 				}
 			}
 			// Finished entries are removed after the loop, because removing them from
 			// pendingEntries inside the foreach would invalidate the enumerator.
-			foreach (RuntimeEventEntry current3 in list2)
+			foreach (RuntimeEventEntry entry in finished)
 			{
-				this.pendingEntries.Remove(current3);
+				this.pendingEntries.Remove(entry);
 			}
 			this.Append(list);
 		}
@@ -724,23 +724,23 @@ namespace DorsaTro.NetworkUtils.EventLog
 		/// Tries open up to 5 times, sleeping retryDelay between attempts. Only the last failure is
 		/// wrapped in a DSEException, chosen by exception type.
 		/// </summary>
-		private static T0 OpenWithRetry<T0>(FileOpener<T0> open) where T0 : class
+		private static T OpenWithRetry<T>(FileOpener<T> open) where T : class
 		{
-			int num = 5;
-			T0 t = default(T0);
+			int attempts = 5;
+			T opened = default(T);
 			try
 			{
-				while (num > 0)
+				while (attempts > 0)
 				{
-					num--;
+					attempts--;
 					try
 					{
-						t = open();
+						opened = open();
 						break;
 					}
 					catch
 					{
-						if (num == 0)
+						if (attempts == 0)
 						{
 							throw;
 						}
@@ -752,23 +752,23 @@ namespace DorsaTro.NetworkUtils.EventLog
 			{
 				throw new DSEException(string.Format("Failed to grant permission to write to {0}.  Is the user added to the group \"Users\"?", PersistedEventLog.LogFile), innerException);
 			}
-			catch (ArgumentException innerException2)
+			catch (ArgumentException innerException)
 			{
-				throw new DSEException(string.Format("{0} may contain illegal characters used in paths.  Use double quotes around arguments containing spaces.", PersistedEventLog.LogFile), innerException2);
+				throw new DSEException(string.Format("{0} may contain illegal characters used in paths.  Use double quotes around arguments containing spaces.", PersistedEventLog.LogFile), innerException);
 			}
-			catch (IOException innerException3)
+			catch (IOException innerException)
 			{
-				throw new DSEException(string.Format("{0} may contain illegal characters used in paths.  Use double quotes around arguments containing spaces.", PersistedEventLog.LogFile), innerException3);
+				throw new DSEException(string.Format("{0} may contain illegal characters used in paths.  Use double quotes around arguments containing spaces.", PersistedEventLog.LogFile), innerException);
 			}
-			catch (System.Security.SecurityException innerException4)
+			catch (System.Security.SecurityException innerException)
 			{
-				throw new DSEException(string.Format("Failed to gain {0} write permission, may need to be run as administrator", PersistedEventLog.LogFile), innerException4);
+				throw new DSEException(string.Format("Failed to gain {0} write permission, may need to be run as administrator", PersistedEventLog.LogFile), innerException);
 			}
-			catch (Exception innerException5)
+			catch (Exception innerException)
 			{
-				throw new DSEException(string.Format("{0} may contain illegal characters used in paths.  Use double quotes around arguments containing spaces.", PersistedEventLog.LogFile), innerException5);
+				throw new DSEException(string.Format("{0} may contain illegal characters used in paths.  Use double quotes around arguments containing spaces.", PersistedEventLog.LogFile), innerException);
 			}
-			return t;
+			return opened;
 		}
 
 
@@ -821,13 +821,13 @@ namespace DorsaTro.NetworkUtils.EventLog
 				{
 					throw;
 				}
-				catch (Exception innerException2)
+				catch (Exception innerException)
 				{
-					throw new InvalidEventLogException(string.Format("Invalid sync points in event log \"{0}\"", PersistedEventLog.LogFile), innerException2);
+					throw new InvalidEventLogException(string.Format("Invalid sync points in event log \"{0}\"", PersistedEventLog.LogFile), innerException);
 				}
 			}
 		}
 
-		private delegate T0 FileOpener<T0>();
+		private delegate T FileOpener<T>();
 	}
 }
