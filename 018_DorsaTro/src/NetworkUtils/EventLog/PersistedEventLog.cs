@@ -358,8 +358,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 			{
 				if (File.Exists(PersistedEventLog.LogFile))
 				{
-					StreamWriter streamWriter = PersistedEventLog.OpenWithRetry<StreamWriter>(() => new StreamWriter(PersistedEventLog.LogFile, true));
-					writer = streamWriter;
+					writer = PersistedEventLog.OpenWithRetry<StreamWriter>(() => new StreamWriter(PersistedEventLog.LogFile, true));
 				}
 				else
 				{
@@ -387,22 +386,21 @@ namespace DorsaTro.NetworkUtils.EventLog
 						}
 						Logger.Instance.Log(Logger.Level.Debug, "Created event log sub-directory " + PersistedEventLog.LogDirectory, new object[0]);
 					}
-					StreamWriter streamWriter3 = PersistedEventLog.OpenWithRetry<StreamWriter>(() => new StreamWriter(PersistedEventLog.LogFile, true));
+					writer = PersistedEventLog.OpenWithRetry<StreamWriter>(() => new StreamWriter(PersistedEventLog.LogFile, true));
 					try
 					{
-						streamWriter3.WriteLine(this.header.ToString());
+						writer.WriteLine(this.header.ToString());
 					}
 					catch (IOException innerException)
 					{
-						streamWriter3.Close();
+						writer.Close();
 						throw new DSEException(string.Format("Unable to write event log header to \"{0}\"", PersistedEventLog.LogFile), innerException);
 					}
 					catch (Exception innerException)
 					{
-						streamWriter3.Close();
+						writer.Close();
 						throw new DSEException(string.Format("Unable to write event log header to \"{0}\"", PersistedEventLog.LogFile), innerException);
 					}
-					writer = streamWriter3;
 				}
 			}
 			return writer;
