@@ -75,23 +75,23 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         private void ObtainedGencommData(object sender, GenCommReadResult e)
         {
-            int num;
-            byte num2;
-            string str;
+            int alarmID;
+            byte page;
+            string name;
             // A reply that fills a custom alarm string is handled only as that, and is never also
             // treated as a function-code reply.
-            if (!this.RecordCustomDigitalAlarmNames(e) && TryGetDigitalInputPage(e.Request, out num, out num2))
+            if (!this.RecordCustomDigitalAlarmNames(e) && TryGetDigitalInputPage(e.Request, out alarmID, out page))
             {
-                if (this.DigitalInputString(num, num2, out str))
+                if (this.DigitalInputString(alarmID, page, out name))
                 {
-                    this.BroadcastNameChange(num, num2, str);
+                    this.BroadcastNameChange(alarmID, page, name);
                 }
             }
         }
 
         private bool RecordCustomDigitalAlarmNames(GenCommReadResult result)
         {
-            bool flag1 = false;
+            bool recorded = false;
             int key = this.AlarmIDFor((int) result.StartAddress);
             if (key != -1)
             {
@@ -100,10 +100,10 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 {
                     while (enumerator.MoveNext())
                     {
-                        ushort current = enumerator.Current;
+                        ushort character = enumerator.Current;
                         // Each 16-bit register holds one character, and trailing padding is
                         // trimmed below.
-                        builder.AppendFormat("{0}", (char) current);
+                        builder.AppendFormat("{0}", (char) character);
                     }
                 }
                 string input = builder.ToString().TrimEnd('\0').Trim();
@@ -115,9 +115,9 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 input = this.FallbackValue(key, input);
                 this.m_RateValues[key] = new RateUpdateCacheEntry(input);
                 this.BroadcastNameChange(key, (byte) 160, input);
-                flag1 = true;
+                recorded = true;
             }
-            return flag1;
+            return recorded;
         }
 
         private void ClearedCache(object sender, EventArgs e)
@@ -129,24 +129,24 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             {
                 while (enumerator.MoveNext())
                 {
-                    int current = enumerator.Current;
-                    dictionary[current] = true;
+                    int id = enumerator.Current;
+                    dictionary[id] = true;
                 }
             }
             this.m_RateValues.Clear();
-            using (Dictionary<int, bool>.KeyCollection.Enumerator enumerator2 = dictionary.Keys.GetEnumerator())
+            using (Dictionary<int, bool>.KeyCollection.Enumerator enumerator = dictionary.Keys.GetEnumerator())
             {
-                while (enumerator2.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    int current2 = enumerator2.Current;
-                    this.BroadcastNameChange(current2, (byte) 160, this.DigitalInputString(current2, 160));
+                    int id = enumerator.Current;
+                    this.BroadcastNameChange(id, (byte) 160, this.DigitalInputString(id, 160));
                 }
             }
         }
 
         public bool DigitalInputString(int id, byte page, out string value)
         {
-            bool flag = false;
+            bool found = false;
             value = string.Empty;
             GenCommReadRequest request = this.ReadRequestFor(page, id);
             GenCommReadResult result = this.m_Cache.Fetch(request);
@@ -163,17 +163,17 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                         // page cannot be resolved.
                         throw new DSEException("The dsa datatype wasn't known for digital input with custom alarm functionality enabled. Custom alarm types are unable to use the LookupDictionary Ranged datatype.");
                     }
-                    flag = this.UserDefinedAlarm(id, out value);
+                    found = this.UserDefinedAlarm(id, out value);
                 }
                 else if (this.m_AlarmEnum.IsAMember(index))
                 {
                     value = this.m_AlarmEnum[index];
-                    flag = true;
+                    found = true;
                 }
             }
             // Runs even when the method returns false, so value is never empty on return.
             value = this.FallbackValue(id, value);
-            return flag;
+            return found;
         }
 
         private string FallbackValue(int id, string value)
@@ -191,9 +191,9 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             {
                 throw new DSEException("The Auxillary Alarm page is unknown for digital input");
             }
-            string str = null;
-            this.DigitalInputString(id, page, out str);
-            return str;
+            string value = null;
+            this.DigitalInputString(id, page, out value);
+            return value;
         }
 
         private GenCommReadRequest ReadRequestFor(byte page, int id)
@@ -213,7 +213,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         private static bool TryGetDigitalInputPage(GenCommReadRequest request, out int alarmID, out byte page)
         {
-            bool flag = false;
+            bool found = false;
             alarmID = -1;
             page = 0;
             // A linear scan that compares references, because only the request object stored here
@@ -225,20 +225,20 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                     ushort key = pair.Key;
                     page = m_FakeRequestedPages[key];
                     alarmID = key - (page << 8);
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         public bool UserDefinedAlarm(int id, out string value)
         {
-            bool flag2;
+            bool found;
             // Ids from 0 to 511 are accepted, the same range AlarmIDFor returns.
             if ((id < 0) || (id > 0x1ff))
             {
-                flag2 = false;
+                found = false;
                 value = string.Empty;
             }
             else
@@ -248,12 +248,12 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 {
                     if (entry.m_IsPresent)
                     {
-                        flag2 = true;
+                        found = true;
                         value = entry.m_Value;
                     }
                     else
                     {
-                        flag2 = false;
+                        found = false;
                         value = string.Empty;
                     }
                 }
@@ -268,7 +268,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                         // without fetching again until the cache is cleared.
                         this.m_RateValues[id] = new RateUpdateCacheEntry();
                         value = string.Empty;
-                        flag2 = false;
+                        found = false;
                     }
                     else
                     {
@@ -276,11 +276,11 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                         // This relies on the result's start address mapping back to the same id in
                         // AlarmIDFor.
                         value = this.m_RateValues[id].m_Value;
-                        flag2 = this.m_RateValues[id].m_IsPresent;
+                        found = this.m_RateValues[id].m_IsPresent;
                     }
                 }
             }
-            return flag2;
+            return found;
         }
 
         /// <summary>
@@ -290,31 +290,31 @@ namespace DorsaTro.DesignEngine.NodeNetwork
         /// </summary>
         private ushort DigitalInputAlarmStringAddressFor(int id)
         {
-            int num = 200;
-            int num2 = 0;
+            int basePage = 200;
+            int firstID = 0;
             if (this.m_CustomAlarmOffset != null)
             {
-                foreach (int current in from elt in this.m_CustomAlarmOffset.IDs
+                foreach (int tableID in from elt in this.m_CustomAlarmOffset.IDs
                     orderby elt
                     select elt)
                 {
-                    if (id < current)
+                    if (id < tableID)
                     {
                         break;
                     }
-                    num2 = current;
-                    num = this.m_CustomAlarmOffset[current];
+                    firstID = tableID;
+                    basePage = this.m_CustomAlarmOffset[tableID];
                 }
             }
             // The result is cut to 16 bits, so a large id or base page wraps around.
-            return (ushort) ((num << 8) + ((id - num2) * 0x20));
+            return (ushort) ((basePage << 8) + ((id - firstID) * 0x20));
         }
 
         private int AlarmIDFor(int address)
         {
-            int num = -1;
-            int num2 = 200;
-            int num3 = 0;
+            int alarmID = -1;
+            int basePage = 200;
+            int firstID = 0;
             if (this.m_CustomAlarmOffset != null)
             {
                 // Assumes a table that is present is not empty, because list[count - 1] would
@@ -325,32 +325,32 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 int count = list.Count;
                 // Defaults to the last range, which has no upper bound, and earlier ranges are
                 // then checked for a match.
-                num3 = list[count - 1];
-                num2 = this.m_CustomAlarmOffset[num3];
+                firstID = list[count - 1];
+                basePage = this.m_CustomAlarmOffset[firstID];
                 for (int i = 0; i < (count - 1); i++)
                 {
-                    int num5 = this.m_CustomAlarmOffset[list[i]] << 8;
+                    int rangeStart = this.m_CustomAlarmOffset[list[i]] << 8;
                     // A range ends where the string block of the next table id would begin.
-                    int num6 = (num5 + ((list[i + 1] - list[i]) * 0x20)) - 1;
-                    if ((address >= num5) && (address <= num6))
+                    int rangeEnd = (rangeStart + ((list[i + 1] - list[i]) * 0x20)) - 1;
+                    if ((address >= rangeStart) && (address <= rangeEnd))
                     {
-                        num3 = list[i];
-                        num2 = this.m_CustomAlarmOffset[num3];
+                        firstID = list[i];
+                        basePage = this.m_CustomAlarmOffset[firstID];
                         break;
                     }
                 }
             }
-            if (address >= (num2 << 8))
+            if (address >= (basePage << 8))
             {
                 // Inverse of DigitalInputAlarmStringAddressFor. Any address inside a 32-register
                 // block maps to that block's id.
-                num = ((address - (num2 << 8)) / 0x20) + num3;
+                alarmID = ((address - (basePage << 8)) / 0x20) + firstID;
             }
-            if ((num > 0x1ff) || (num < 0))
+            if ((alarmID > 0x1ff) || (alarmID < 0))
             {
-                num = -1;
+                alarmID = -1;
             }
-            return num;
+            return alarmID;
         }
 
         private void BroadcastNameChange(int id, byte page, string description)
