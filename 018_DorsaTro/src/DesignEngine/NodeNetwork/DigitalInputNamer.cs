@@ -114,7 +114,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 // A blank string falls back, so listeners never receive an empty name.
                 input = this.FallbackValue(key, input);
                 this.m_RateValues[key] = new RateUpdateCacheEntry(input);
-                this.BroadcastNameChange(key, (byte) 160, input);
+                this.BroadcastNameChange(key, standardBasePage, input);
                 recorded = true;
             }
             return recorded;
@@ -139,7 +139,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 while (enumerator.MoveNext())
                 {
                     int id = enumerator.Current;
-                    this.BroadcastNameChange(id, (byte) 160, this.DigitalInputString(id, 160));
+                    this.BroadcastNameChange(id, standardBasePage, this.DigitalInputString(id, standardBasePage));
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 int index = result.Values[0];
                 if (index == 0)
                 {
-                    if (page != 160)
+                    if (page != standardBasePage)
                     {
                         // User-defined text is only addressed for page 160, so a zero on any other
                         // page cannot be resolved.
@@ -187,7 +187,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         public string DigitalInputString(int id, byte page)
         {
-            if (page != 160)
+            if (page != standardBasePage)
             {
                 throw new DSEException("The Auxillary Alarm page is unknown for digital input");
             }
