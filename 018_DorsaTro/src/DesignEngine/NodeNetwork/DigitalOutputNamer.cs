@@ -71,16 +71,16 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         private void ObtainedGencommData(object sender, GenCommReadResult e)
         {
-            int num;
-            byte num2;
-            if (this.TryGetDigitalOutputPage(e.Request, out num, out num2))
+            int id;
+            byte page;
+            if (this.TryGetDigitalOutputPage(e.Request, out id, out page))
             {
                 // Keyed by the request address, but in DigitalOutputString a missing result stores
                 // its entry under the bare id.
-                this.m_RateValues[(int) e.Request.StartAddress] = new RateUpdateCacheEntry(e.Values[0], num, num2);
+                this.m_RateValues[(int) e.Request.StartAddress] = new RateUpdateCacheEntry(e.Values[0], id, page);
             }
             // Runs even when the request is not one of these, and then sends id -1 on page 0.
-            this.BroadcastNameChange(num, num2);
+            this.BroadcastNameChange(id, page);
         }
 
         private void ClearedCache(object sender, EventArgs e)
@@ -112,7 +112,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         private bool TryGetDigitalOutputPage(GenCommReadRequest request, out int id, out byte page)
         {
-            bool flag = false;
+            bool found = false;
             id = -1;
             page = 0;
             // Matches on address alone, so any request that starts at a recorded address counts as
@@ -120,9 +120,9 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             if (m_FakeRequestedPages.TryGetValue(request.StartAddress, out page))
             {
                 id = ((int) request.StartAddress - (page << 8)) / 2;
-                flag = true;
+                found = true;
             }
-            return flag;
+            return found;
         }
 
         private void BroadcastNameChange(int id, byte page)
@@ -146,7 +146,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
 
         public string DigitalOutputString(int id, string fallback, byte page)
         {
-            string str = string.Empty;
+            string name = string.Empty;
             GenCommReadRequest request = this.ReadRequestFor(page, id);
             GenCommReadResult result = this.m_Cache.Fetch(request);
             if (result == null)
@@ -156,13 +156,13 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             else
             {
                 int index = result.Values[0];
-                str = this.m_Namer.OutputName(index);
+                name = this.m_Namer.OutputName(index);
             }
-            if (string.IsNullOrEmpty(str))
+            if (string.IsNullOrEmpty(name))
             {
-                str = fallback;
+                name = fallback;
             }
-            return str;
+            return name;
         }
 
         public string AnalogueOutputString(int id, string fallback, byte page)
