@@ -13,21 +13,21 @@ namespace DorsaTro.DesignEngine.NodeNetwork
     {
         private IEnumerator<int> enumerator;
         private IEnumerable<int> values;
-        private CanError ec;
+        private CanError currentError;
 
         public CanGencomToErrorCode(IEnumerable<int> values)
         {
             this.values = values;
             this.enumerator = values.GetEnumerator();
             // Leaves Current null until the first successful MoveNext.
-            this.ec = null;
+            this.currentError = null;
         }
 
         public CanError Current
         {
             get
             {
-                return this.ec;
+                return this.currentError;
             }
         }
 
@@ -38,41 +38,41 @@ namespace DorsaTro.DesignEngine.NodeNetwork
         public IEnumerator<CanError> GetEnumerator()
         {
             this.enumerator = this.values.GetEnumerator();
-            this.ec = null;
+            this.currentError = null;
             return this;
         }
 
         public bool MoveNext()
         {
-            bool flag = false;
-            uint num = 0;
-            ushort num2 = 0;
-            ushort num3 = 0;
+            bool complete = false;
+            uint troubleCode = 0;
+            ushort engineTypeCode = 0;
+            ushort reserved = 0;
             if (this.enumerator.MoveNext())
             {
                 // The first two values form one 32-bit code, high half first; e.g. 1 then 5 gives
                 // 0x00010005.
-                num = (uint) (this.enumerator.Current << 0x10);
+                troubleCode = (uint) (this.enumerator.Current << 0x10);
                 if (this.enumerator.MoveNext())
                 {
                     // The low half is added as an int, so a value above 0xFFFF or below zero
                     // spills into the high half.
-                    num += (uint) this.enumerator.Current;
+                    troubleCode += (uint) this.enumerator.Current;
                     if (this.enumerator.MoveNext())
                     {
-                        num2 = (ushort) this.enumerator.Current;
+                        engineTypeCode = (ushort) this.enumerator.Current;
                         if (this.enumerator.MoveNext())
                         {
-                            num3 = (ushort) this.enumerator.Current;
+                            reserved = (ushort) this.enumerator.Current;
                             // A trailing group of fewer than four values is dropped and ends the
                             // enumeration, and Current keeps the last complete code.
-                            this.ec = new CanError(num, num2, num3);
-                            flag = true;
+                            this.currentError = new CanError(troubleCode, engineTypeCode, reserved);
+                            complete = true;
                         }
                     }
                 }
             }
-            return flag;
+            return complete;
         }
 
         public void Reset()
@@ -80,7 +80,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             // Reset is passed on to the source enumerator, which can throw for sources that do not
             // support it, such as iterator blocks.
             this.enumerator.Reset();
-            this.ec = null;
+            this.currentError = null;
         }
 
         object IEnumerator.Current
