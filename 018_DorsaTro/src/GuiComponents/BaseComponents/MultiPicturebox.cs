@@ -38,7 +38,7 @@ namespace DorsaTro.GuiComponents.BaseComponents {
 
 		public void ShowImage(Image img) {
 			// Matches by reference; an image not in the list gives -1, which the setter ignores.
-			this.ImageIndex = myImageList.FindIndex(image => (object)image == (object)img);
+			this.ImageIndex = myImageList.FindIndex(image => image == img);
 		}
 
 		public bool ImageExists(int index) {

@@ -217,7 +217,7 @@ namespace DorsaTro.NetworkUtils.EventLog
 							// passed twice is parked only once.
 							foreach (RuntimeEventEntry pending in this.pendingEntries)
 							{
-								if ((object)pending == (object)runtimeEventEntry)
+								if (pending == runtimeEventEntry)
 								{
 									parked = true;
 									break;
