@@ -108,9 +108,9 @@ namespace DorsaTro.GuiComponents
         public override bool Contains(INode node)
         {
             bool found = false;
-            foreach (INode node2 in this.Contained)
+            foreach (INode child in this.Contained)
             {
-                if (node2 == node || node2.Contains(node))
+                if (child == node || child.Contains(node))
                 {
                     found = true;
                     break;

@@ -435,14 +435,14 @@ namespace DorsaTro.CommonGui.Dialogs
                         }
                         break;
                     case "ExportToPdf":
-                        SaveFileDialog saveFile2 = new SaveFileDialog();
-                        saveFile2.Filter = Network_CommonGUI_Resources.FileFilter_Pdf + "|*.pdf";
-                        saveFile2.InitialDirectory =
+                        SaveFileDialog pdfSaveFile = new SaveFileDialog();
+                        pdfSaveFile.Filter = Network_CommonGUI_Resources.FileFilter_Pdf + "|*.pdf";
+                        pdfSaveFile.InitialDirectory =
                             Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                        if (saveFile2.ShowDialog() == DialogResult.OK)
+                        if (pdfSaveFile.ShowDialog() == DialogResult.OK)
                         {
                             UltraGridDocumentExporter pdfExport = new UltraGridDocumentExporter();
-                            pdfExport.Export(grid, saveFile2.FileName, GridExportFileFormat.PDF);
+                            pdfExport.Export(grid, pdfSaveFile.FileName, GridExportFileFormat.PDF);
                         }
                         break;
                     // Tool keys not handled here belong to tools added through AddTool and are

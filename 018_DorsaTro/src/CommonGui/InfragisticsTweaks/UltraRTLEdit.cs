@@ -43,8 +43,8 @@ public sealed class UltraRTLEdit : UltraTextEditor, IUIElementDrawFilter
 		{
 			// A leading right-to-left mark (U+200F) makes the text lay out right-to-left.
 			text = "\u200F" + base.Text;
-			SizeF size2 = drawParams.Graphics.MeasureString(text, drawParams.Font);
-			float width = size2.Width;
+			SizeF textSize = drawParams.Graphics.MeasureString(text, drawParams.Font);
+			float width = textSize.Width;
 
 			// Right-aligns the text. When the text is wider than the box the offset is negative
 			// and the start is clipped.

@@ -109,8 +109,8 @@ public sealed class UltraRTLGrid : UltraGrid, IUIElementDrawFilter
 				// The mark and the right-alignment work as in UltraRTLEdit. The text is drawn at
 				// the top of the cell, not centred.
 				text = "\u200F" + cell.Text;
-				SizeF size2 = drawParams.Graphics.MeasureString(text, drawParams.Font);
-				float width = size2.Width;
+				SizeF textSize = drawParams.Graphics.MeasureString(text, drawParams.Font);
+				float width = textSize.Width;
 
 				rectOffset = (int)(rect.Width - width);
 			}

@@ -240,11 +240,11 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
             bool error = false;
             Dictionary<int, String> alarmStates = new Dictionary<int, string>();
             {
-                Object p2;
+                Object stored;
                 // The first pass writes the states sorted by id and records each translated text.
                 // The array pass below then reuses those texts by id.
-                if ( dictionaries.TryGetValue( "AlarmStates", out p2 ) ) { // Save and check the states in order, and then go back and do it again in grouped
-                    LookupDictionary<int> dict = p2 as LookupDictionary<int>;
+                if ( dictionaries.TryGetValue( "AlarmStates", out stored ) ) { // Save and check the states in order, and then go back and do it again in grouped
+                    LookupDictionary<int> dict = stored as LookupDictionary<int>;
                     if ( dict != null ) {
                         writer.WriteLine();
                         writer.WriteLine( "Dictionary 'AlarmStates' in ordered form" );
@@ -265,8 +265,8 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
                 // Ids from 0 to the maximum are written one line each. Gaps get an empty line, so
                 // the line position always equals the id. For example, with ids 0, 1 and 3, line 2
                 // is blank. Max throws if the dictionary has no ids.
-                if ( dictionaries.TryGetValue( "AlarmStates", out p2 ) ) { // Like DC / MIB third party coding - write array in ordered form
-                    LookupDictionary<int> dict = p2 as LookupDictionary<int>;
+                if ( dictionaries.TryGetValue( "AlarmStates", out stored ) ) { // Like DC / MIB third party coding - write array in ordered form
+                    LookupDictionary<int> dict = stored as LookupDictionary<int>;
                     if ( dict != null ) {
                         int maxId = dict.IDs.Max();
                         writer.WriteLine();
@@ -282,8 +282,8 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core {
                     writer.WriteLine( "end of array" );
                     writer.WriteLine( "end of content" );
                 }
-                if ( dictionaries.TryGetValue( "EngineeringUnits", out p2 ) ) { // Like For DC / MIB third party coding - write array in ordered form
-                    LookupDictionary<string> dict = p2 as LookupDictionary<string>;
+                if ( dictionaries.TryGetValue( "EngineeringUnits", out stored ) ) { // Like For DC / MIB third party coding - write array in ordered form
+                    LookupDictionary<string> dict = stored as LookupDictionary<string>;
                     if ( dict != null ) {
                         int maxId = dict.IDs.Max();
                         writer.WriteLine( "" );

@@ -41,23 +41,23 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
 			return Intersection(other) != null;
 		}
 
-		public Boolean IntersectsWithAny(System.Collections.Generic.IEnumerable<TypeSpecification> obj)
+		public Boolean IntersectsWithAny(System.Collections.Generic.IEnumerable<TypeSpecification> types)
 		{
 			
-			Boolean B = false;
+			Boolean intersects = false;
 
-			foreach (TypeSpecification ref1 in obj)
+			foreach (TypeSpecification type in types)
 			{
 				// Checked in both directions, because Intersection may not be symmetric in
 				// subclasses.
-				if ((IntersectsWith(ref1)) || (ref1.IntersectsWith(this)))
+				if ((IntersectsWith(type)) || (type.IntersectsWith(this)))
 				{
-					B = true;
+					intersects = true;
 					break;
 				}
 			}
 
-			return B;
+			return intersects;
 		}
 
 		public abstract System.Type DataValueType { get; }
