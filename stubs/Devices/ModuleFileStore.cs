@@ -35,7 +35,7 @@ namespace Stubs.Devices
 
         // Part codes the module takes (written by FileWriter), and the compression bit mask of
         // each part that may travel shrunk.
-        private static readonly byte[] writable = { 0x03, 0x04, 0x05, 0x07, 0x08, 0x11, 0x12, 0x13, 0x14, 0x15, 0x16 };
+        private static readonly byte[] writable = { MainConfiguration, ExpansionConfiguration, DisplayDefinition, Language, EngineFile, 0x11, 0x12, 0x13, 0x14, 0x15, 0x16 };
         private static readonly Dictionary<byte, ushort> compressionMasks = new Dictionary<byte, ushort>
         {
             { MainConfiguration, 0x8001 }, { ExpansionConfiguration, 0x8002 }, { DisplayDefinition, 0x8010 }, { EngineFile, 0x8004 }
