@@ -92,7 +92,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
         private bool RecordCustomDigitalAlarmNames(GenCommReadResult result)
         {
             bool recorded = false;
-            int key = this.AlarmIDFor((int) result.StartAddress);
+            int key = this.AlarmIDFor(result.StartAddress);
             if (key != -1)
             {
                 StringBuilder builder = new StringBuilder();
@@ -261,7 +261,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
                 {
                     ushort address = this.DigitalInputAlarmStringAddressFor(id);
                     GenCommReadRequest request = new GenCommReadRequest(address, 0x20, 0xff, false);
-                    GenCommReadResult result = (this.AlarmIDFor((int) address) == id) ? this.m_Cache.Fetch(request) : null;
+                    GenCommReadResult result = (this.AlarmIDFor(address) == id) ? this.m_Cache.Fetch(request) : null;
                     if (result == null)
                     {
                         // Records the id as known but absent, so later calls return false at once

@@ -77,7 +77,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             {
                 // Keyed by the request address, but in DigitalOutputString a missing result stores
                 // its entry under the bare id.
-                this.m_RateValues[(int) e.Request.StartAddress] = new RateUpdateCacheEntry(e.Values[0], id, page);
+                this.m_RateValues[e.Request.StartAddress] = new RateUpdateCacheEntry(e.Values[0], id, page);
             }
             // Runs even when the request is not one of these, and then sends id -1 on page 0.
             this.BroadcastNameChange(id, page);
@@ -119,7 +119,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork
             // a match.
             if (m_FakeRequestedPages.TryGetValue(request.StartAddress, out page))
             {
-                id = ((int) request.StartAddress - (page << 8)) / 2;
+                id = (request.StartAddress - (page << 8)) / 2;
                 found = true;
             }
             return found;
