@@ -107,7 +107,7 @@ public class FirmwareTests
         {
             // The module was let go for the firmware updater before the refusal, and nothing
             // takes it back after a failed send.
-            Ui.Field<ModuleContext>("moduleContext").b();
+            Ui.Field<ModuleContext>("moduleContext").ReacquireModule();
             Disconnect(module, package);
         }
     }
@@ -183,7 +183,7 @@ public class FirmwareTests
             // module let go; the shared window goes on without them.
             object controller = Ui.Field<object>("firmwareUpdateController");
             controller.GetType().GetField("transferInProgress", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(controller, false);
-            Ui.Field<ModuleContext>("moduleContext").b();
+            Ui.Field<ModuleContext>("moduleContext").ReacquireModule();
             Disconnect(module, package);
         }
     }

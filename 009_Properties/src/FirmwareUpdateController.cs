@@ -391,12 +391,12 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
             // RequestCompleted, and a failure is silenced by the empty RequestFailed.
             GenCommWriteRequest request = new GenCommWriteRequest(4104, values);
             moduleContext.Module.WriteRegistersImmediate(request, this);
-            moduleContext.c();
+            moduleContext.ReleaseModule();
         }
         else
         {
             mainView.ShowMessage("Not able to reset device as it needs to be in bootloader mode.", "Firmware Update Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-            moduleContext.c();
+            moduleContext.ReleaseModule();
         }
 
         mainView.SetStatusText("Updating firmware");
@@ -434,7 +434,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
     {
         if (device == null)
         {
-            Version embeddedVer = moduleContext.ez();
+            Version embeddedVer = moduleContext.GetFWVersion();
             // Over USB the firmware is only forced when the embedded version differs from the file
             // version, unless the user overrides with Control held. Serial always forces the
             // update.
@@ -990,7 +990,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         // Only a USB write that actually started triggers the context step after completion.
         if (device == null && writeStarted)
         {
-            moduleContext.b();
+            moduleContext.ReacquireModule();
         }
         if (openToken != null && device != null)
         {

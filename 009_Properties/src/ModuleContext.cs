@@ -20,8 +20,8 @@ public class ModuleContext
     private ModuleVersionInfo versionInfo = new ModuleVersionInfo();
     // Set while the firmware updater has the module; no version read is started then.
     private bool released;
-    // The window's thread, which the fetcher and the module belong to; c() and b() are called on
-    // the write thread and do their work here.
+    // The window's thread, which the fetcher and the module belong to; ReleaseModule() and
+    // ReacquireModule() are called on the write thread and do their work here.
     private readonly ThreadBinder thread = new ThreadBinder();
 
     public ModuleContext(IMainView view)
@@ -80,14 +80,6 @@ public class ModuleContext
     }
 
     /// <summary>
-    /// The firmware version embedded in the module, compared with a package's version.
-    /// </summary>
-    public Version ez()
-    {
-        return GetFWVersion();
-    }
-
-    /// <summary>
     /// The versions read from the module; not valid until the read has finished.
     /// </summary>
     public ModuleVersionInfo ModuleVersionInfo
@@ -115,7 +107,7 @@ public class ModuleContext
     /// <summary>
     /// Lets go of the module so that the firmware updater can take the device.
     /// </summary>
-    public void c()
+    public void ReleaseModule()
     {
         thread.Call(delegate()
         {
@@ -127,7 +119,7 @@ public class ModuleContext
     /// <summary>
     /// Takes the module back after a write, and reads its versions again.
     /// </summary>
-    public void b()
+    public void ReacquireModule()
     {
         thread.Call(delegate()
         {
