@@ -60,13 +60,13 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
     /// <summary>
     /// Constructor.
     /// </summary>
-    /// <param name="printForm"></param>
-    /// <param name="scadaPrintForm"></param>
-    public FirmwareUpdateController(IMainView printForm, ModuleContext scadaPrintForm)
+    /// <param name="view"></param>
+    /// <param name="context"></param>
+    public FirmwareUpdateController(IMainView view, ModuleContext context)
     {
         //form to pass messages to and log data with, etc
-        mainView = printForm;
-        ModuleContextAssign(scadaPrintForm);
+        mainView = view;
+        ModuleContextAssign(context);
         pendingFiles = new List<Tuple<DSEFlashFileType, FileWriter.FileType, string>>();
     }
 
