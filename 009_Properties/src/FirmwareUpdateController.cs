@@ -838,9 +838,9 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
                 // variant. A variant of ushort.MaxValue is not compared. Example: major 3, minor 2
                 // gives 0x0302.
                 ok = false;
-                ushort engMaj = versionInfo[VersionType.currentEngineModule];
-                ushort fMaj = (ushort)((header.EngineMajorVersion << 8) + header.EngineMinorVersion);
-                if (engMaj != fMaj)
+                ushort moduleEngVersion = versionInfo[VersionType.currentEngineModule];
+                ushort fileEngVersion = (ushort)((header.EngineMajorVersion << 8) + header.EngineMinorVersion);
+                if (moduleEngVersion != fileEngVersion)
                 {
                     ok = true;
                 }
@@ -855,8 +855,8 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
                     {
                         ok = true;
                     }
-                    ushort fileEngType = versionInfo[VersionType.currentEngineTypeFlags];
-                    if (fileEngType != ushort.MaxValue && fileEngType != header.EngineTypeFlags)
+                    ushort moduleEngTypeFlags = versionInfo[VersionType.currentEngineTypeFlags];
+                    if (moduleEngTypeFlags != ushort.MaxValue && moduleEngTypeFlags != header.EngineTypeFlags)
                     {
                         ok = true;
                     }
