@@ -1021,7 +1021,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
         bool found = false;
         foreach (IGencomDevice dev in CommsManager.Instance.USBGencomDevices)
         {
-            if (((DorsaTro.Comms.USB.IUSBChannel)((IDSEDevice)dev).Channel).GetModuleDescriptor.USBIdentifier == target)
+            if (((DorsaTro.Comms.USB.IUSBChannel)dev.Channel).GetModuleDescriptor.USBIdentifier == target)
             {
                 // A second match clears the result and stops the scan, so duplicates report false.
                 if (found)
