@@ -987,7 +987,7 @@ internal class FirmwareUpdateController : IGenCommWriteFeedback
     {
         mainView.SetProgressVisible(false);
         mainView.SetStatusText("Complete");
-        // Only a USB write that actually started triggers the context step after completion.
+        // Only a USB write that actually started takes the module back after completion.
         if (device == null && writeStarted)
         {
             moduleContext.ReacquireModule();
