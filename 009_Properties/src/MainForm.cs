@@ -349,7 +349,7 @@ public class MainForm : Form, IMainView
 
                 // A file counts as FPC only when it has this type code and header version exactly
                 // 1.0. Other versions fall through to PCF handling.
-                if ((fileHeader.FileTypeCode == 0xD009) && (fileHeader.MajorVersion == 1) && (fileHeader.MinorVersion == 0))
+                if ((fileHeader.FileTypeCode == DorsaTro.FileHeaders.BrareLiaFile.FLASH_FILE_TYPE_CODE) && (fileHeader.MajorVersion == DorsaTro.FileHeaders.BrareLiaFile.FLASH_FILE_MAJOR_VERSION) && (fileHeader.MinorVersion == DorsaTro.FileHeaders.BrareLiaFile.FLASH_FILE_MINOR_VERSION))
                 {
                     isCorrectFileType = true;
                 }
