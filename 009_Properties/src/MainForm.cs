@@ -153,10 +153,9 @@ public class MainForm : Form, IMainView
         foreach (DorsaTro.Comms.IGencomDevice device in DorsaTro.Comms.CommsManager.Instance.GencomDevices)
         {
             // Only devices whose channel is a serial channel of the Standard comms type are
-            // offered as external devices. A device that is not an IDSEDevice would throw a
-            // NullReferenceException here.
-            if (((device as DorsaTro.Comms.IDSEDevice).Channel is DorsaTro.Comms.Serial.ISerialChannel)
-                && (device as DorsaTro.Comms.IDSEDevice).Channel.CommsType == DorsaTro.Comms.CommsSettings.CommsType.Standard)
+            // offered as external devices.
+            if ((device.Channel is DorsaTro.Comms.Serial.ISerialChannel)
+                && device.Channel.CommsType == DorsaTro.Comms.CommsSettings.CommsType.Standard)
             {
                 commsDeviceSelectUltraComboEditor.Items.Add(device, device.FriendlyName);
             }
