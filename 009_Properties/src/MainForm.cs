@@ -404,7 +404,7 @@ public class MainForm : Form, IMainView
 
     #region Unused generated handlers
 
-    private void serialPortComboBox_ItemNotInList(object sender, Infragistics.Win.UltraWinEditors.ValidationErrorEventArgs msg)
+    private void serialPortComboBox_ItemNotInList(object sender, Infragistics.Win.UltraWinEditors.ValidationErrorEventArgs e)
     {
     }
 
