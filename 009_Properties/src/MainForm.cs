@@ -74,7 +74,7 @@ public class MainForm : Form, IMainView
         // does nothing but refresh the buttons.
         if (usbController.ConfigurationLoaded)
         {
-            usbController.SendConfiguration();
+            usbController.FetchConfiguration();
         }
         else if (firmwareUpdateController.ConfigurationLoaded)
         {

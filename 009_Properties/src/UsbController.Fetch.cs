@@ -83,7 +83,7 @@ internal partial class UsbController
     /// Reads the configuration from the USB module, on a worker thread; the configuration read
     /// replaces the loaded one.
     /// </summary>
-    public void SendConfiguration()
+    public void FetchConfiguration()
     {
         try
         {
