@@ -13,8 +13,8 @@ namespace Module_Specific
             XDocument doc = new XDocument(ModuleSpecificElement);                        
             // This module's own assembly, not the caller's.
             Assembly assembly = Assembly.GetExecutingAssembly();
-            string[] namespaces = assembly.GetManifestResourceNames();
-            foreach (string file in namespaces)
+            string[] resourceNames = assembly.GetManifestResourceNames();
+            foreach (string file in resourceNames)
             {
    	    	    // Every embedded resource is parsed as XML; a non-XML one throws and aborts the
    	    	    // whole call.
