@@ -57,7 +57,7 @@ public class Crc16
 			unchecked
 			{
 				for (int i = 0; i < len; i++)
-					crc = (ushort)((crc >> 8) ^ crc16_table[(crc ^ ((ushort)buffer[i])) & 0x00FF]);
+					crc = (ushort)((crc >> 8) ^ crc16_table[(crc ^ buffer[i]) & 0x00FF]);
 			}
 
    			return crc;
