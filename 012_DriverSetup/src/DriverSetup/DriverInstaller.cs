@@ -139,10 +139,10 @@ namespace DriverSetup {
             // Case-insensitive substring match, so one name can remove several store entries. Only
             // errors from individual removals are caught.
             var drivers = DriverStore.ExistingDrivers.Where(s => s.ToLower().Contains(folder));
-            foreach (var d in drivers) {
-                Console.WriteLine(StringTable.GetText28() + d);
+            foreach (var driver in drivers) {
+                Console.WriteLine(StringTable.GetText28() + driver);
                 try {
-                    DriverStore.RemoveDriver(d);
+                    DriverStore.RemoveDriver(driver);
                 }
                 catch (Exception) {
                     Console.WriteLine(StringTable.GetText29());
@@ -152,8 +152,8 @@ namespace DriverSetup {
         }
 
         public static void ListDrivers() {
-            foreach (string b in DriverStore.ExistingDrivers) {
-                Console.WriteLine(b);
+            foreach (string driver in DriverStore.ExistingDrivers) {
+                Console.WriteLine(driver);
             }
         }
 
