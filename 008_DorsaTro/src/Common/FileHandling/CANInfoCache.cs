@@ -21,12 +21,12 @@ namespace DorsaTro.Common.FileHandling
         /// <summary>
         /// Validate function for definintion of valid assembly for CAN Attribute - this is used by the base class
         /// </summary>
-        public bool Validate(Assembly @as, EngineAssemblyInformation by)
+        public bool Validate(Assembly assembly, EngineAssemblyInformation information)
         {
-            bool result = EngineCreator.Validate(@as, by.CustomAttribute);
+            bool result = EngineCreator.Validate(assembly, information.CustomAttribute);
             if (!result)
             {
-                Console.WriteLine("CAN Attribute not valid for assembly {0} with location {1}", Path.GetFileName(by.AssemblyFile), by.AssemblyFile);
+                Console.WriteLine("CAN Attribute not valid for assembly {0} with location {1}", Path.GetFileName(information.AssemblyFile), information.AssemblyFile);
             }
             return result;
         }
