@@ -276,7 +276,7 @@ namespace DorsaTro.Common.FileHandling
                 {
                     foreach (EngineAssemblyInformation engineAssembly in m_AssemblyList)
                     {
-                        if ((object)engineAssembly == (object)information)
+                        if (engineAssembly == information)
                         {
                             m_AssemblyList.Remove(engineAssembly);
                             break;
