@@ -96,7 +96,7 @@ namespace DorsaTro.Common.FileHandling
             }
         }
 
-        private static void AddFoundEngineToCache(List<EngineAssemblyInformation> information, EngineAssemblyInformation ass, bool overwriteExisting)
+        private static void AddFoundEngineToCache(List<EngineAssemblyInformation> cache, EngineAssemblyInformation ass, bool overwriteExisting)
         {
             bool foundSimilar = false;
             EngineVersion foundVersion = new EngineVersion(
@@ -106,9 +106,9 @@ namespace DorsaTro.Common.FileHandling
             if (!foundVersion.IsNotApplicable())
             {
                 // Scan through the list - if we find a version of this with a lower version, swap it out for this one
-                for (int scanLoop = 0; scanLoop < information.Count; scanLoop++)
+                for (int scanLoop = 0; scanLoop < cache.Count; scanLoop++)
                 {
-                    EngineAssemblyInformation addedAssembly = information[scanLoop];
+                    EngineAssemblyInformation addedAssembly = cache[scanLoop];
                     if (addedAssembly.CustomAttribute.FileTypeCode == ass.CustomAttribute.FileTypeCode)
                     {
                         if (addedAssembly.CustomAttribute.EngineTypeCode == ass.CustomAttribute.EngineTypeCode)
@@ -148,7 +148,7 @@ namespace DorsaTro.Common.FileHandling
                                             if (shouldReplace)
                                             {
                                                 UpdateEngineName(ass);
-                                                information[scanLoop] = ass;
+                                                cache[scanLoop] = ass;
                                                 Console.WriteLine("Using        Engine " + ass.CustomAttribute.Description);
                                             }
                                             foundSimilar = true;
@@ -166,7 +166,7 @@ namespace DorsaTro.Common.FileHandling
                 if (!foundSimilar)
                 {
                     UpdateEngineName(ass);
-                    information.Add(ass);
+                    cache.Add(ass);
                 }
             }
         }
