@@ -80,7 +80,7 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         /// running.
         /// </summary>
         private int responsePending;
-        private bool ERIN;
+        private bool awaitingReply;
         private PELRETOFirmwareUpdateInformationAttribute bootinfo;
         private Queue<FirmwareUpdateStep> UpdateSteps;
         private bool requiresVerify;
@@ -267,17 +267,17 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             }
             
             // The idle link check is sent only when three things hold: no reply grace is counting
-            // down, the PDU queue is empty, and ERIN is clear. Every command send below sets ERIN,
-            // and while it is set this timer transmits nothing.
+            // down, the PDU queue is empty, and awaitingReply is clear. Every command send below
+            // sets awaitingReply, and while it is set this timer transmits nothing.
             if ((0 == responsePending) &&
                  (true == PDUQueueIsEmpty) &&
-                 (false == ERIN))
+                 (false == awaitingReply))
             {
                 linkUp = false;
                 // Nothing going on - just poll the microprocessor
                 // to see if the comms is still up.
                 Transmit(new ProtocolDataUnit((byte)MessageType.LinkCheck), false);
-                ERIN = false;
+                awaitingReply = false;
             }
         }
 
@@ -358,15 +358,16 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
 
         /// <summary>
         /// Handles the reply to the request in flight. Any reply shows the link is up and ends the
-        /// wait that ERIN holds. An answer is dealt with by the request's code; a 'P##' progress
-        /// reply to a status poll is shown and the poll is re-armed; a NAK fails the request. Only
-        /// handled replies end the request, anything else is left to the response timer.
+        /// wait that awaitingReply holds. An answer is dealt with by the request's code; a 'P##'
+        /// progress reply to a status poll is shown and the poll is re-armed; a NAK fails the
+        /// request. Only handled replies end the request, anything else is left to the response
+        /// timer.
         /// </summary>
         protected override bool channel_DataRxd(ProtocolDataUnit pduTx, ProtocolDataUnit pduRx)
         {
             threadChecker.Check();
             linkUp = true;
-            ERIN = false;
+            awaitingReply = false;
 
             bool handled = IsAcknowleged(pduRx, pduTx);
             if (handled)
@@ -623,8 +624,8 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         #region Flash I/O Mechanics
 
         /// <summary>
-        /// The step is completed by the ACK handler, not here. ERIN is set after Transmit, so
-        /// Transmit receives true only for the first command sent while ERIN is clear.
+        /// The step is completed by the ACK handler, not here. awaitingReply is set after Transmit,
+        /// so Transmit receives true only for the first command sent while awaitingReply is clear.
         /// </summary>
         private void lockUnlockFlash(bool lock1,
                                      uint baseAddress, 
@@ -634,10 +635,10 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             Transmit(makePDUTwoParas((byte)((lock1) ? MessageType.LockFlash : MessageType.UnlockFlash),
                                       baseAddress,
                                        length),
-                                        !ERIN);
+                                        !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
         }
         
         /// <summary>
@@ -646,10 +647,10 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         private void reset()
         {
             // Prepare the fixed part..
-            Transmit(makePDUNoPara((byte)MessageType.Quit), !ERIN);
+            Transmit(makePDUNoPara((byte)MessageType.Quit), !awaitingReply);
             
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
 
             // The step completes as soon as Quit is handed to Transmit, without waiting for the
             // 'q' reply.
@@ -662,10 +663,10 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         private void reset_micro()
         {
             // Prepare the fixed part..
-            Transmit(makePDUNoPara((byte)MessageType.Reset), !ERIN);
+            Transmit(makePDUNoPara((byte)MessageType.Reset), !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
 
             // Completes on send, like reset, without waiting for the 'r' reply.
             OnStepCompleted();
@@ -674,10 +675,10 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         private void jump_to_loc(uint address)
         {
             // Prepare the fixed part..
-            Transmit(makePDUOnePara((byte)MessageType.Jump, address), !ERIN);
+            Transmit(makePDUOnePara((byte)MessageType.Jump, address), !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
             // Completes on send, without waiting for the ACK.
             OnStepCompleted();
         }
@@ -689,42 +690,42 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             
             // The PDU is built by the virtual CreatePDUForCoProTransfer so a subclass can change
             // it. Here it carries the bare code only.
-            Transmit(CreatePDUForCoProTransfer(messageType), !ERIN);
+            Transmit(CreatePDUForCoProTransfer(messageType), !awaitingReply);
             
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
         }
 
         private void special_write_end(MessageType messageType)
         {
-            Transmit(makePDUNoPara((byte)messageType), !ERIN);
+            Transmit(makePDUNoPara((byte)messageType), !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
         }
 
         private void eraseFlash()
         {
-            Transmit(makePDUNoPara((byte)MessageType.EraseFlash), !ERIN);
+            Transmit(makePDUNoPara((byte)MessageType.EraseFlash), !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
         }
 
         private void pollEraseFlash()
         {
-            Transmit(makePDUNoPara((byte)MessageType.EraseFlashStatus), !ERIN);
+            Transmit(makePDUNoPara((byte)MessageType.EraseFlashStatus), !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
         }
         
         private void writeBufferedFile()
         {
-            Transmit(makePDUNoPara((byte)MessageType.WriteBufferedFile), !ERIN);
+            Transmit(makePDUNoPara((byte)MessageType.WriteBufferedFile), !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
         }
 
         /// <summary>
@@ -752,10 +753,10 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
         {
             // Same four-tick reply grace as special_write_begin.
             responsePending = 4;
-            Transmit(makePDUNoPara((byte)MessageType.WriteBufferedFileStatus), !ERIN);
+            Transmit(makePDUNoPara((byte)MessageType.WriteBufferedFileStatus), !awaitingReply);
 
             // Allow retry if PDU lost..
-            ERIN = true;
+            awaitingReply = true;
         }
         #endregion
         #endregion
