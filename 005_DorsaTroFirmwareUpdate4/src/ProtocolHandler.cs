@@ -65,7 +65,7 @@ namespace DorsaTro.FirmwareUpdate_4
             // Every frame opens with the raw start marker; all bytes after it go through stuffing,
             // so no reserved value can appear inside the frame and the receiver can resynchronise
             // on the markers alone.
-            encoded.Insert(0, (byte)StartMarker);
+            encoded.Insert(0, StartMarker);
 
             // Each payload byte equal to one of the reserved values 252 to 255 becomes two bytes,
             // the escape byte and then its substitute. For example, payload 0x01 0xFE 0x02 goes
@@ -79,7 +79,7 @@ namespace DorsaTro.FirmwareUpdate_4
             ushort crc = CRCMaker.CalcCRC(new ByteArray(new List<byte>(bytes).ToArray()));
             EncodeByte(encoded, crc);
             // The end marker is added raw and always last, after the CRC.
-            encoded.Add((byte)EndMarker);
+            encoded.Add(EndMarker);
 
             return encoded.ToArray();
         }
@@ -109,27 +109,27 @@ namespace DorsaTro.FirmwareUpdate_4
             // never contains a marker value.
             switch (b) {
                 case StartMarker:
-                    bytes.Add((byte)MessageEscapeByte);
-                    bytes.Add((byte)FinalByteOffset);
+                    bytes.Add(MessageEscapeByte);
+                    bytes.Add(FinalByteOffset);
                     break;
 
                 case ModeByte:
-                    bytes.Add((byte)MessageEscapeByte);
-                    bytes.Add((byte)ModeByteOffset);
+                    bytes.Add(MessageEscapeByte);
+                    bytes.Add(ModeByteOffset);
                     break;
 
                 case EndMarker:
-                    bytes.Add((byte)MessageEscapeByte);
-                    bytes.Add((byte)EndMarkerOffset);
+                    bytes.Add(MessageEscapeByte);
+                    bytes.Add(EndMarkerOffset);
                     break;
 
                 case MessageEscapeByte:
-                    bytes.Add((byte)MessageEscapeByte);
-                    bytes.Add((byte)MessageEscapeSubstitute);
+                    bytes.Add(MessageEscapeByte);
+                    bytes.Add(MessageEscapeSubstitute);
                     break;
 
                 default:
-                    bytes.Add((byte)b);
+                    bytes.Add(b);
                     break;
             }
         }
@@ -159,11 +159,11 @@ namespace DorsaTro.FirmwareUpdate_4
                 // chunk is 263 bytes before encoding.
                 var content = new List<byte>();
                 content.Add(action);
-                content.Add((byte)((uint)(currentAddress) & 0xFF));
-                content.Add((byte)((uint)(currentAddress >> 8) & 0xFF));
-                content.Add((byte)((uint)(currentAddress >> 16) & 0xFF));
-                content.Add((byte)((uint)(currentAddress >> 24) & 0xFF));
-                content.Add((byte)((uint)(dataLen) & 0xFF));
+                content.Add((byte)(currentAddress & 0xFF));
+                content.Add((byte)((currentAddress >> 8) & 0xFF));
+                content.Add((byte)((currentAddress >> 16) & 0xFF));
+                content.Add((byte)((currentAddress >> 24) & 0xFF));
+                content.Add((byte)(dataLen & 0xFF));
                 content.Add((byte)((dataLen >> 8) & 0xFF));
 
                 // Bytes are read from the current position, while the count comes from Length.
@@ -341,8 +341,8 @@ namespace DorsaTro.FirmwareUpdate_4
                 if (payload != null && payload.Count == 24) {
                     // For example, payload[0] = 0x34 and payload[1] = 0x12 give model code 0x1234.
                     var modelCode =   (ushort)((payload[0] << 0) + (payload[1] << 8));
-                    var ioCounts = (byte)payload[2];
-                    var abilityBits = (byte)payload[3];
+                    var ioCounts = payload[2];
+                    var abilityBits = payload[3];
 
                     var hardwareMajor =   (ushort)((payload[10] << 0) + (payload[11] << 8));
                     var hardwareMinor =   (ushort)((payload[12] << 0) + (payload[13] << 8));
