@@ -138,12 +138,12 @@ namespace DorsaTro.NetworkUtils.EventLog
                 // handler runs first still sees IsFetching true and EndFetchIfReady waits for the
                 // other.
                 this.stillFetchingParentAndGenIdInfo = true;
+                this.stillFetchingLog = true;
                 this.moduleIdInfoFetcher = new ModuleIdInfoFetcher();
                 this.moduleIdInfoFetcher.FetchComplete += new EventHandler<ModuleIdInfoFetchCompleteEventArgs>(ModuleIdInfoFetcher_FetchComplete);
                 this.moduleIdInfoFetcher.Fetch(node);
 
                 this.fileStream = new MemoryStream();
-                this.stillFetchingLog = true;
                 this.moduleEntries = null;
                 // moduleVersionInfo is still whatever the previous fetch left, usually null after
                 // EndFetchIfReady or Abort, because the ID fetcher started above has not finished
@@ -191,6 +191,7 @@ namespace DorsaTro.NetworkUtils.EventLog
         /// </summary>
         public void Abort()
         {
+            bool wasFetching = this.IsFetching;
             if (this.timeoutCheck != null)
             {
                 this.timeoutCheck.DisableTimeout();
@@ -213,12 +214,18 @@ namespace DorsaTro.NetworkUtils.EventLog
                 this.fileReader.Completed -= EventSurrogate<FileStatusArgs>.For(new EventHandler<FileStatusArgs>(fileReader_Completed));
                 this.fileReader.Progress -= EventSurrogate<FileProgressArgs>.For(new EventHandler<FileProgressArgs>(fileReader_Progress));
             }
-            // Abort does not clear the two fetching flags, so IsFetching can still be true
-            // afterwards and a later Fetch would be ignored.
+            // Both fetching flags are cleared so a later Fetch runs, and listeners get all-null
+            // arguments, as for a failed or aborted file read.
+            this.stillFetchingLog = false;
+            this.stillFetchingParentAndGenIdInfo = false;
             this.siteId = null;
             this.genId = null;
             this.moduleVersionInfo = null;
             this.moduleEntries = null;
+            if (wasFetching)
+            {
+                EventSource.TriggerSync(this.FetchComplete, this, new RuntimeEventLogFetchCompleteEventArgs(null, null, null, null));
+            }
         }
 
         /// <summary>
@@ -244,9 +251,14 @@ namespace DorsaTro.NetworkUtils.EventLog
         {
             DorsaTro.Common.Utils.Logger.Instance.Log(DorsaTro.Common.Utils.Logger.Level.Debug,
                 typeof(RuntimeEventLog).Name + " ModuleIdInfoFetcher_FetchComplete() entry " + e.IsComplete);
-            // The flag is cleared even when the ID fetch did not complete, but EndFetchIfReady is
-            // only called on success, so a failed ID fetch leaves the log result waiting on the
-            // file reader's own completion call.
+            // A fetcher dropped by Abort or by a failed file read no longer belongs to this fetch,
+            // and its late result is ignored.
+            if (sender != this.moduleIdInfoFetcher)
+            {
+                return;
+            }
+            // The flag is cleared even when the ID fetch did not complete, and EndFetchIfReady
+            // ends the fetch if the file reader has already finished.
             this.stillFetchingParentAndGenIdInfo = false;
             if (e.IsComplete)
             {
@@ -254,8 +266,8 @@ namespace DorsaTro.NetworkUtils.EventLog
                 this.siteId = e.SiteId;
                 this.genId = e.GenId;
                 this.moduleVersionInfo = e.ModuleVersionInfo;
-                EndFetchIfReady();
             }
+            EndFetchIfReady();
 
         }
 
@@ -303,6 +315,9 @@ namespace DorsaTro.NetworkUtils.EventLog
                         #endregion
 
                         this.stillFetchingLog = false;
+                        // The ID fetch still running is dropped, so FetchComplete fires once.
+                        this.moduleIdInfoFetcher = null;
+                        this.stillFetchingParentAndGenIdInfo = false;
                         // On failure or abort the listener gets all-null arguments straight away,
                         // without going through EndFetchIfReady, so the entry list keeps its
                         // earlier contents and the reader, stream and timeout are not disposed
