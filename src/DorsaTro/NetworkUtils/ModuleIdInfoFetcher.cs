@@ -100,11 +100,14 @@ namespace DorsaTro.NetworkUtils
                             m_moduleVersionInfo = e.VersionInfo;
                             FetchCompleted();
                             break;
-                        // On error the version info stays null and FetchCompleted is not called
-                        // from here, so FetchComplete is only raised if a later ID read completes.
+                        // On error or an invalid version set the version info stays null, so
+                        // FetchComplete reports the fetch as not complete once the other reads
+                        // have ended.
+                        case ModuleInfoFetcher.State.CompletedInvalid:
                         case ModuleInfoFetcher.State.Stopped:
                             DebugFlag.WriteLine("ModuleIdInfoFetcher Fetch Complete with Error");
                             m_doingVersionInfo = false;
+                            FetchCompleted();
                             break;
                     }
                 });
@@ -208,8 +211,8 @@ namespace DorsaTro.NetworkUtils
         }
 
         /// <summary>
-        /// A failed read clears its flag but does not call FetchCompleted, so no completion event
-        /// follows from a failure here.
+        /// A failed read clears its flag and leaves its ID null, so the completion event, raised
+        /// once the other reads have ended, is not complete.
         /// </summary>
         void IGenCommReadFeedback.RequestFailed(object state, GenCommReadRequest request, GenCommError error)
         {
@@ -223,6 +226,8 @@ namespace DorsaTro.NetworkUtils
                 DebugFlag.WriteLine("ModuleIdInfoFetcher RequestFailed - doingGenId = false");
                 this.m_doingGenId = false;
             }
+
+            FetchCompleted();
         }
 
         #endregion
