@@ -4,9 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DorsaTro.Attributes;
 using DorsaTro.Common.FileHandling;
 using DorsaTro.Common.Utils;
+using DorsaTro.ConfigSuite;
 using DorsaTro.FileHeaders;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinStatusBar;
@@ -205,6 +207,30 @@ public class FirmwareTests
             List<FirmwareFileInfo> loaded = new List<FirmwareFileInfo>();
             new WrapAssemblyBuilder().LoadFrom(path, ref info, ref loaded);
             Assert.Equal(plain, loaded.Single().Binary);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void ATaskWhoseConditionEqualsTheHardwareVariantRunsBeforeTheUpdate()
+    {
+        XElement task = XElement.Parse("<Task Class=\"DorsaTro.ConfigSuite.ShowMessageTask\" Hook=\"PreUpdate\" Conditions=\"HW=1\">"
+            + "<Parameters message_caption=\"c\" message_text=\"t\" ok_to_continue=\"false\" /></Task>");
+        PELRETOFirmwareUpdateInformationAttribute info = new PELRETOFirmwareUpdateInformationAttribute(
+            SimulatedUsbModule.DefaultModelCode, "", "1", 0, 2, 0, 7, 2, 0, 7, "");
+        string path = Path.Combine(Path.GetTempPath(), "fw" + Guid.NewGuid().ToString("N") + ".dll");
+        try
+        {
+            new WrapAssemblyBuilder().Save(path, "", "", info, new List<FirmwareFileInfo>(), new List<XElement> { task });
+            FirmwareUpdateTaskManager tasks = new FirmwareUpdateTaskManager { CurrentHardwareVariant = 1 };
+            tasks.ParseUpdateFile(path);
+            bool? goesOn = null;
+            Ui.Form.BeginInvoke((Action)(() => goesOn = tasks.RunTasksForHook(FirmwareTaskHook.PreUpdate)));
+            Ui.AnswerDialog();
+            Assert.True(Ui.WaitFor(() => goesOn == false));
         }
         finally
         {

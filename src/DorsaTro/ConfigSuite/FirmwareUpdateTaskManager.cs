@@ -171,8 +171,6 @@ namespace DorsaTro.ConfigSuite
                     string hwVariant = GetStringMatchingRegex(@"HW[\s]*([=<>]{1})", pConditions);
                     string condition = GetStringMatchingRegex(@"HW[\s]*([<=>]{1})", pConditions, true);
                     string hwVersion = GetStringMatchingRegex(@"HW[\s]*[<=>]{1}[\s]*(\S+)", pConditions, true);
-                    // An operator of "=" keeps this default, so an equality condition on a variant
-                    // never matches.
                     Func<int, int, bool> hwComparison = (x, y) => { return false; };
                     if (condition.Equals("<"))
                     {
@@ -181,6 +179,10 @@ namespace DorsaTro.ConfigSuite
                     else if (condition.Equals(">"))
                     {
                         hwComparison = (x, y) => { return x > y; };
+                    }
+                    else if (condition.Equals("="))
+                    {
+                        hwComparison = (x, y) => { return x == y; };
                     }
                     if (hwVariant.Equals("MV"))
                     {
