@@ -109,9 +109,9 @@ namespace DorsaTro.NetworkUtils.EventLog
             }
             else
             {
-                // Only this branch turns doubled quotes back into single quotes. Values matched by
-                // the other regex keep any doubled quotes.
-                columns = GetRegExGroupNamedMatches(entryString, NoneCultureSpecificParseRE);
+                // Only this branch turns doubled quotes back into single quotes. Values read by the
+                // no-culture branch keep any doubled quotes.
+                columns = GetRegExGroupNamedMatches(entryString, ParseRE);
                 for (int i = 0; i < columns.Count; i++)
                 {
                     columns[i] = StripQuoteEscapes(columns[i]);
