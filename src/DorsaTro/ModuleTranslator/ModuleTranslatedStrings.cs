@@ -205,6 +205,12 @@ namespace DorsaTro.ModuleTranslator
             ModuleTranslatedStrings module = null;
             try
             {
+                // The string offsets and the CRC count from the start of the body, which follows
+                // the optional size header (a block count and a zero word, where a body starts
+                // with the magic number's letters).
+                var body = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
+                int bodyStart = (body.Length >= 4 && body[2] == 0 && body[3] == 0) ? 4 : 0;
+                br = new BinaryReader(new MemoryStream(body, bodyStart, body.Length - bodyStart));
                 var languageFileHeader = new LanguageFileHeader(br);
                 module = new ModuleTranslatedStrings(new ResourceVersion(languageFileHeader.ModuleClass, languageFileHeader.MajorVersion, languageFileHeader.MinorVersion), languageFileHeader.Description); //No Langauge ID
                 module.IsRTL = languageFileHeader.IsRTL;
