@@ -411,7 +411,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                         moduleSpecificDictionaries.Add(new AnalogueOutputSourceDictionary(unit));
                         break;
                     case "DataLogItemDictionary":
-                        moduleSpecificDictionaries.Add(new DataLogItemsDictionary(unit));
+                        // Built after this loop, against the network's output sources.
                         break;
                     case "PLCAlarmResetDictionary":
                         moduleSpecificDictionaries.Add(new PlcAlarmResetDictionary(unit));
