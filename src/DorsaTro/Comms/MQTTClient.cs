@@ -171,10 +171,10 @@ namespace DorsaTro.Comms
             else
             {
                 Diagnostics.Log(mqttResponseDetails.ToString(), DiagnosticsLevel.Warning);
-                isOpen = false;
                 EventSource.Trigger(PortStateChange, this, new PortStateEventArgs(false));
 
-                // Local setup or socket exceptions (Unknown) go through the retry-or-fail path.
+                // Local setup or socket exceptions (Unknown) go through the retry-or-fail path,
+                // where a port that was open keeps its flag and so keeps retrying.
                 // Broker refusals and broker-connect failures are reported once, with no retry.
                 if (mqttResponseDetails.ErrorLevel == MqttConnectionErrorLevel.Unknown)/*not a remote response - something has gone horribly wrong setting up client - report as fail*/
                 {
@@ -182,6 +182,7 @@ namespace DorsaTro.Comms
                 }
                 else
                 {
+                    isOpen = false;
                     if (mqttClient != null)
                     {
 
