@@ -9,7 +9,7 @@ namespace DorsaTro.Comms.Socket_Comms
 {
     public abstract class ClientBase : ClientServerBase
     {
-        private const int PELRETO_TCP_TIMEOUT = 6000;
+        protected const int PELRETO_TCP_TIMEOUT = 6000;
 
         private static readonly object syncLock = new object();
         private UInt16 nextSequenceID = 0;

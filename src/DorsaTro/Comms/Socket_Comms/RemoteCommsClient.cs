@@ -107,10 +107,10 @@ namespace DorsaTro.Comms.Socket_Comms
         public bool GetFeatureSupported(Feature feature)
         {
             //wait until the server comms version has been retrieved
-            while (ServerCommsVersion == null)
+            for (int waited = 0; ServerCommsVersion == null && waited < PELRETO_TCP_TIMEOUT; waited += 5)
             {
-                // Polls every 5 ms without any time limit; this waits forever if the version is
-                // never read, for example after a failed login.
+                // Polls every 5 ms for as long as one request may take; a version still unread
+                // then (for example after a failed login) means the feature is not supported.
                 Thread.Sleep(5);
             }
             return FeatureNegotiation.IsFeatureSupported(feature, ServerCommsVersion);
@@ -296,7 +296,8 @@ namespace DorsaTro.Comms.Socket_Comms
             var reqId = requestData.Extract();
 
             // This call spins until ServerCommsVersion is set, so a database event that arrives
-            // before the version details are read blocks this responder until they are.
+            // before the version details are read blocks this responder until they are, or until
+            // one request's timeout has passed.
             var V4_port = GetFeatureSupported(Feature.ReadPin);
 
             var dbEvent = new DatabaseEventEventArgs(requestData, V4_port);
@@ -370,7 +371,7 @@ namespace DorsaTro.Comms.Socket_Comms
 
             // Cached credentials, version and authentication are cleared before the request, so a
             // failed login leaves none of the previous session behind and GetFeatureSupported
-            // waits until a new version is read.
+            // waits for a new version to be read.
             m_AuthenticatedUser = string.Empty;
             m_AuthenticatedHash = string.Empty;
             Authentication = new Authentication();
