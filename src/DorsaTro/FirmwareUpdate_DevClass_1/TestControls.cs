@@ -233,8 +233,8 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
 
         /// <summary>
         /// Each button is enabled only while the text boxes it reads are non-empty, so an empty box
-        /// is never parsed into address 0 by a click. Text that is present but unparseable still
-        /// becomes 0.
+        /// is never parsed into address 0 by a click. Text that is present but unparseable throws
+        /// when clicked.
         /// </summary>
         private void updateControlState()
         {
@@ -346,9 +346,11 @@ namespace DorsaTro.FirmwareUpdate_DevClass_1
             }
             catch
             {
-                // Any parse failure, null input or out-of-range input returns 0, so callers cannot
-                // tell bad text from a real address of 0.
-                return 0;
+                // Only an empty box (the setters clear it for 0) reads as 0; mistyped or
+                // out-of-range text throws, so no operation starts at address 0.
+                if (string.IsNullOrEmpty(temp))
+                    return 0;
+                throw;
             }
         }
 
