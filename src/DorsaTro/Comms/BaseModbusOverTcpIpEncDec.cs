@@ -87,7 +87,11 @@ namespace DorsaTro.Comms
             ushort protocolId = bytes.GetWord(MBAP_PROTOCOL_ID_RELATIVE_POSN, Endianness.LittleEndian);
             transactionID = bytes.GetWord(MBAP_TRANSACTION_ID_RELATIVE_POSN, Endianness.LittleEndian);
 
-            if (transactionID != expectedTransactionId)
+            if (bytes.Count < MIN_MESSAGE_LENGTH)
+            {
+                res = new ByteArray();
+            }
+            else if (transactionID != expectedTransactionId)
             {
                 res = new ByteArray();
             }
