@@ -65,9 +65,10 @@ namespace DorsaTro.GuiComponents
 
         protected void Add(Control controlToAddToBucket, Size minSize, Affinity fillType, String bucket, String defaultBucket, VerticalAlignment vAlignment)
         {
-            // The constructor takes the default bucket before the bucket, in the opposite order to
-            // this method's parameters.
+            // The constructor puts the element in its default bucket; the chosen bucket is set
+            // after it.
             AlignedElement adjust = new AlignedElement(minSize, controlToAddToBucket, fillType, defaultBucket, bucket, this, vAlignment);
+            adjust.Bucket = bucket;
 
             elements.AddLast(adjust);
 
