@@ -16,6 +16,9 @@ namespace DorsaTro.Common.File_Handling
                 case PelretoFileTypes.RDTNetworkFile:
                     return new RdtNetworkFileValidator();
 
+                case PelretoFileTypes.RDTProjectFile:
+                    return new RdtProjectFileValidator();
+
                 default:
                     return new DefaultFileTypeValidator();
                 }
