@@ -113,9 +113,14 @@ namespace DorsaTro.DesignEngine.LayoutManager.Nodes
             base.ClearNetwork();
         }
 
+        /// <summary>
+        /// Without a config manager (no network loaded) there is nothing to write, as GUI and
+        /// Config then return null.
+        /// </summary>
         public override void SaveToXML(XmlDocument doc)
         {
-            m_ConfigManager.SaveToXML(doc, false);
+            if (m_ConfigManager != null)
+                m_ConfigManager.SaveToXML(doc, false);
         }
 
         protected void TriggerPageSelectedEvent (IPage page)
