@@ -21,7 +21,7 @@ namespace DorsaTro.DesignEngine.NodeNetwork.Core
                 throw new DSEException("Two ports connecting to an edge must have opposing directions.");
 			}
 
-			if (first.InitialDirection == Direction.Output)
+			if (first.InitialDirection == Direction.Out)
 			{
 				OutputPort = first;
 				InputPort = second;
